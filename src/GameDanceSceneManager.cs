@@ -6,7 +6,6 @@ using RenreRia.GlobalCommon;
 using RenreRia.SceneManagement;
 using RenreRia.EmbeddedAdvertising;
 using RenreRia.DressOrganization;
-using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.SceneManagement;

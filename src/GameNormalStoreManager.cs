@@ -1,5 +1,4 @@
 using UnityEngine;
-using TallenorPlay;
 
 /// <summary>
 /// Full store: shows every product, plus a restore button and a hidden GOD test button that is only

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using RenreRia.DressOrganization;
 using RenreRia.GlobalCommon;
-using TallenorPlay;
 
 /// <summary>
 /// Scene-surviving singleton that owns the current pet: it loads the pet's prefab, basic dress,

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Runtime.InteropServices;
 using TabTale;
 using TabTale.Plugins.PSDK;
+using RenreRia.GlobalCommon;
 
 public class GamePluginManager : MonoBehaviour
 {

@@ -385,7 +385,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
             // 下一步
             case GameButtonId.Common_Next:
                 {
-                    SochoSdk.Instance.ShowInterstitial();
+                    CytarenSdk.Instance.ShowInterstitial();
 
                     // If Next is pressed while no crown exists, the default crown "000" is created
                     // first.
@@ -400,7 +400,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
             // 返回地图
             case GameButtonId.Common_Map:
                 {
-                    SochoSdk.Instance.ShowInterstitial();
+                    CytarenSdk.Instance.ShowInterstitial();
 
                     PSDKAnimationScene("Coronation_Ceremony_Click_Map");
                     PSDKBackToMapFromScene(string.Empty);

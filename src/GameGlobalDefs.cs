@@ -1,0 +1,29 @@
+using System;
+using System.Collections;
+using LitJson;
+
+/// <summary>
+/// Game-wide helpers.
+/// </summary>
+public static class GameGlobalDefs
+{
+	/// <summary>
+	/// The store opens only while it can be reached.
+	/// </summary>
+	public static IEnumerator CheckStoreLimit(Action<bool> pEndAction)
+	{
+		yield return null;
+		if (pEndAction != null)
+		{
+			pEndAction(GamePluginManager.ShareManager.IsInternetON());
+		}
+	}
+
+	/// <summary>
+	/// Whether a JSON object has a member with this name.
+	/// </summary>
+	public static bool Contains(this JsonData pJsonData, string pKey)
+	{
+		return pJsonData != null && pJsonData.IsObject && pJsonData.ContainsKey(pKey);
+	}
+}
