@@ -76,7 +76,7 @@ public class GameData
 	}
 
 	/// <summary>
-	/// True until the first game has been opened to its end.
+	/// True until the map has shown its first-game tutorial.
 	/// </summary>
 	public bool isFristOpenGame
 	{
@@ -84,10 +84,12 @@ public class GameData
 		set { SetFlag("isFristOpenGame", value); }
 	}
 
+	/// <summary>
+	/// The player has chosen her bride's face.
+	/// </summary>
 	public bool IsSelectedBride
 	{
-		get { return GetFlag("IsSelectedBride", false); }
-		set { SetFlag("IsSelectedBride", value); }
+		get { return CurrentPlayerType != GamePlayerTypes.None; }
 	}
 
 	public bool isGodOpen { get; set; }

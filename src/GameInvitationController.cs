@@ -48,6 +48,12 @@ public class GameInvitationController : MonoBehaviour
     private GameObject mRemainingTimeLabel;
     private PopupMessageTypes mPopupMessageTypes;
 
+    /// <summary>
+    /// The invitation popup that presents a message, and the remaining-time label shown at the card.
+    /// </summary>
+    public GameObject invitationPresentObjectPrefab;
+    public GameObject remainingTimeLabelObjectPrefab;
+
 
     /// <summary>
     /// GameData is looked up here and again in Init, so either order leaves mData set before use.
@@ -97,6 +103,7 @@ public class GameInvitationController : MonoBehaviour
         Destroy (mInvitationPresent.gameObject);
         mInvitationPresent = null;
         mDailyPresentIsShowing = false;
+        ShowInvitationCardOrRemainTime ();
         // Process closed event.
         if (onInvitationFinished != null)
         {
@@ -165,6 +172,9 @@ public class GameInvitationController : MonoBehaviour
         }
 
         if (!mData.IsSceneAllowEnter (GameSceneId.GroomDress)) {
+        } else {
+            mRemainingTimeLabel = TallenorGlobalDefs.AddChild (mCardPositionTrans.gameObject, remainingTimeLabelObjectPrefab);
+            StartCoroutine (UpdateRemainingTimeLabel (mRemainingTimeLabel.GetComponentInChildren<UILabel> ()));
         }
     }
 
@@ -222,6 +232,13 @@ public class GameInvitationController : MonoBehaviour
     public void ShowMessage ()
     {
         PopupMessageTypes tNextMessageType = mData.GetNextMessageType ();
+        if (tNextMessageType == PopupMessageTypes.None) {
+            return;
+        }
+        mDailyPresentIsShowing = true;
+        mInvitationPresent = TallenorGlobalDefs.AddChild (gameObject, invitationPresentObjectPrefab).GetComponent<GameInvitationPresent> ();
+        Transform tCardTrans = InvitationParentObject.transform;
+        StartCoroutine (mInvitationPresent.PresentInvitation (1, tCardTrans.position - tCardTrans.root.position, OnPresentPopupClosed, tNextMessageType));
     }
 
     #endregion

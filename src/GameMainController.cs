@@ -167,7 +167,7 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			yield return StartCoroutine(MainScreenMask.FadeMask(Color.black, sceneFadeDuration));
 			RequestCleanAssets();
 			mCurSceneId = tSceneData.sceneId;
-			GameObject tManagerObj = TallenorGlobalDefs.AddChild(sceneRootTrans.gameObject, Resources.Load(tSceneData.managerNameInResources) as GameObject);
+			GameObject tManagerObj = TallenorGlobalDefs.AddChild(sceneUIRootTrans.gameObject, Resources.Load(tSceneData.managerNameInResources) as GameObject);
 			mCurSceneManager = tManagerObj.GetComponent<GameSceneManagerBase>();
 			mCurSceneManager.SceneId = tSceneData.sceneId;
 			mCurSceneManager.MainController = this;

@@ -172,6 +172,11 @@ public class GameMapSceneManager : GameSceneManagerBase {
 		}
 
 		StartCoroutine(InitPopup());
+
+		if (mData.isFristOpenGame) {
+			StartCoroutine(ShowFirstGameTutorial());
+			mData.isFristOpenGame = false;
+		}
 	}
 
 	protected override void PlayUpdate() {
@@ -931,6 +936,13 @@ public class GameMapSceneManager : GameSceneManagerBase {
 
 		mOperationIntervalTime = 0;
 
+		// The bird brings the message: it flies in and stands on the map until it is tapped.
+		if (mBirdGO == null) {
+			mBirdGO = TallenorGlobalDefs.AddChild(mUiRootTrans.gameObject, birdAndMail).GetComponentInChildren<CapsuleCollider>(true).gameObject;
+			yield return null;
+			StartCoroutine(GameMailController.ShareController.PlayInAnim());
+		}
+
 		// The first invitation waits 2 s, then opens the message directly. Otherwise only the tap
 		// prompt for the bird is shown.
 		if(mData.FirstInvitation)
@@ -970,6 +982,7 @@ public class GameMapSceneManager : GameSceneManagerBase {
 		}
 		// The flag is set and cleared around one synchronous call, with no yield in between.
 		mIsHideingBird = true;
+		StartCoroutine(GameMailController.ShareController.PlayOutAnim());
 		mInvitationController.ShowMessage();
 		mIsHideingBird = false;
 	}

@@ -349,6 +349,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
     //==================================================================================================
     protected override void PlayStart() {
         base.PlayStart();
+        StartCoroutine(CheckCreateSceneLockMask());
     }
     protected override void PlayUpdate() {
         base.PlayUpdate();
@@ -376,10 +377,6 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
         base.PlayEnd();
         GameMainController.SharedController.ShowOrHideAppShelf(false);
         GamePetController.ShareController.SetPetActive(false);
-
-        // Indexes the dictionary before the ContainsKey check, so a SceneId with no entry throws
-        // here.
-        mSceneName = GameData.SharedData.mSceneName[SceneId];
 
         if (GameData.SharedData.mSceneName.ContainsKey(SceneId)) {
             mSceneName = GameData.SharedData.mSceneName[SceneId];

@@ -154,6 +154,29 @@ public class UICamera : MonoBehaviour
     /// <summary>Whether any UI camera takes input (a session-start ad turns them off).</summary>
     public static bool InputEnabled => UnityEngine.Object.FindObjectsOfType<UICamera>().All(c => c.useTouch || c.useMouse);
 
+    /// <summary>The widget collider under a screen point, the topmost (highest depth, then latest) first.</summary>
+    public static GameObject Raycast(Vector3 inPos)
+    {
+        GameObject tHit = null;
+        int tBestDepth = int.MinValue;
+        foreach (UICamera uiCam in UnityEngine.Object.FindObjectsOfType<UICamera>())
+        {
+            Camera cam = uiCam.GetComponent<Camera>();
+            if (cam == null || !uiCam.enabled) continue;
+            foreach (BoxCollider box in UnityEngine.Object.FindObjectsOfType<BoxCollider>())
+            {
+                if (!box.enabled || (cam.cullingMask & (1 << box.gameObject.layer)) == 0) continue;
+                Vector3 a = cam.WorldToScreenPoint(box.transform.TransformPoint(box.center - box.size * 0.5f));
+                Vector3 b = cam.WorldToScreenPoint(box.transform.TransformPoint(box.center + box.size * 0.5f));
+                if (inPos.x < Mathf.Min(a.x, b.x) || inPos.x > Mathf.Max(a.x, b.x) || inPos.y < Mathf.Min(a.y, b.y) || inPos.y > Mathf.Max(a.y, b.y)) continue;
+                UIWidget w = box.GetComponent<UIWidget>();
+                int tDepth = w != null ? w.depth : 0;
+                if (tDepth >= tBestDepth) { tBestDepth = tDepth; tHit = box.gameObject; }
+            }
+        }
+        return tHit;
+    }
+
     public static void Notify(GameObject go, string funcName, object obj)
     {
         if (go == null) return;
@@ -178,13 +201,13 @@ public class UIEventListener : MonoBehaviour
     }
 }
 
-/// <summary>Runs its value from "from" to "to" (or back) over duration seconds of game time.</summary>
+/// <summary>Runs its value from "from" to "to" over duration seconds while enabled, then disables itself.</summary>
 public abstract class UITweener : MonoBehaviour
 {
     public float duration = 1;
     public bool ignoreTimeScale = true;
     float mFactor;
-    int mDirection;
+    int mDirection = 1;
 
     public float tweenFactor { get => mFactor; set { mFactor = Mathf.Clamp01(value); Sample(mFactor); } }
     public void PlayForward() { mDirection = 1; enabled = true; }
@@ -192,11 +215,10 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        if (mDirection == 0) return;
         float tDelta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
         mFactor = duration <= 0 ? (mDirection > 0 ? 1 : 0) : Mathf.Clamp01(mFactor + mDirection * tDelta / duration);
         Sample(mFactor);
-        if (mFactor == 0 || mFactor == 1) mDirection = 0;
+        if (mDirection > 0 ? mFactor >= 1 : mFactor <= 0) enabled = false;
     }
 
     protected abstract void Sample(float pFactor);

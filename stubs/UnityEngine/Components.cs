@@ -357,8 +357,11 @@ namespace UnityEngine
         public void Rewind() { foreach (AnimationState s in mStates) s.mStartTime = Time.time; }
         public void Sample() { }
 
+        bool mAutoPlayed;
+
         internal void Tick()
         {
+            if (!mAutoPlayed) { mAutoPlayed = true; if (playAutomatically && clip != null && !mStates.Any(x => x.mPlaying)) Play(clip.name); }
             foreach (AnimationState s in mStates.ToArray())
             {
                 if (!s.mPlaying) continue;
@@ -442,11 +445,47 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
     }
 
-    /// <summary>There is no physics: casts hit nothing.</summary>
+    /// <summary>There is no simulation; a line cast finds the nearest enabled collider that the segment crosses
+    /// (capsules taken as spheres, boxes as axis-aligned boxes).</summary>
     public static class Physics
     {
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
+        {
+            hitInfo = default;
+            float tBest = float.MaxValue;
+            Vector3 d = end - start;
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled) continue;
+                float t = c is CapsuleCollider cap ? SegmentSphere(start, d, c.transform.TransformPoint(cap.center), cap.radius * Mathf.Abs(c.transform.lossyScale.x))
+                        : c is BoxCollider box ? SegmentBox(start, d, box) : -1;
+                if (t >= 0 && t <= 1 && t < tBest) { tBest = t; hitInfo = new RaycastHit { transform = c.transform, collider = c, point = start + d * t }; }
+            }
+            return tBest <= 1;
+        }
+
+        static float SegmentSphere(Vector3 o, Vector3 d, Vector3 c, float r)
+        {
+            float a = Vector3.Dot(d, d), b = Vector3.Dot(o - c, d), q = (o - c).sqrMagnitude - r * r;
+            if (a == 0) return q <= 0 ? 0 : -1;
+            float disc = b * b - a * q;
+            return disc < 0 ? -1 : Math.Max(0, (-b - Mathf.Sqrt(disc)) / a);
+        }
+
+        static float SegmentBox(Vector3 o, Vector3 d, BoxCollider box)
+        {
+            Vector3 lo = box.transform.TransformPoint(box.center - box.size * 0.5f), hi = box.transform.TransformPoint(box.center + box.size * 0.5f);
+            float tMin = 0, tMax = 1;
+            for (int i = 0; i < 3; i++)
+            {
+                float min = Math.Min(lo[i], hi[i]), max = Math.Max(lo[i], hi[i]);
+                if (Math.Abs(d[i]) < 1e-9f) { if (o[i] < min || o[i] > max) return -1; continue; }
+                float t1 = (min - o[i]) / d[i], t2 = (max - o[i]) / d[i];
+                tMin = Math.Max(tMin, Math.Min(t1, t2)); tMax = Math.Min(tMax, Math.Max(t1, t2));
+                if (tMin > tMax) return -1;
+            }
+            return tMin;
+        }
     }
 
     public struct Ray
