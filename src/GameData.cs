@@ -131,17 +131,26 @@ public class GameData
 	public Dictionary<GameSceneId, string> mSceneName;
 
 	/// <summary>
-	/// Scenes that must be bought, or for the groom's dress scene, opened by an invitation for a while.
+	/// Scenes that must be bought, or for the groom's dress scene, opened by an invitation for a while. The dance
+	/// comes with the groom's dress scene, and the first dance is free.
 	/// </summary>
 	private static readonly GameSceneId[] LockableScenes = { GameSceneId.Spa, GameSceneId.Photo, GameSceneId.GroomDress, GameSceneId.Dress01 };
 
 	public bool IsSceneReleasedAllowEnter(GameSceneId pSceneId)
 	{
+		if (pSceneId == GameSceneId.Dance)
+		{
+			pSceneId = GameSceneId.GroomDress;
+		}
 		return Array.IndexOf(LockableScenes, pSceneId) < 0 || GetFlag(PrefsKey_SceneReleased + pSceneId, false);
 	}
 
 	public bool IsSceneAllowEnter(GameSceneId pSceneId)
 	{
+		if (pSceneId == GameSceneId.Dance)
+		{
+			return isFristOpenInvitation || IsSceneAllowEnter(GameSceneId.GroomDress);
+		}
 		return IsSceneReleasedAllowEnter(pSceneId) || (pSceneId == GameSceneId.GroomDress && UnlockRemainingTimespan.TotalSeconds > 0d);
 	}
 

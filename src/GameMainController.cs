@@ -151,6 +151,9 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 
 	private IEnumerator SwitchScenes()
 	{
+		// The pet is dressed once its controller has made it.
+		yield return null;
+		GamePetController.ShareController.InitPetBoneData(GamePetController.ShareController.CurPetType);
 		while (true)
 		{
 			while (mCurSceneManager != null || !mHasNextScene)

@@ -73,9 +73,8 @@ public class GameScreenshotCapture : MonoBehaviour
 
 		byte[] bytes = screenshot.EncodeToPNG();
 
-		// This assumes persistentDataPath contains "Android"; otherwise IndexOf returns -1 and
-		// Substring throws.
-		string _path = Application.persistentDataPath.Substring(0,Application.persistentDataPath.IndexOf("Android"))+"/Pictures/Screenshots/"; 
+		// The picture is written where the log line, the album save and the shares look for it.
+		string _path = mMainController.ScreenshotPath; 
 
 		System.IO.File.WriteAllBytes(_path, bytes); 
 		Debug.Log("GameScreenshotCapture->CaptureScreenshot: save screenshot to "+mMainController.ScreenshotPath);

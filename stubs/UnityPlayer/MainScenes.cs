@@ -51,7 +51,7 @@ namespace UnityPlayer
             shadow.With<TallenorSceneObjectShadow>(s => s.followingRootTrans = bones.transform);
             characterRoot.SetActive(false);
 
-            GameObject uiRoot = Go("UI Root", root, LayerUI);
+            GameObject uiRoot = Go("UI Root", root, LayerUI).At(100, 0);
             uiRoot.transform.localScale = Vector3.one * (2f / Screen.height);
             Camera sceneUiCamera = Go("Scene UI Camera", uiRoot).With<Camera>(c => { c.orthographic = true; c.orthographicSize = 1; c.cullingMask = 1 << LayerUI; });
             sceneUiCamera.gameObject.With<UICamera>();

@@ -8,7 +8,7 @@ namespace UnityPlayer
 {
     public static class Program
     {
-        const string Usage = "commands: wait <seconds> | click <target> | press <target> | release <target> | tap <x> <y> | drag <x> <y> <dx> <dy> | pinch <delta> | back | quit";
+        const string Usage = "commands: wait <seconds> | click <target> | press <target> | release <target> | tap <x> <y> | drag <x> <y> <dx> <dy> | pinch <delta> | back | show <target> | quit";
 
         public static int Main(string[] args)
         {
@@ -26,19 +26,21 @@ namespace UnityPlayer
             {
                 string[] p = tLine.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 if (p.Length == 0) continue;
+                string tTarget = tLine.Trim().Substring(p[0].Length).Trim();
                 Console.WriteLine("> " + tLine.Trim());
                 try
                 {
                     switch (p[0])
                     {
                         case "wait": World.Wait(F(p[1])); break;
-                        case "click": World.Click(p[1]); break;
-                        case "press": World.Press(p[1]); break;
-                        case "release": World.Release(p[1]); break;
+                        case "click": World.Click(tTarget); break;
+                        case "press": World.Press(tTarget); break;
+                        case "release": World.Release(tTarget); break;
                         case "tap": World.Tap(F(p[1]), F(p[2])); break;
                         case "drag": World.Drag(F(p[1]), F(p[2]), F(p[3]), F(p[4])); break;
                         case "pinch": World.Pinch(F(p[1])); break;
                         case "back": World.Back(); break;
+                        case "show": Console.WriteLine(World.Describe(tTarget)); break;
                         case "quit": return 0;
                         default: Console.WriteLine(Usage); break;
                     }

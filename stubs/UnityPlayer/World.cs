@@ -46,6 +46,27 @@ namespace UnityPlayer
             foreach (KeyValuePair<FieldInfo, object> p in sStatics) p.Key.SetValue(null, p.Value);
         }
 
+        /// <summary>An object's state as the game left it: its pose and what its components show.</summary>
+        public static string Describe(string pTarget)
+        {
+            GameObject go = Find(pTarget);
+            if (go == null) return "no active target " + pTarget;
+            List<string> parts = new List<string> { go.name + " at " + go.transform.localPosition + " turned " + go.transform.localEulerAngles };
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                switch (c)
+                {
+                    case UILabel l: parts.Add("label \"" + l.text + "\""); break;
+                    case UISprite s: parts.Add("sprite " + s.spriteName + (s.enabled ? "" : " (hidden)")); break;
+                    case UITexture t: parts.Add("texture " + (t.mainTexture != null ? t.mainTexture.name : "none") + " uv " + t.uvRect); break;
+                    case Renderer r when r.sharedMaterial != null: parts.Add("colour " + r.sharedMaterial.color); break;
+                    case MegaMorph m: parts.Add("morphs " + string.Join(" ", Enumerable.Range(0, 18).Select(i => m.GetPercent(i).ToString("0.#")))); break;
+                    case GameUIDressIconSpriteButton i: parts.Add((i.Selected ? "selected" : "not selected") + (i.Locked ? ", locked" : "")); break;
+                }
+            }
+            return string.Join("; ", parts);
+        }
+
         #region Input
         public static void Wait(float pSeconds) => Engine.Run(pSeconds);
 

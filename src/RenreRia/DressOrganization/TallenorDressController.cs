@@ -80,14 +80,18 @@ namespace RenreRia.DressOrganization
 
 		public bool AllBasicDressPrepareIsReady
 		{
-			get
+			get { return mBasicDressIsReady; }
+		}
+
+		/// <summary>
+		/// Puts the basic dress on once it is loaded.
+		/// </summary>
+		private void Update()
+		{
+			if (mBasicDressIsPreparing && !mBasicDressIsReady && AllWillAddedStyleItemsIsReady)
 			{
-				if (!mBasicDressIsReady && mBasicDressIsPreparing && AllWillAddedStyleItemsIsReady)
-				{
-					UpdateStyleItems(false, false, true);
-					mBasicDressIsReady = true;
-				}
-				return mBasicDressIsReady;
+				UpdateStyleItems(false, false, true);
+				mBasicDressIsReady = true;
 			}
 		}
 

@@ -1,0 +1,62 @@
+using RenreRia.GlobalCommon;
+using UnityEngine;
+using UnityPlayer;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class MapTests
+    {
+        static void OpenMap()
+        {
+            GameWorld.Start();
+            GameWorld.WaitUntil(() => GameWorld.Single<GameMapSceneManager>() != null && GameMainController.SharedController.SceneSwitchTransitionFinished);
+            World.Wait(1f);
+        }
+
+        [Fact]
+        public void TappingTheRoleBuildingEntersTheRoleScene()
+        {
+            OpenMap();
+            World.Click("Map_Role");
+            GameWorld.WaitUntil(() => GameWorld.Single<GameRoleSceneManager>() != null);
+
+            Assert.Equal(GameSceneId.Role, GameMainController.SharedController.CurSceneId);
+            Assert.Null(GameWorld.Single<GameMapSceneManager>());
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
+        public void TheMusicSettingLastsToTheNextStart()
+        {
+            OpenMap();
+            World.Click("Common_Music");
+
+            Assert.False(GameMainController.SharedController.MusicIsOn);
+            Assert.False(GameWorld.Component<AudioSource>("WelcomeVoice").enabled);
+            Assert.True(GameWorld.Logged("Analytics: Map {Clicks: Sound_Off}"));
+
+            GameWorld.Restart();
+            GameWorld.WaitUntil(() => GameMainController.SharedController != null);
+            Assert.False(GameMainController.SharedController.MusicIsOn);
+        }
+
+        [Fact]
+        public void ALockedSceneShowsTheMaskFailsToBuyUnpaidAndLeavesForTheMap()
+        {
+            GameWorld.Start(GameSceneId.Dance);
+            PlayerPrefs.SetInt("isFristOpenInvitation", 0);
+            GameWorld.WaitUntil(() => GameWorld.Single<GameSceneLockMask>() != null);
+            GameWorld.WaitUntil(() => GameWorld.Logged("txt_prompt_info_store_purchase_failed"));
+
+            Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Dance));
+            Assert.True(GameWorld.Single<GameSceneLockMask>().SceneLockMaskIsProcessing);
+
+            World.Click("Common_Map");
+            GameWorld.WaitUntil(() => GameWorld.Single<GameMapSceneManager>() != null);
+            Assert.Null(GameWorld.Single<GameSceneLockMask>());
+            Assert.False(GameMainController.SharedController.MainScreenMask.ColliderEnabled);
+            GameWorld.NoExceptions();
+        }
+    }
+}
