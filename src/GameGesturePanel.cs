@@ -27,7 +27,7 @@ public class GameGesturePanel : MonoBehaviour
 		}
 		foreach (TallenorGestureType specifiedGestureType in pGestureTypes) {
 			if (GestureIconMaps.ContainsKey (specifiedGestureType)) {
-				
+				GestureIconMaps [specifiedGestureType].gameObject.SetActive (true);
 			}
 		}
 		// 排列icon

@@ -184,7 +184,7 @@ public class GameMiniStoreManager : GameStoreManagerBase
     protected override void OnStoreProductHasUnlocked()
     {
         base.OnStoreProductHasUnlocked();
-        mEventState = GameStoreController.EventState.BuySuccessful;
-        mStoreTransition.Disappear();
+        // Reported as a purchase, so the controller closes the mini store as it does after one.
+        ProductProcessEvent(GameStoreController.EventState.BuySuccessful);
     }
 }

@@ -512,7 +512,6 @@ public class GameRoleSceneManager : GameSceneManagerBase
             return true;
         }
         SwitchRoleUICategoryStep(false);
-        PlayEnd();
         return true;
     }
     
@@ -616,7 +615,11 @@ public class GameRoleSceneManager : GameSceneManagerBase
         }
         else
         {
-            mCurrRoleUICategoryStepIndex --;
+            // Steps with nothing to show were skipped on the way forward, so they are skipped back too.
+            do
+            {
+                mCurrRoleUICategoryStepIndex --;
+            } while(mCurrRoleUICategoryStepIndex >= 0 && !mRoleUICategoryStepDatas[mCurrRoleUICategoryStepIndex].HasAvailableIconItemData);
             if(mCurrRoleUICategoryStepIndex < 0)
             {
                 mGameMainController.WillSwitchNextScene(GameSceneId.Map);
@@ -739,7 +742,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
             Destroy(btn.gameObject);
         }
         
-        if(mCurrRoleUICategoryStepIndex >= 0 && mCurrRoleUICategoryStepIndex < mData.DressCategoryStepOrders.Length)
+        if(mCurrRoleUICategoryStepIndex >= 0 && mCurrRoleUICategoryStepIndex < mData.RoleCategoryStepOrders.Length)
         {
             bool toggleValue = mMainController.MusicIsOn;
             List<TallenorUIDressCategoryData> availableUICategoryDatas = mRoleUICategoryStepDatas[mCurrRoleUICategoryStepIndex].AvailableUICategoryDatas;

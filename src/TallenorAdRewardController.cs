@@ -326,6 +326,7 @@ public class TallenorAdRewardController : MonoBehaviour
         // Clears flags left by the previous ad before the video starts. Clearing them after
         // PlayVideo would erase a callback that fires during the call.
         ResetAdsStatus();
+        PsdkSingleton<PsdkEventSystem>.Instance.onRewardedAdDidClosedWithResultEvent += OnRewardedVideoClosedWithResult;
         CytarenSdk.PlayVideo((Action)WatchVideoSuccess);
         mGameMainController.MusicIsOn = false;
     }
