@@ -10,7 +10,17 @@ public class GameUIStoreProductSpriteButton : TallenorUISpriteButton
 	public GameStoreProductId storeProductId;
 	public UILabel priceLabel;
 
-	public TallenorStoreProductItemData StoreProductData { get; set; }
+	private TallenorStoreProductItemData mStoreProductData;
+
+	public TallenorStoreProductItemData StoreProductData
+	{
+		get { return mStoreProductData; }
+		set
+		{
+			mStoreProductData = value;
+			UpdatePriceLabel();
+		}
+	}
 
 	public void UpdatePriceLabel()
 	{

@@ -27,6 +27,15 @@ namespace Game.Tests
             Engine.Output = null;
             World.Start(DataFolder, pFirstScene);
             if (!pFirstOpen) PlayerPrefs.SetInt("isFristOpenGame", 0);
+            WaitUntil(() => GameMainController.SharedController != null, 1f);
+        }
+
+        /// <summary>Runs until the scene of manager T plays and takes input.</summary>
+        public static T WaitForScene<T>() where T : UnityEngine.Object
+        {
+            WaitUntil(() => Single<T>() != null && GameMainController.SharedController.SceneSwitchTransitionFinished);
+            World.Wait(1f);
+            return Single<T>();
         }
 
         public static GameObject Find(string pName) => World.Find(pName);
@@ -45,7 +54,7 @@ namespace Game.Tests
                 if (pCondition()) return;
                 Engine.Step();
             }
-            Assert.True(pCondition(), "timed out: " + string.Join("\n", Engine.LogLines.TakeLast(15)));
+            Assert.True(pCondition(), "timed out: " + string.Join("\n", Engine.LogLines.Where(l => !l.Contains("sessionStart") && !l.Contains("ACV")).TakeLast(15)));
         }
 
         public static void NoExceptions() => Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));

@@ -10,8 +10,7 @@ namespace Game.Tests
         static void OpenMap()
         {
             GameWorld.Start();
-            GameWorld.WaitUntil(() => GameWorld.Single<GameMapSceneManager>() != null && GameMainController.SharedController.SceneSwitchTransitionFinished);
-            World.Wait(1f);
+            GameWorld.WaitForScene<GameMapSceneManager>();
         }
 
         [Fact]
@@ -48,6 +47,7 @@ namespace Game.Tests
             PlayerPrefs.SetInt("isFristOpenInvitation", 0);
             GameWorld.WaitUntil(() => GameWorld.Single<GameSceneLockMask>() != null);
             GameWorld.WaitUntil(() => GameWorld.Logged("txt_prompt_info_store_purchase_failed"));
+            World.Wait(1f);
 
             Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Dance));
             Assert.True(GameWorld.Single<GameSceneLockMask>().SceneLockMaskIsProcessing);

@@ -1,6 +1,7 @@
 using RenreRia.GlobalCommon;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityPlayer;
 using Xunit;
 
 namespace Game.Tests
@@ -10,7 +11,7 @@ namespace Game.Tests
         [Fact]
         public void SplashCropsItsBackgroundToTheScreenThenLoadsTheMainScene()
         {
-            GameWorld.Start();
+            World.Start(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")));
             UITexture background = GameWorld.Single<TallenorGlobalSplash>().GetComponentInChildren<UITexture>();
             float screenAspect = Screen.width / (float)Screen.height, textureAspect = background.mainTexture.width / (float)background.mainTexture.height;
 

@@ -1,0 +1,39 @@
+using RenreRia.DressOrganization;
+using UnityEngine;
+using UnityPlayer;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RoleTests
+    {
+        [Fact]
+        public void AFaceIconAppliesItsPresetToTheFaceMorphs()
+        {
+            GameWorld.Start(GameSceneId.Role);
+            GameWorld.WaitForScene<GameRoleSceneManager>();
+
+            World.Click("roleface");
+            World.Wait(2f);
+            World.Click("roleface_002");
+
+            MegaMorph face = GameWorld.Component<MegaMorph>("face_001");
+            Assert.Equal(20f, face.GetPercent(1));
+            Assert.Equal(80f, face.GetPercent(0));
+            Assert.True(GameWorld.Find("_roleface_002").GetComponent<GameUIDressIconSpriteButton>().Selected);
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
+        public void TheBackKeyFromTheFirstStepGoesToTheMap()
+        {
+            GameWorld.Start(GameSceneId.Role);
+            GameWorld.WaitForScene<GameRoleSceneManager>();
+
+            World.Back();
+            GameWorld.WaitForScene<GameMapSceneManager>();
+            Assert.Equal(1, Engine.LogLines.FindAll(l => l == "GameMainController: next scene Map").Count);
+            GameWorld.NoExceptions();
+        }
+    }
+}
