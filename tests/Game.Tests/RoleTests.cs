@@ -32,7 +32,7 @@ namespace Game.Tests
 
             World.Back();
             GameWorld.WaitForScene<GameMapSceneManager>();
-            Assert.Equal(1, Engine.LogLines.FindAll(l => l == "GameMainController: next scene Map").Count);
+            Assert.Single(Engine.LogLines.FindAll(l => l == "GameMainController: next scene Map"));
             GameWorld.NoExceptions();
         }
     }
