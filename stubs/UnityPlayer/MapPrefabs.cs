@@ -48,7 +48,7 @@ namespace UnityPlayer
             Button(topLeft.transform, "Common_Music", GameButtonId.Common_Music, 110, 0);
             Button(topLeft.transform, "Main_ForParents", GameButtonId.Main_ForParents, 220, 0);
             Button(topLeft.transform, "Main_TermsOfUse", GameButtonId.Main_TermsOfUse, 330, 0);
-            GameUISpriteIDButton store = Button(ui.transform, "Map_Store", GameButtonId.Map_Store, 560, 300);
+            GameUISpriteIDButton store = Button(ui.transform, "Map_Store", GameButtonId.Map_Store, 400, 300);
             store.gameObject.With<GameUIMapFrameAnimManager>(f => f.target = store.GetComponent<UISprite>());
             Button(ui.transform, "Main_Close", GameButtonId.Main_Close, 560, 180);
             Button(ui.transform, "Main_Left", GameButtonId.Main_Left, -600, -250);
@@ -87,7 +87,7 @@ namespace UnityPlayer
         /// <summary>The bird and its letter, seen by their own camera.</summary>
         static GameObject BirdAndMail() => Prefab("bird_and_mail", go =>
         {
-            Camera mailCamera = Go("Mail Camera", go, LayerMail).With<Camera>(c => { c.orthographic = true; c.orthographicSize = Screen.height / 2f; c.cullingMask = 1 << LayerMail; c.depth = 2; });
+            Camera mailCamera = Go("Mail Camera", go, LayerMail).With<Camera>(c => { c.orthographic = true; c.orthographicSize = 1; c.cullingMask = 1 << LayerMail; c.depth = 2; });
             GameObject parent = Go("Bird Parent", go, LayerMail).At(0, 0, 10);
             GameObject bird = Go("Bird", parent);
             Anim(bird, ("map_in", 1f), ("map_stand", 1f), ("map_out", 1.5f));
