@@ -1,0 +1,62 @@
+using System.Linq;
+using UnityEngine;
+using UnityPlayer;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class AdTests
+    {
+        static GameUIDressIconSpriteButton LockedFaceIcon()
+        {
+            GameWorld.Start(GameSceneId.Role);
+            GameWorld.WaitForScene<GameRoleSceneManager>();
+            World.Click("roleface");
+            World.Wait(2f);
+            GameUIDressIconSpriteButton icon = Object.FindObjectsOfType<GameUIDressIconSpriteButton>().First(b => b.Locked);
+            Assert.True(icon.IsGetFreeShowed);
+            return icon;
+        }
+
+        [Fact]
+        public void AVideoClosedWithoutRewardLeavesTheItemLockedAndTheMusicOn()
+        {
+            GameUIDressIconSpriteButton icon = LockedFaceIcon();
+            World.Click(icon.name);
+            GameWorld.WaitUntil(() => GameWorld.Logged("PlayRewardVideo_end"), 5f);
+            World.Wait(0.5f);
+
+            Assert.True(icon.Locked);
+            Assert.True(GameMainController.SharedController.MusicIsOn);
+            Assert.Null(icon.transform.Find("unlock_effect(Clone)"));
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
+        public void AWatchedVideoUnlocksTheItemWithItsEffect()
+        {
+            GameUIDressIconSpriteButton icon = LockedFaceIcon();
+            CytarenSdk.RewardNextVideo();
+            World.Click(icon.name);
+            GameWorld.WaitUntil(() => GameWorld.Logged("PlayRewardVideo_end"), 5f);
+            World.Wait(0.5f);
+
+            Assert.False(icon.Locked);
+            Assert.False(icon.getFreeTarget.gameObject.activeSelf);
+            Assert.NotNull(icon.transform.Find("unlock_effect(Clone)"));
+            Assert.True(GameMainController.SharedController.MusicIsOn);
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
+        public void TheMapSendsItsAnalyticsAndHidesCrossPromoWithoutALocation()
+        {
+            GameWorld.Start();
+            GameWorld.WaitForScene<GameMapSceneManager>();
+
+            Assert.True(GameWorld.Logged("Analytics: Map_duration_unlocked (timed)"));
+            Assert.False(GameWorld.Single<CrossPromo>().transform.GetChild(0).gameObject.activeSelf);
+            GameWorld.NoExceptions();
+        }
+    }
+}
