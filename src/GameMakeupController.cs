@@ -149,14 +149,13 @@ public class GameMakeupController
 	}
 
 	/// <summary>
-	/// Erases the current layer and ends its step.
+	/// Erases the current layer; its step stays loaded, so the same tool paints again.
 	/// </summary>
 	public void ResetCurrentStepType()
 	{
 		Texture2D tCanvas = GetCanvas(mCurrentLayerId);
 		tCanvas.SetPixels(new Color[CanvasSize * CanvasSize]);
 		tCanvas.Apply();
-		mStepData = null;
 	}
 
 	public void ClearMakeupData()

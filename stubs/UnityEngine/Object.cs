@@ -313,6 +313,8 @@ namespace UnityEngine
         public void DetachChildren() { foreach (Transform c in mChildren.ToArray()) c.SetParent(null); }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.mParent) if (t == p) return true; return false; }
         public void SetAsLastSibling() { if (mParent != null) { mParent.mChildren.Remove(this); mParent.mChildren.Add(this); } }
+        public int GetSiblingIndex() => mParent == null ? 0 : mParent.mChildren.IndexOf(this);
+        public void SetSiblingIndex(int index) { if (mParent != null) { mParent.mChildren.Remove(this); mParent.mChildren.Insert(Mathf.Clamp(index, 0, mParent.mChildren.Count), this); } }
 
         public Transform Find(string n)
         {

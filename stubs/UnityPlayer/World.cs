@@ -51,7 +51,8 @@ namespace UnityPlayer
         {
             GameObject go = Find(pTarget);
             if (go == null) return "no active target " + pTarget;
-            List<string> parts = new List<string> { go.name + " at " + go.transform.localPosition + " turned " + go.transform.localEulerAngles };
+            Camera tCamera = NGUITools.FindCameraForLayer(go.layer);
+            List<string> parts = new List<string> { go.name + " at " + go.transform.localPosition + " turned " + go.transform.localEulerAngles + " on screen " + (Vector2)tCamera.WorldToScreenPoint(go.transform.position) };
             foreach (Component c in go.GetComponents<Component>())
             {
                 switch (c)
@@ -59,7 +60,11 @@ namespace UnityPlayer
                     case UILabel l: parts.Add("label \"" + l.text + "\""); break;
                     case UISprite s: parts.Add("sprite " + s.spriteName + (s.enabled ? "" : " (hidden)")); break;
                     case UITexture t: parts.Add("texture " + (t.mainTexture != null ? t.mainTexture.name : "none") + " uv " + t.uvRect); break;
-                    case Renderer r when r.sharedMaterial != null: parts.Add("colour " + r.sharedMaterial.color); break;
+                    case Renderer r when r.sharedMaterial != null:
+                        parts.Add("colour " + r.sharedMaterial.color);
+                        foreach (string tLayer in new[] { "_DetailTex1", "_DetailTex2", "_DetailTex3", "_DetailTex4" })
+                            if (r.sharedMaterial.GetTexture(tLayer) is Texture2D tPaint && tPaint.GetPixels().Any(c => c.a > 0)) parts.Add("painted " + tLayer);
+                        break;
                     case MegaMorph m: parts.Add("morphs " + string.Join(" ", Enumerable.Range(0, 18).Select(i => m.GetPercent(i).ToString("0.#")))); break;
                     case GameUIDressIconSpriteButton i: parts.Add((i.Selected ? "selected" : "not selected") + (i.Locked ? ", locked" : "")); break;
                 }

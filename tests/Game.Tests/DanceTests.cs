@@ -21,7 +21,29 @@ namespace Game.Tests
             return tNext;
         }
 
-        static string Label(string pName) => GameWorld.Component<UILabel>(pName).text;
+        public static string Label(string pName) => GameWorld.Component<UILabel>(pName).text;
+
+        /// <summary>Closes the tutorial and dances, tapping each button inside its perfect ring or none; returns the shown total.</summary>
+        public static int PlayTheDance(bool pTapOnTheBeat)
+        {
+            GameWorld.WaitUntil(() => GameWorld.Find("Dance_Tutorial_Close") != null);
+            World.Click("Dance_Tutorial_Close");
+            GameWorld.WaitUntil(() =>
+            {
+                foreach (DanceSceneButtonClick b in Object.FindObjectsOfType<DanceSceneButtonClick>())
+                {
+                    float ring = b.transform.Find("ClickEffects").localScale.x;
+                    if (pTapOnTheBeat && ring > 0.4f && ring < 0.6f && b.GetComponent<BoxCollider>().size.x > 0)
+                    {
+                        Vector3 at = NGUITools.FindCameraForLayer(b.gameObject.layer).WorldToScreenPoint(b.transform.position);
+                        World.Tap(at.x, at.y);
+                    }
+                }
+                return GameWorld.Find("go_on") != null;
+            }, 60f);
+            World.Wait(6f);
+            return int.Parse(Label("UI - Label - ScoreTotal"));
+        }
 
         [Fact]
         public void APressScoresByTheTimingRingAndAMissedButtonScoresNothing()
@@ -43,19 +65,18 @@ namespace Game.Tests
         [Fact]
         public void TheScoreScreenKeepsTheHighScore()
         {
-            StartDancing();
-            GameWorld.WaitUntil(() => PlayerPrefs.GetInt("HighScore") > 0, 90f);
-            int total = int.Parse(Label("UI - Label - ScoreTotal"));
+            GameWorld.Start(GameSceneId.Dance);
+            int total = PlayTheDance(false);
+            Assert.True(total < 2000, "total " + total);
             Assert.Equal(total, PlayerPrefs.GetInt("HighScore"));
             Assert.NotNull(GameWorld.Find("UI - Sprite - NewHigh"));
             Assert.Equal(new[] { "Dance", "DressUp", "MakeUp", "Spa" }.Sum(s => int.Parse(Label("UI - Label - Score" + s))), total);
+            World.Click("go_on");
+            GameWorld.WaitForScene<GameMapSceneManager>();
 
             GameWorld.Start(GameSceneId.Dance);
             PlayerPrefs.SetInt("HighScore", 99999);
-            GameWorld.WaitUntil(() => GameWorld.Find("Dance_Tutorial_Close") != null);
-            World.Click("Dance_Tutorial_Close");
-            GameWorld.WaitUntil(() => GameWorld.Find("go_on") != null, 60f);
-            World.Wait(6f);
+            PlayTheDance(false);
             Assert.Null(GameWorld.Find("UI - Sprite - NewHigh"));
             Assert.Equal(99999, PlayerPrefs.GetInt("HighScore"));
             GameWorld.NoExceptions();

@@ -8,26 +8,28 @@ namespace Game.Tests
     public class DressTests
     {
         [Fact]
-        public void AnItemPutOnTheBrideIsScored()
+        public void AnItemPutOnTheBrideIsScoredAndTakenOffIsNot()
         {
             GameWorld.Start();
             GameWorld.WaitForScene<GameMapSceneManager>();
             TallenorDressController dress = TallenorDressController.SharedController;
-            TallenorDressStyleCategoryItemData gown = dress.CurrStyleItemData("dress_001");
+            TallenorDressStyleCategoryItemData crown = TallenorDressAssetManager.SharedManager.GetStyleCategoryItemData("crown_001");
+            // The same random factor for each score, so only the worn items differ.
+            Random.InitState(7);
+            int withoutCrown = GameScoreManager.SharedScore.SceneScore(GameSceneNames.DressUp);
 
-            dress.PrepareRemoveStyleItem("dress_001", gown);
-            dress.UpdateStyleItems(false, false, true);
-            World.Wait(0.1f);
-            int withoutGown = GameScoreManager.SharedScore.SceneScore(GameSceneNames.DressUp);
-
-            dress.PrepareAddStyleItem("dress_001", gown);
+            dress.PrepareAddStyleItem("crown_001", crown);
             GameWorld.WaitUntil(() => dress.AllWillAddedStyleItemsIsReady);
             dress.UpdateStyleItems(true, false, true);
-            int withGown = GameScoreManager.SharedScore.SceneScore(GameSceneNames.DressUp);
+            Random.InitState(7);
+            Assert.True(GameScoreManager.SharedScore.SceneScore(GameSceneNames.DressUp) > withoutCrown);
 
-            Assert.InRange(withoutGown, 1200, 1800);
-            Assert.InRange(withGown, 2000, 3000);
-            Assert.True(dress.StyleItemIsDressed("dress_001"));
+            dress.PrepareRemoveStyleItem("crown_001", crown);
+            dress.UpdateStyleItems(false, false, true);
+            World.Wait(0.1f);
+            Random.InitState(7);
+            Assert.Equal(withoutCrown, GameScoreManager.SharedScore.SceneScore(GameSceneNames.DressUp));
+            Assert.False(dress.StyleItemIsDressed("crown_001"));
             GameWorld.NoExceptions();
         }
 

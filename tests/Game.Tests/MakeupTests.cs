@@ -9,50 +9,81 @@ namespace Game.Tests
     {
         static bool Painted(Texture2D canvas) => canvas.GetPixels().Any(c => c.a > 0);
 
-        [Fact]
-        public void DraggingTheLipstickOntoTheFacePaintsItsLayerAndTheCleanerErasesIt()
+        static void Choose(string pCategory, string pItem)
         {
-            GameWorld.Start(GameSceneId.Makeup);
-            GameWorld.WaitForScene<GameMakeUpSceneManager>();
-            World.Click("lipstick");
+            World.Click(pCategory);
             World.Wait(2f);
-            World.Click("lipstick_001");
+            World.Click(pItem);
             World.Wait(1f);
+        }
 
+        /// <summary>Drags the makeup tool so that its tip crosses the face.</summary>
+        static void DragToolOverTheFace()
+        {
             GameMakeupToolController tool = GameWorld.Single<GameMakeupToolController>();
             Camera uiCamera = NGUITools.FindCameraForLayer(tool.gameObject.layer);
-            Transform face = GameWorld.Find("face_001").transform;
-            Texture2D lips = (Texture2D)face.GetComponent<SkinnedMeshRenderer>().sharedMaterial.GetTexture("_DetailTex1");
             Vector3 toolAt = uiCamera.WorldToScreenPoint(tool.transform.position);
             Vector3 tipAt = uiCamera.WorldToScreenPoint(tool.transform.TransformPoint(tool.TargetButtonRecord.targetWorkPos));
-            Vector3 faceAt = GameMainController.SharedController.SceneMainCamera.WorldToScreenPoint(face.position);
-            Assert.False(Painted(lips));
-
+            Vector3 faceAt = GameMainController.SharedController.SceneMainCamera.WorldToScreenPoint(GameWorld.Find("face_001").transform.position);
             World.Drag(toolAt.x, toolAt.y, faceAt.x - tipAt.x, faceAt.y - tipAt.y);
             toolAt = uiCamera.WorldToScreenPoint(tool.transform.position);
             World.Drag(toolAt.x, toolAt.y, 6, 6);
+        }
+
+        [Fact]
+        public void FromTheMapTheLipstickPaintsTheFaceAgainAfterTheCleanerAndTheEyelashComesOff()
+        {
+            GameWorld.Start();
+            GameWorld.WaitForScene<GameMapSceneManager>();
+            World.Click("Map_Makeup");
+            GameWorld.WaitForScene<GameMakeUpSceneManager>();
+            Texture2D lips = (Texture2D)GameWorld.Find("face_001").GetComponent<SkinnedMeshRenderer>().sharedMaterial.GetTexture("_DetailTex1");
+            Choose("lipstick", "lipstick_001");
+            Assert.False(Painted(lips));
+
+            DragToolOverTheFace();
             Assert.True(Painted(lips));
 
             World.Press("__lipstick_cleaner");
             World.Release("__lipstick_cleaner");
             Assert.False(Painted(lips));
+            World.Click("lipstick_001");
+            World.Wait(1f);
+            DragToolOverTheFace();
+            Assert.True(Painted(lips));
+
+            Choose("eyelash", "_eyelash_001");
+            World.Wait(1f);
+            Assert.NotNull(GameWorld.Find("eyelash_001"));
             GameWorld.NoExceptions();
         }
 
         [Fact]
-        public void LeavingWritesTheMakeupScore()
+        public void WithTheMakeupScoreAWellPlayedDancePassesTwoThousandAndTheGoOnPhotoIsKept()
         {
             GameWorld.Start(GameSceneId.Makeup);
             GameWorld.WaitForScene<GameMakeUpSceneManager>();
-            World.Click("eyelash");
-            World.Wait(2f);
-            World.Click("eyelash_002");
-            World.Wait(1f);
-            Assert.True(RenreRia.DressOrganization.TallenorDressController.SharedController.StyleItemIsDressed("eyelash_002"));
-
+            Choose("eyebrow", "eyebrow_002");
+            Choose("eyelash", "eyelash_002");
+            Choose("eyecolor", "eyecolor_002");
+            Choose("lipstick", "lipstick_001");
+            DragToolOverTheFace();
             World.Click("Common_Next");
-            GameWorld.WaitUntil(() => GameWorld.Logged("tMakeUpScore : 100"));
-            GameWorld.WaitUntil(() => GameWorld.Logged("GameMainController: the scene Spa is not part of this program."));
+            GameWorld.WaitUntil(() => GameWorld.Logged("tMakeUpScore : 400"));
+            // Spa and the scenes after it are not part of this program: the dance comes next.
+            GameMainController.SharedController.WillSwitchNextScene(GameSceneId.Dance);
+
+            int total = DanceTests.PlayTheDance(true);
+            Assert.Equal("400", DanceTests.Label("UI - Label - ScoreMakeUp"));
+            Assert.True(total > 2000, "total " + total);
+
+            // Over 2000, Dance_GoOn takes the photo: written where the main controller names it, and the album keeps a copy.
+            World.Click("go_on");
+            GameWorld.WaitUntil(() => GameWorld.Single<GameUIPopupPhotoContent>() != null);
+            Assert.True(System.IO.File.Exists(GameMainController.SharedController.ScreenshotPath));
+            World.Click("Share_PhotoAlbum");
+            World.Wait(1f);
+            Assert.Single(System.IO.Directory.GetFiles(EtceteraAndroid.GalleryFolder));
             GameWorld.NoExceptions();
         }
     }

@@ -194,9 +194,19 @@ namespace RenreRia.DressOrganization
 		/// </summary>
 		public void UpdateStyleItems(bool pPlayDressEffect, bool pResetCharacterPose, bool pKeepWornItems)
 		{
+			// A worn item that is taken off gives its slot back to the basic dress's item of its category.
 			foreach (string tItemName in mWillRemovedItemNames)
 			{
-				TakeOffStyleItem(tItemName);
+				TallenorDressStyleCategoryItemData tItemData = CurrStyleItemData(tItemName);
+				string tBasicItemName;
+				if (DressesBasicItems && tItemData != null && TallenorDressAssetManager.SharedManager.BasicDressItems.TryGetValue(tItemData.StyleItemInfo.category, out tBasicItemName))
+				{
+					mWillAddedItemDatas[tBasicItemName] = TallenorDressAssetManager.SharedManager.GetStyleCategoryItemData(tBasicItemName);
+				}
+				else
+				{
+					TakeOffStyleItem(tItemName);
+				}
 			}
 			mWillRemovedItemNames.Clear();
 
@@ -216,12 +226,23 @@ namespace RenreRia.DressOrganization
 						tSameCategoryItems.Add(tDressed.Key);
 					}
 				}
+				// The new item takes the place of the item that it replaces among the character's children.
+				int tSiblingIndex = -1;
 				foreach (string tItemName in tSameCategoryItems)
 				{
+					SkinnedMeshRenderer tOldRenderer = mDressedSytleItemLinkedRenderers[tItemName];
+					if (tSiblingIndex < 0 && tOldRenderer != null && tOldRenderer.transform.parent == mCharacterTrans)
+					{
+						tSiblingIndex = tOldRenderer.transform.GetSiblingIndex();
+					}
 					TakeOffStyleItem(tItemName);
 				}
 
 				GameObject tItemObj = TallenorGlobalDefs.AddChild(mCharacterTrans.gameObject, tModel.name, tModel);
+				if (tSiblingIndex >= 0)
+				{
+					tItemObj.transform.SetSiblingIndex(tSiblingIndex);
+				}
 				SkinnedMeshRenderer tRenderer = tItemObj.GetComponentInChildren<SkinnedMeshRenderer>(true);
 				if (tRenderer != null)
 				{
