@@ -276,7 +276,8 @@ public class GameData
 	}
 
 	/// <summary>
-	/// Counts the invitations given and opens the groom's dress scene for a while for each.
+	/// Counts the invitations given and opens the groom's dress scene for a while for each. Only an
+	/// invitation grants its time; the finished notice and the reminder grant none.
 	/// </summary>
 	public void InvitationAddRemainingTimes(int pTimes)
 	{
@@ -284,8 +285,9 @@ public class GameData
 		{
 			isFristOpenInvitation = false;
 		}
+		bool tIsInvitation = mShowingMessageType == PopupMessageTypes.msg_FirstInvitation || mShowingMessageType == PopupMessageTypes.msg_NewInviation;
 		mShowingMessageType = PopupMessageTypes.None;
-		if (pTimes <= 0)
+		if (pTimes <= 0 || !tIsInvitation)
 		{
 			return;
 		}

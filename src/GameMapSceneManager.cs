@@ -104,6 +104,7 @@ public class GameMapSceneManager : GameSceneManagerBase {
 			button.onWidgetPressed += OnSpriteButtonPressed;
 		}
 		UpdateMapBuildingLockStatus();
+		mInvitationController.ShowInvitationCardOrRemainTime();
 
 		mSceneTransPlayer = mUiRootTrans.GetComponentInChildren<TallenorUITransitionPlayer>();
 		if (mSceneTransPlayer != null) {
@@ -940,8 +941,8 @@ public class GameMapSceneManager : GameSceneManagerBase {
 		if (mBirdGO == null) {
 			mBirdGO = TallenorGlobalDefs.AddChild(mUiRootTrans.gameObject, birdAndMail).GetComponentInChildren<CapsuleCollider>(true).gameObject;
 			yield return null;
-			StartCoroutine(GameMailController.ShareController.PlayInAnim());
 		}
+		StartCoroutine(GameMailController.ShareController.PlayInAnim());
 
 		// The first invitation waits 2 s, then opens the message directly. Otherwise only the tap
 		// prompt for the bird is shown.

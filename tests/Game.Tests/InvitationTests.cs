@@ -28,6 +28,43 @@ namespace Game.Tests
             GameWorld.NoExceptions();
         }
 
+        static void TapTheBirdWhenItStands()
+        {
+            GameWorld.WaitUntil(() => GameMailController.ShareController != null && GameMailController.ShareController.PlayStatus == GameMailController.BirdStatus.Standing);
+            Transform bird = GameWorld.Find("Bird Body").transform;
+            Vector3 at = NGUITools.FindCameraForLayer(bird.gameObject.layer).WorldToScreenPoint(bird.position);
+            World.Tap(at.x, at.y);
+            GameWorld.WaitUntil(() => GameWorld.Find("Invitation_Close") != null);
+            World.Wait(0.5f);
+        }
+
+        [Fact]
+        public void TheBirdComesForEachMessageOfAVisitAndTheFinishedNoticeGrantsNoTime()
+        {
+            GameWorld.Start();
+            PlayerPrefs.SetInt("isFristOpenInvitation", 0);
+            GameWorld.WaitForScene<GameMapSceneManager>();
+            GameData.SharedData.NewInviation = true;
+            TapTheBirdWhenItStands();
+            Assert.NotNull(GameWorld.Find(PopupMessageTypes.msg_NewInviation.ToString()));
+            World.Click("Invitation_Close");
+            GameWorld.WaitUntil(() => GameWorld.Find("Invitation_Close") == null);
+            Assert.True(GameData.SharedData.IsSceneAllowEnter(GameSceneId.GroomDress));
+
+            // The hour runs out while the map is open.
+            PlayerPrefs.SetString("GroomDressUnlockEndTicks", System.DateTime.UtcNow.Ticks.ToString());
+            TapTheBirdWhenItStands();
+            Assert.NotNull(GameWorld.Find(PopupMessageTypes.msg_FinishedInviation.ToString()));
+            World.Click("Invitation_Close");
+            GameWorld.WaitUntil(() => GameWorld.Find("Invitation_Close") == null);
+            World.Wait(1f);
+
+            Assert.Equal(1, GameData.SharedData.InvitationRemainingTimes);
+            Assert.Equal(System.TimeSpan.Zero, GameData.SharedData.UnlockRemainingTimespan);
+            Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.GroomDress));
+            GameWorld.NoExceptions();
+        }
+
         [Fact]
         public void TappingTheBirdOpensTheInvitationThatGoesToItsScene()
         {
