@@ -685,8 +685,6 @@ public class GameData
 	private void AddStoreProduct(string pPrefix, string pBundleId, string pTitle, params TallenorStoreProductItemContentBaseData[] pContents)
 	{
 		GameStoreProductItemData tProduct = new GameStoreProductItemData(pPrefix, pBundleId, pTitle, null, null, pContents, pTitle);
-		tProduct.Price = "0.99";
-		tProduct.CurrencySymbol = "$";
 		mStoreProductDatas.Add(tProduct);
 	}
 }

@@ -8,11 +8,16 @@ using LitJson;
 public static class GameGlobalDefs
 {
 	/// <summary>
-	/// The store opens only while it can be reached.
+	/// The store opens only while it can be reached. Until the product infos have been read from the
+	/// biller, they are read here first.
 	/// </summary>
 	public static IEnumerator CheckStoreLimit(Action<bool> pEndAction)
 	{
 		yield return null;
+		if (!GamePluginManager.ShareManager.StoreProductInfoIsUpdated)
+		{
+			yield return GamePluginManager.ShareManager.StartCoroutine(GamePluginManager.ShareManager.StoreKitUpdateProductInfos());
+		}
 		if (pEndAction != null)
 		{
 			pEndAction(GamePluginManager.ShareManager.IsInternetON());

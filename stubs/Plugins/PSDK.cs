@@ -1,7 +1,7 @@
 // Stand-in for the TabTale PSDK (publishing SDK: billing, rewarded ads, ad locations, analytics, AppsFlyer,
 // app life cycle). Billing answers unpaid: nothing is purchased, a purchase reports Failed and nothing is
-// restored; only a test's own call (PsdkBilling.MarkPaid) marks an item paid. There is no ad: no location is
-// ever ready. Analytics and AppsFlyer print each event they are given.
+// restored; only a test's own call (PsdkBilling.MarkPaid) marks an item paid, and no item has a price unless
+// a test's own call (PsdkBilling.SetPrice) gives it one. There is no ad: no location is ever ready. Analytics and AppsFlyer print each event they are given.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -103,11 +103,15 @@ namespace TabTale.Plugins.PSDK
         static HashSet<string> Paid => sPaid ??= new HashSet<string>();
         /// <summary>For tests only: the store reports the item as paid from now on.</summary>
         public static void MarkPaid(string iapId) => Paid.Add(iapId);
+        static Dictionary<string, string> sPrices;
+        static Dictionary<string, string> Prices => sPrices ??= new Dictionary<string, string>();
+        /// <summary>For tests only: the store answers this price for the item; any other item has none.</summary>
+        public static void SetPrice(string iapId, string localizedPrice) => Prices[iapId] = localizedPrice;
 
         public void InitBilling() => PsdkEventSystem.Instance.RaiseBillingInit(BillerErrors.NO_ERROR);
         public bool IsPurchased(string iapId) => Paid.Contains(iapId);
         public bool IsRestoreInProgress() => false;
-        public string GetLocalizedPriceString(string iapId) => string.Empty;
+        public string GetLocalizedPriceString(string iapId) => Prices.TryGetValue(iapId, out string tPrice) ? tPrice : string.Empty;
         public void PurchaseItem(string iapId)
         {
             bool tPaid = Paid.Contains(iapId);

@@ -134,13 +134,13 @@ namespace UnityPlayer
 
         static GameObject LockMask() => Prefab("common_scene_lock_mask", go =>
         {
-            go.With<GameSceneLockMask>(m => m.lockMaskObjectPrefab = Prefab("scene_lock_panel", panel =>
+            go.With<GameSceneLockMask>(m => { m.mSelfLockMaskType = GameSceneLockMaskType.ShowMiniStoreFirst; m.lockMaskObjectPrefab = Prefab("scene_lock_panel", panel =>
             {
                 GameUISpriteIDButton leftTime = Button(panel.transform, "SceneLock_LeftTime", GameButtonId.SceneLock_LeftTime, 0, 0);
                 Label(leftTime.transform, "Remaining Time");
                 Button(panel.transform, "SceneLock_UnLock", GameButtonId.SceneLock_UnLock, 0, -120);
                 Button(panel.transform, "Common_Map", GameButtonId.Common_Map, -500, 280);
-            }));
+            }); });
         });
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using TabTale.Plugins.PSDK;
 using UnityEngine;
 using UnityPlayer;
 using Xunit;
@@ -59,6 +60,22 @@ namespace Game.Tests
             GameWorld.WaitUntil(() => second == null);
             Assert.Equal("50", Label("Label - Tallenor - Score"));
             Assert.Null(GameWorld.Find("Sprite - Combo"));
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
+        public void APaidPurchaseFromTheLockedDancesMiniStoreStartsTheDance()
+        {
+            GameWorld.Start(GameSceneId.Dance);
+            PlayerPrefs.SetInt("isFristOpenInvitation", 0);
+            PsdkBilling.MarkPaid(GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.Unlock_All));
+            GameWorld.WaitUntil(() => GameWorld.Find("Product - Full") != null);
+            World.Wait(0.5f);
+
+            World.Click("Product - Full");
+            GameWorld.WaitUntil(() => Object.FindObjectsOfType<DanceSceneButtonClick>().Length > 0);
+            Assert.Null(GameWorld.Single<GameSceneLockMask>());
+            Assert.True(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Dance));
             GameWorld.NoExceptions();
         }
 

@@ -9,10 +9,11 @@ namespace Game.Tests
     {
         static GameStoreController Store => GameStoreController.SharedController;
 
-        static void OpenNormalStore()
+        static void OpenNormalStore(string pPetPrice = null)
         {
             GameWorld.Start();
             GameWorld.WaitForScene<GameMapSceneManager>();
+            if (pPetPrice != null) PsdkBilling.SetPrice(GamePluginManager.ShareManager.StoreProductBundleIdentifier(GameStoreProductId.Pets), pPetPrice);
             World.Click("Map_Store");
             GameWorld.WaitUntil(() => GameWorld.Single<GameNormalStoreManager>() != null);
             World.Wait(1f);
@@ -21,8 +22,9 @@ namespace Game.Tests
         [Fact]
         public void AnUnpaidPurchaseFailsAndTheStoreCloses()
         {
-            OpenNormalStore();
-            Assert.Equal("$0.99", GameWorld.Find("Product - Pet").GetComponentInChildren<UILabel>().text);
+            OpenNormalStore("1,09 €");
+            Assert.Equal("1,09 €", GameWorld.Find("Product - Pet").GetComponentInChildren<UILabel>().text);
+            Assert.Equal("", GameWorld.Find("Product - Spa").GetComponentInChildren<UILabel>().text);
 
             World.Click("Product - Pet");
             GameWorld.WaitUntil(() => GameWorld.Logged("txt_prompt_info_store_purchase_failed"));
