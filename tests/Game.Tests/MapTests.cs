@@ -41,13 +41,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALockedSceneShowsTheMaskFailsToBuyUnpaidAndLeavesForTheMap()
+        public void ALockedSceneShowsTheMiniStoreFailsToBuyUnpaidAndLeavesForTheMap()
         {
             GameWorld.Start(GameSceneId.Dance);
             PlayerPrefs.SetInt("isFristOpenInvitation", 0);
             GameWorld.WaitUntil(() => GameWorld.Single<GameSceneLockMask>() != null);
+            GameWorld.WaitUntil(() => GameWorld.Single<GameMiniStoreManager>() != null);
+            World.Wait(0.5f);
+            World.Click("Product - Full");
             GameWorld.WaitUntil(() => GameWorld.Logged("txt_prompt_info_store_purchase_failed"));
             World.Wait(1f);
+            World.Click("Store_Close");
+            GameWorld.WaitUntil(() => GameWorld.Find("SceneLock_UnLock") != null);
 
             Assert.False(GameData.SharedData.IsSceneAllowEnter(GameSceneId.Dance));
             Assert.True(GameWorld.Single<GameSceneLockMask>().SceneLockMaskIsProcessing);
