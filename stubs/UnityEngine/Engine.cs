@@ -490,6 +490,8 @@ namespace UnityEngine
         /// <summary>Runs one frame of the player loop.</summary>
         public static void Step()
         {
+            // Input comes between frames, as if in the last frame's update: what it destroyed goes before the next scene loads.
+            FlushDestroyQueue();
             Time.Advance();
             if (sPendingScene != null) { string tScene = sPendingScene; sPendingScene = null; DoLoadScene(tScene); }
             foreach (MonoBehaviour mb in ActiveBehaviours())
@@ -500,10 +502,17 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in ActiveBehaviours())
                 if (mb.mStarted && mb.mEnabled && !mb.mDestroyed && mb.gameObject.activeInHierarchy) Invoke(mb, "LateUpdate", null, false, false);
             foreach (Animation a in AllSceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.mComponents).OfType<Animation>().ToList()) a.Tick();
+            // As in Unity: what Destroy asked for goes after the update loop and before the frame is drawn, so
+            // the coroutines that wait for the end of the frame resume after it.
+            FlushDestroyQueue();
             RunCoroutines(true);
+            Input.EndFrame();
+        }
+
+        static void FlushDestroyQueue()
+        {
             foreach (Object o in sDestroyQueue.ToArray()) DestroyNow(o);
             sDestroyQueue.Clear();
-            Input.EndFrame();
         }
 
         /// <summary>Runs frames for pSeconds of unscaled time.</summary>
