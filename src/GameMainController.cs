@@ -176,6 +176,9 @@ public class GameMainController : MonoBehaviour, ITallenorSceneManagerController
 			mCurSceneManager.MainController = this;
 			Debug.Log("GameMainController: open scene " + tSceneData.sceneId);
 			yield return StartCoroutine(MainScreenMask.FadeMask(Color.clear, sceneFadeDuration));
+			// The gesture icons show what the new scene takes.
+			GameGesturePanel tGesturePanel = FindObjectOfType<GameGesturePanel>();
+			tGesturePanel.ResetShowedGestureTypes(System.Array.FindAll(tGesturePanel.gestureTypes, t => (mCurSceneManager.ValidGestureTypes & t) != 0));
 			mSceneSwitchTransitionFinished = true;
 		}
 	}

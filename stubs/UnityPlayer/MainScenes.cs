@@ -10,6 +10,8 @@ namespace UnityPlayer
 {
     public static class MainScenes
     {
+        const float ManualHeight = 768f;
+
         public static void BuildSplash()
         {
             GameObject splash = Go("Splash", (Transform)null, LayerUI);
@@ -51,15 +53,17 @@ namespace UnityPlayer
             shadow.With<TallenorSceneObjectShadow>(s => s.followingRootTrans = bones.transform);
             characterRoot.SetActive(false);
 
+            // NGUI's root at its manual height: 768 UI units fill the screen's height, whatever its pixels.
             GameObject uiRoot = Go("UI Root", root, LayerUI).At(100, 0);
-            uiRoot.transform.localScale = Vector3.one * (2f / Screen.height);
+            uiRoot.transform.localScale = Vector3.one * (2f / ManualHeight);
             Camera sceneUiCamera = Go("Scene UI Camera", uiRoot).With<Camera>(c => { c.orthographic = true; c.orthographicSize = 1; c.cullingMask = 1 << LayerUI; });
             sceneUiCamera.gameObject.With<UICamera>();
             Camera screenUiCamera = Go("Screen UI Camera", uiRoot).With<Camera>(c => { c.orthographic = true; c.orthographicSize = 1; c.depth = 1; c.cullingMask = 1 << LayerUI; });
             screenUiCamera.gameObject.With<UICamera>();
             GameObject mask = Go("Screen Mask", screenUiCamera.gameObject).At(0, 0, 1);
-            mask.With<UITexture>(t => { t.width = Screen.width; t.height = Screen.height; t.color = Color.clear; t.depth = 100; });
-            Collider(mask, Screen.width, Screen.height).enabled = false;
+            int tMaskWidth = Mathf.CeilToInt(ManualHeight * Screen.width / Screen.height);
+            mask.With<UITexture>(t => { t.width = tMaskWidth; t.height = (int)ManualHeight; t.color = Color.clear; t.depth = 100; });
+            Collider(mask, tMaskWidth, (int)ManualHeight).enabled = false;
             TallenorUIScreenMask screenMask = mask.With<TallenorUIScreenMask>();
 
             GameObject gesturePanel = Go("Gesture Panel", screenUiCamera.gameObject).At(-560, -320);

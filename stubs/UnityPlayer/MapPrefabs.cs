@@ -16,8 +16,6 @@ namespace UnityPlayer
             ("UI - Sprite Button (Dressup01)", GameButtonId.Map_Dressup01),
             ("UI - Sprite Button (Dance)", GameButtonId.Map_Dance),
             ("UI - Sprite Button (SPA)", GameButtonId.Map_SPA),
-            ("UI - Sprite Button (PetHouse)", GameButtonId.Map_PetHouse),
-            ("UI - Sprite Button (PlayerChoose)", GameButtonId.Map_PlayerChoose),
             ("UI - Sprite Button (Photo)", GameButtonId.Map_Photo),
         };
 
@@ -35,10 +33,12 @@ namespace UnityPlayer
             Texture(ui.transform, "BackGround", 1366, 768).depth = -10;
             GameObject map = Go("Map", ui);
             map.With<TallenorUITransitionPlayer>();
-            GameObject grid = Go("Grid", map).At(430, -22);
+            // The row scrolls 330 a step between the two ends that the map's bounds name: with the root at
+            // world x 100, the grid stands at 459 (the first building shown) down to -531 (the last shown).
+            GameObject grid = Go("Grid", map).At(459, -22);
             for (int i = 0; i < Buildings.Length; i++)
             {
-                GameUISpriteIDButton b = Button(grid.transform, Buildings[i].name, Buildings[i].id, -1060 + 330 * i, 0);
+                GameUISpriteIDButton b = Button(grid.transform, Buildings[i].name, Buildings[i].id, -990 + 330 * i, 0);
                 b.gameObject.With<GameUIMapFrameAnimManager>(f => { f.target = b.GetComponent<UISprite>(); f.frameSprites = new[] { Buildings[i].name + "_1", Buildings[i].name + "_2" }; });
                 if (Buildings[i].id == GameButtonId.Map_Dance) Go("CardPosition", b.gameObject).At(0, 60);
             }
@@ -51,6 +51,8 @@ namespace UnityPlayer
             GameUISpriteIDButton store = Button(ui.transform, "Map_Store", GameButtonId.Map_Store, 400, 300);
             store.gameObject.With<GameUIMapFrameAnimManager>(f => f.target = store.GetComponent<UISprite>());
             Button(ui.transform, "Main_Close", GameButtonId.Main_Close, 560, 180);
+            Button(ui.transform, "UI - Sprite Button (PetHouse)", GameButtonId.Map_PetHouse, -300, -280);
+            Button(ui.transform, "UI - Sprite Button (PlayerChoose)", GameButtonId.Map_PlayerChoose, 300, -280);
             Button(ui.transform, "Main_Left", GameButtonId.Main_Left, -600, -250);
             Button(ui.transform, "Main_Right", GameButtonId.Main_Right, 600, -250);
             GameObject title = Go("Title", ui).At(0, 300);

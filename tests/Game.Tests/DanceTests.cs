@@ -64,6 +64,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePauseMenusMapButtonLeavesARunningDance()
+        {
+            StartDancing();
+            NextButton();
+            World.Click("Dance_Pause");
+            World.Click("Dance_Map");
+            GameWorld.WaitForScene<GameMapSceneManager>();
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
         public void APaidPurchaseFromTheLockedDancesMiniStoreStartsTheDance()
         {
             GameWorld.Start(GameSceneId.Dance);

@@ -41,6 +41,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheRowStepsBuildingByBuildingAndStopsAtItsEnds()
+        {
+            OpenMap();
+            Transform grid = GameWorld.Find("Grid").transform;
+            float[] steps = new float[6];
+            string[] presses = { "Main_Left", "Main_Right", "Main_Right", "Main_Right", "Main_Right", "Main_Left" };
+            for (int i = 0; i < presses.Length; i++)
+            {
+                World.Click(presses[i]);
+                steps[i] = Mathf.Round(grid.localPosition.x);
+            }
+            Assert.Equal(new float[] { 459, 129, -201, -531, -531, -201 }, steps);
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
         public void ALockedSceneShowsTheMiniStoreFailsToBuyUnpaidAndLeavesForTheMap()
         {
             GameWorld.Start(GameSceneId.Dance);

@@ -25,6 +25,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EachSceneShowsTheIconsOfItsGesturesAndDraggingTheBrideHidesTheDragIcon()
+        {
+            GameWorld.Start(GameSceneId.Role);
+            GameWorld.WaitForScene<GameRoleSceneManager>();
+            GameObject drag = GameWorld.Find("Icon - Drag");
+            Assert.True(GameWorld.Find("Icon - Tap").activeSelf && drag.activeSelf && GameWorld.Find("Icon - Pinch").activeSelf);
+
+            Vector3 at = GameMainController.SharedController.SceneMainCamera.WorldToScreenPoint(GameWorld.Find("doll Root").transform.position);
+            World.Drag(at.x, at.y + 40, 150, 0);
+            Assert.False(drag.activeSelf);
+
+            World.Click("Common_Map");
+            GameWorld.WaitForScene<GameMapSceneManager>();
+            Assert.True(drag.activeSelf);
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
         public void TheBackKeyFromTheFirstStepGoesToTheMap()
         {
             GameWorld.Start(GameSceneId.Role);

@@ -68,6 +68,14 @@ namespace RenreRia.SceneManagement
 
 		private TallenorGestureType mContinuingGestureTypes;
 
+		/// <summary>
+		/// The gestures that this scene takes.
+		/// </summary>
+		public TallenorGestureType ValidGestureTypes
+		{
+			get { return mValidGestureTypes; }
+		}
+
 		public virtual ITallenorSceneManagerController MainController
 		{
 			set
