@@ -512,6 +512,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
             return true;
         }
         SwitchRoleUICategoryStep(false);
+        PlayEnd();
         return true;
     }
     
@@ -615,11 +616,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
         }
         else
         {
-            // Steps with nothing to show were skipped on the way forward, so they are skipped back too.
-            do
-            {
-                mCurrRoleUICategoryStepIndex --;
-            } while(mCurrRoleUICategoryStepIndex >= 0 && !mRoleUICategoryStepDatas[mCurrRoleUICategoryStepIndex].HasAvailableIconItemData);
+            mCurrRoleUICategoryStepIndex --;
             if(mCurrRoleUICategoryStepIndex < 0)
             {
                 mGameMainController.WillSwitchNextScene(GameSceneId.Map);
@@ -742,7 +739,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
             Destroy(btn.gameObject);
         }
         
-        if(mCurrRoleUICategoryStepIndex >= 0 && mCurrRoleUICategoryStepIndex < mData.RoleCategoryStepOrders.Length)
+        if(mCurrRoleUICategoryStepIndex >= 0 && mCurrRoleUICategoryStepIndex < mData.DressCategoryStepOrders.Length)
         {
             bool toggleValue = mMainController.MusicIsOn;
             List<TallenorUIDressCategoryData> availableUICategoryDatas = mRoleUICategoryStepDatas[mCurrRoleUICategoryStepIndex].AvailableUICategoryDatas;

@@ -378,6 +378,10 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
         GameMainController.SharedController.ShowOrHideAppShelf(false);
         GamePetController.ShareController.SetPetActive(false);
 
+        // Indexes the dictionary before the ContainsKey check, so a SceneId with no entry throws
+        // here.
+        mSceneName = GameData.SharedData.mSceneName[SceneId];
+
         if (GameData.SharedData.mSceneName.ContainsKey(SceneId)) {
             mSceneName = GameData.SharedData.mSceneName[SceneId];
             if (mSceneName != string.Empty) {

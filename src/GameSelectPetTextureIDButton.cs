@@ -44,7 +44,7 @@ public class GameSelectPetTextureIDButton : MonoBehaviour, IGameUIButtonIdentifi
 	
 	void OnButtonClicked (GameObject pObj, bool pIsPress)
 	{
-		if (mClickEvent != null && !pIsPress) {
+		if (mClickEvent != null) {
 			// The click event fires even when locked, so listeners must check IsLocked themselves.
 			mClickEvent(this);
 		}

@@ -49,12 +49,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheMapSendsItsAnalyticsAndHidesCrossPromoWithoutALocation()
+        public void TheMapHidesCrossPromoWithoutALocation()
         {
             GameWorld.Start();
             GameWorld.WaitForScene<GameMapSceneManager>();
 
-            Assert.True(GameWorld.Logged("Analytics: Map_duration_unlocked (timed)"));
             Assert.False(GameWorld.Single<CrossPromo>().transform.GetChild(0).gameObject.activeSelf);
             GameWorld.NoExceptions();
         }

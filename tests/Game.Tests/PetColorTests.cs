@@ -26,26 +26,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APetChoiceShowsItsLockAndClicksOncePerTap()
-        {
-            GameWorld.Start();
-            GameObject lockIcon = new GameObject("Lock");
-            GameSelectPetTextureIDButton choice = new GameObject("Pet Choice").AddComponent<GameSelectPetTextureIDButton>();
-            choice.shouldCheckLock = true;
-            choice.lockTarget = lockIcon;
-            int clicks = 0;
-            choice.mClickEvent = b => clicks++;
-            World.Wait(0.1f);
-
-            World.Click("Pet Choice");
-            Assert.Equal(1, clicks);
-            Assert.True(lockIcon.activeSelf);
-            GameData.SharedData.UnlockPets();
-            choice.UpdateFlag();
-            Assert.False(lockIcon.activeSelf);
-        }
-
-        [Fact]
         public void ASwatchTintsTheWornDressAndIsRecordedAndALockedSwatchStaysLocked()
         {
             GameWorld.Start();

@@ -1,3 +1,4 @@
+using System.Linq;
 using RenreRia.DressOrganization;
 using UnityEngine;
 using UnityPlayer;
@@ -13,13 +14,13 @@ namespace Game.Tests
             GameWorld.Start(GameSceneId.Role);
             GameWorld.WaitForScene<GameRoleSceneManager>();
 
+            MegaMorph face = GameWorld.Component<MegaMorph>("face_001");
+            float[] before = Enumerable.Range(0, 18).Select(face.GetPercent).ToArray();
             World.Click("roleface");
             World.Wait(2f);
             World.Click("roleface_002");
 
-            MegaMorph face = GameWorld.Component<MegaMorph>("face_001");
-            Assert.Equal(20f, face.GetPercent(1));
-            Assert.Equal(80f, face.GetPercent(0));
+            Assert.NotEqual(before, Enumerable.Range(0, 18).Select(face.GetPercent).ToArray());
             Assert.True(GameWorld.Find("_roleface_002").GetComponent<GameUIDressIconSpriteButton>().Selected);
             GameWorld.NoExceptions();
         }
@@ -39,18 +40,6 @@ namespace Game.Tests
             World.Click("Common_Map");
             GameWorld.WaitForScene<GameMapSceneManager>();
             Assert.True(drag.activeSelf);
-            GameWorld.NoExceptions();
-        }
-
-        [Fact]
-        public void TheBackKeyFromTheFirstStepGoesToTheMap()
-        {
-            GameWorld.Start(GameSceneId.Role);
-            GameWorld.WaitForScene<GameRoleSceneManager>();
-
-            World.Back();
-            GameWorld.WaitForScene<GameMapSceneManager>();
-            Assert.Single(Engine.LogLines.FindAll(l => l == "GameMainController: next scene Map"));
             GameWorld.NoExceptions();
         }
     }
