@@ -1,7 +1,8 @@
 // Stand-in for the TabTale PSDK (publishing SDK: billing, rewarded ads, ad locations, analytics, AppsFlyer,
 // app life cycle). Billing answers unpaid: nothing is purchased, a purchase reports Failed and nothing is
 // restored; only a test's own call (PsdkBilling.MarkPaid) marks an item paid, and no item has a price unless
-// a test's own call (PsdkBilling.SetPrice) gives it one. There is no ad: no location is ever ready. Analytics and AppsFlyer print each event they are given.
+// a test's own call (PsdkBilling.SetPrice) gives it one. There is no ad: no location is ever ready.
+// Analytics and AppsFlyer print each event they are given.
 using System;
 using System.Collections.Generic;
 using System.Linq;
