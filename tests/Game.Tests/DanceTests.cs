@@ -8,11 +8,16 @@ namespace Game.Tests
 {
     public class DanceTests
     {
+        static void CloseTheTutorial()
+        {
+            GameWorld.WaitUntil(() => GameWorld.Find("Dance_Tutorial_Close") != null);
+            World.Click("Dance_Tutorial_Close");
+        }
+
         static void StartDancing()
         {
             GameWorld.Start(GameSceneId.Dance);
-            GameWorld.WaitUntil(() => GameWorld.Find("Dance_Tutorial_Close") != null);
-            World.Click("Dance_Tutorial_Close");
+            CloseTheTutorial();
         }
 
         static DanceSceneButtonClick NextButton(DanceSceneButtonClick pAfter = null)
@@ -27,8 +32,7 @@ namespace Game.Tests
         /// <summary>Closes the tutorial and dances, tapping each button inside its perfect ring or none; returns the shown total.</summary>
         public static int PlayTheDance(bool pTapOnTheBeat)
         {
-            GameWorld.WaitUntil(() => GameWorld.Find("Dance_Tutorial_Close") != null);
-            World.Click("Dance_Tutorial_Close");
+            CloseTheTutorial();
             GameWorld.WaitUntil(() =>
             {
                 foreach (DanceSceneButtonClick b in Object.FindObjectsOfType<DanceSceneButtonClick>())
