@@ -77,6 +77,16 @@ public class TallenorAssetRefData
         // Waits one frame, so the first read reports 0.
         yield return null;
 
+        if (mResUrl == null)
+        {
+            // A local file is read through WWW.
+            mWWW = new WWW(mUrl);
+            yield return mWWW;
+            ObtainDatasFromWWW(mWWW);
+            mWWW = null;
+            yield break;
+        }
+
         UnityEngine.Object asset = Resources.Load(mResUrl);
         if (asset != null)
         {
@@ -143,11 +153,12 @@ public class TallenorAssetRefData
     /// <summary>
     /// Keeps the path from "assetbundles_android" on, without extension:
     /// ".../assetbundles_android/dress/hat.unity3d" gives "assetbundles_android/dress/hat". A url
-    /// without that folder makes Substring throw.
+    /// without that folder, such as a picked photo, has no Resources path and gives null.
     /// </summary>
     protected string GetResUrl(string url)
     {
         int assetbundle_dir_path = url.IndexOf("assetbundles_android");
+        if (assetbundle_dir_path < 0) return null;
         string final_path = url.Substring(assetbundle_dir_path);
         string ext = Path.GetExtension(final_path);
         string non_ext_final_path = final_path.Substring(0, final_path.Length - ext.Length);
