@@ -95,6 +95,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWellPlayedDancePassesTwoThousandAndGoOnKeepsThePhoto()
+        {
+            GameWorld.Start(GameSceneId.Dance);
+            int total = PlayTheDance(true);
+            Assert.True(total > 2000, "total " + total);
+
+            // Over 2000, Dance_GoOn takes the photo: written where the main controller names it, and the album keeps a copy.
+            World.Click("go_on");
+            GameWorld.WaitUntil(() => GameWorld.Single<GameUIPopupPhotoContent>() != null);
+            Assert.True(System.IO.File.Exists(GameMainController.SharedController.ScreenshotPath));
+            World.Click("Share_PhotoAlbum");
+            World.Wait(1f);
+            Assert.Single(System.IO.Directory.GetFiles(EtceteraAndroid.GalleryFolder));
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
         public void TheScoreScreenKeepsTheHighScore()
         {
             GameWorld.Start(GameSceneId.Dance);

@@ -59,7 +59,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WithTheMakeupScoreAWellPlayedDancePassesTwoThousandAndTheGoOnPhotoIsKept()
+        public void TheMakeupScoreReachesTheDanceScoreScreen()
         {
             GameWorld.Start(GameSceneId.Makeup);
             GameWorld.WaitForScene<GameMakeUpSceneManager>();
@@ -73,17 +73,8 @@ namespace Game.Tests
             // Spa and the scenes after it are not part of this program: the dance comes next.
             GameMainController.SharedController.WillSwitchNextScene(GameSceneId.Dance);
 
-            int total = DanceTests.PlayTheDance(true);
+            DanceTests.PlayTheDance(false);
             Assert.Equal("400", DanceTests.Label("UI - Label - ScoreMakeUp"));
-            Assert.True(total > 2000, "total " + total);
-
-            // Over 2000, Dance_GoOn takes the photo: written where the main controller names it, and the album keeps a copy.
-            World.Click("go_on");
-            GameWorld.WaitUntil(() => GameWorld.Single<GameUIPopupPhotoContent>() != null);
-            Assert.True(System.IO.File.Exists(GameMainController.SharedController.ScreenshotPath));
-            World.Click("Share_PhotoAlbum");
-            World.Wait(1f);
-            Assert.Single(System.IO.Directory.GetFiles(EtceteraAndroid.GalleryFolder));
             GameWorld.NoExceptions();
         }
     }
