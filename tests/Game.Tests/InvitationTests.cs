@@ -73,14 +73,8 @@ namespace Game.Tests
             GameWorld.WaitForScene<GameMapSceneManager>();
             GameData.SharedData.NewInviation = true;
             GameWorld.WaitUntil(() => GameWorld.Find("Prompt Hand") != null);
-            GameWorld.WaitUntil(() => GameMailController.ShareController.PlayStatus == GameMailController.BirdStatus.Standing);
-
-            Transform bird = GameWorld.Find("Bird Body").transform;
-            Vector3 at = NGUITools.FindCameraForLayer(bird.gameObject.layer).WorldToScreenPoint(bird.position);
-            World.Tap(at.x, at.y);
-            GameWorld.WaitUntil(() => GameWorld.Find("Invitation_Go") != null);
+            TapTheBirdWhenItStands();
             Assert.Null(GameWorld.Find("Prompt Hand"));
-            World.Wait(0.5f);
 
             World.Click("Invitation_Go");
             GameWorld.WaitUntil(() => GameWorld.Logged("GameMainController: next scene GroomDress"));
