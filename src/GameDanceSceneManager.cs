@@ -872,7 +872,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 			GameObject.Find ("try_again").GetComponent<UISprite>().spriteName="btn_try_again_rv";
 		}
 
-		GameUISpriteIDButton[] buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
+		GameUISpriteIDButton[] buttons = mNo1ScoreTotalObj.GetComponentsInChildren<GameUISpriteIDButton>();
 		foreach (GameUISpriteIDButton item in buttons) {
 			item.onWidgetClicked += OnSpriteButtonClicked;
 			item.onWidgetPressed += OnSpriteButtonPressed;
@@ -1317,8 +1317,14 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		}
 
 		Debug.LogWarning(mPlayStatus);
+		// On the score screen, back goes on as its go-on button does.
+		if (mPlayStatus == PlayStatus.ShowScore) {
+			PlayGoOn ();
+			return true;
+		}
+
 		// During the entrance or the dance, back opens the pause popup. In any other status it
-		// leaves for the map, and the later checks still run after that.
+		// leaves for the map, and the screenshot check still runs after that.
 		if (mPlayStatus == PlayStatus.Dance || mPlayStatus == PlayStatus.ShowStart) {
 			ShowPausePopup ();
 		} else {
@@ -1327,11 +1333,6 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 			mGameMainController.WillSwitchNextScene(GameSceneId.Map);
 						
 			PlayEnd();
-		}
-
-		if (mPlayStatus == PlayStatus.ShowScore) {
-			PlayGoOn ();
-			return true;
 		}
 		
 		if (mIsScreenshotCapturing) {
@@ -1655,9 +1656,9 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 			return true;
 		}
 
-		// Tapping on the finished score screen triggers the awards again, which recalculates
-		// scores and shows the score screen once more.
-		if (mPlayStatus == PlayStatus.ShowScoreFinished) {
+		// A tap leads to the awards only in the DanceFinished status; the finished score screen
+		// ignores it, so its awards and score panel do not run a second time.
+		if (mPlayStatus == PlayStatus.DanceFinished) {
 			ChangePlayStatus(PlayStatus.GetAwards);
 			return false;
 		}

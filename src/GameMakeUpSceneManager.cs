@@ -427,10 +427,6 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		{
 			mScreenUICamera.allowMultiTouch = mScreenUICameraMultiTouch;
 		}
-		if (mNeedMatchedUIAtlas != null)
-		{
-			mNeedMatchedUIAtlas = null;
-		}
 		if (mUiDressIconPanel != null)
 		{
 			// Teardown passes null so only cleanup and texture unloading run.
@@ -451,6 +447,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		{
 			var tTexture = mNeedMatchedUIAtlas.texture;
 			Resources.UnloadAsset(tTexture);
+		}
+		if (mNeedMatchedUIAtlas != null)
+		{
+			mNeedMatchedUIAtlas = null;
 		}
 		
 		
@@ -800,8 +800,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			}
 			mPlayStatus = PlayStatus.DressPrepare;
 			
-			// Only one painting is remembered; a new pick replaces it, and the next entry into the
-			// scene puts it back on through addLastPainting.
+			// Only one painting is remembered; a new pick replaces it, one taken off is forgotten,
+			// and the next entry into the scene puts it back on through addLastPainting.
 			if (tItemData.StyleItemInfo.category == mData.GetCategoryName(GameDressSubCategory.painting))
 			{
 				if (mData.lastMakeupPainting == null)
@@ -813,7 +813,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 					mData.lastMakeupPainting.Clear();
 				}
 				
-				mData.lastMakeupPainting.Add(mData.GetCategoryName(GameDressSubCategory.painting), tItemData.StyleItemInfo.icon);
+				if (!mDressController.StyleItemIsDressed (tItemName))
+				{
+					mData.lastMakeupPainting.Add(mData.GetCategoryName(GameDressSubCategory.painting), tItemData.StyleItemInfo.icon);
+				}
 				StartCoroutine(StopPalyOperationAnimation(mData.mCharacterFaceSee.AnimName));
 			}
 			else

@@ -144,6 +144,7 @@ public class GameMapSceneManager : GameSceneManagerBase {
 		}
 		mStoreController.onStoreEvent -= OnStoreProcessEvent;
 
+		mInvitationController.onInvitationFinished -= OnInvitationFinished;
 		// Unsubscribed here because the handler was added in InitUI for the Map_Dance button.
 		mInvitationController.onRemainingLabelFinished -= OnRemainingLabelFinished;
 
@@ -184,6 +185,7 @@ public class GameMapSceneManager : GameSceneManagerBase {
 		base.PlayUpdate();
 		// Once the idle time passes the limit, the timeout flag is set and a notification is
 		// registered. Any button click or bird appearance resets the counter to zero.
+		mOperationIntervalTime += Time.deltaTime;
 		if (mOperationIntervalTime > mData.IdleTimeoutTime) {
 			mData.IdleTimeout = true;
 			GamePluginManager.ShareManager.RegisterNotification();
@@ -200,6 +202,7 @@ public class GameMapSceneManager : GameSceneManagerBase {
 
 
 		StopCoroutine("ShowBird");
+		mIsShowingBird = false;
 		// Hides the bird prompt so it does not stay on screen after the map is left.
 		GameObject birdPrompObj = GameObject.FindWithTag("BridPrompt");
 		if(birdPrompObj != null)

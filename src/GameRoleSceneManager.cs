@@ -512,7 +512,6 @@ public class GameRoleSceneManager : GameSceneManagerBase
             return true;
         }
         SwitchRoleUICategoryStep(false);
-        PlayEnd();
         return true;
     }
     
@@ -881,7 +880,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
             
                 // Rounds up to whole lines, e.g. 7 items at 3 per line make 3 lines.
                 int lineCount = (iconItemDatas.Count + (grid.maxPerLine - 1)) / grid.maxPerLine;
-                float offsetY = (lineCount * grid.cellHeight) * lineCount;
+                float offsetY = lineCount * grid.cellHeight;
                 pUIPanel.transform.localPosition += new Vector3(0f, offsetY, 0f);
                 pUIPanel.clipOffset -= new Vector2(0f, offsetY);
             }
@@ -978,7 +977,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
         {
             pEndAction();
         }
-        scrollView.enabled = false;
+        scrollView.enabled = true;
     }
     
     private IEnumerator DressIconPanelDisappear(float pNormalizedTime, Action pEndAction)

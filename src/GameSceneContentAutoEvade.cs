@@ -54,6 +54,9 @@ public class GameSceneContentAutoEvade : MonoBehaviour {
 			// Assigning through the property rather than the field also captures the origin
 			// position, camera and viewport point that Update depends on.
 			EvadedRootTrans = transform;
+		} else {
+			// A root assigned in the inspector goes through the property too.
+			EvadedRootTrans = evadedRootTrans;
 		}
 	}
 

@@ -378,9 +378,8 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
         GameMainController.SharedController.ShowOrHideAppShelf(false);
         GamePetController.ShareController.SetPetActive(false);
 
-        // Indexes the dictionary before the ContainsKey check, so a SceneId with no entry throws
-        // here.
-        mSceneName = GameData.SharedData.mSceneName[SceneId];
+        // A SceneId with no entry leaves the name null and skips the check below.
+        GameData.SharedData.mSceneName.TryGetValue(SceneId, out mSceneName);
 
         if (GameData.SharedData.mSceneName.ContainsKey(SceneId)) {
             mSceneName = GameData.SharedData.mSceneName[SceneId];
@@ -462,10 +461,10 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
                 if (!ShouldLockScene) {
                     mSceneIsLocking = false;
                     mIsNeedCreatLockMask = false;
-                    mSceneName = GameData.SharedData.mSceneName[SceneId];
+                    GameData.SharedData.mSceneName.TryGetValue(SceneId, out mSceneName);
                     // The locked timer is ended and an unlocked timer is started, so time after
                     // the purchase is counted as unlocked.
-                    if (mSceneName != string.Empty) {
+                    if (!string.IsNullOrEmpty(mSceneName)) {
                         mSceneName = GameData.SharedData.mSceneName[SceneId] + "_duration_locked";
                         TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(mSceneName);
                         mSceneName = GameData.SharedData.mSceneName[SceneId] + "_duration_unlocked";

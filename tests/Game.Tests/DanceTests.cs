@@ -32,6 +32,14 @@ namespace Game.Tests
         /// <summary>Closes the tutorial and dances, tapping each button inside its perfect ring or none; returns the shown total.</summary>
         public static int PlayTheDance(bool pTapOnTheBeat)
         {
+            DanceToTheScoreScreen(pTapOnTheBeat);
+            World.Wait(6f);
+            return int.Parse(Label("UI - Label - ScoreTotal"));
+        }
+
+        /// <summary>Closes the tutorial and dances until the score screen shows its buttons.</summary>
+        static void DanceToTheScoreScreen(bool pTapOnTheBeat)
+        {
             CloseTheTutorial();
             GameWorld.WaitUntil(() =>
             {
@@ -46,8 +54,6 @@ namespace Game.Tests
                 }
                 return GameWorld.Find("go_on") != null;
             }, 60f);
-            World.Wait(6f);
-            return int.Parse(Label("UI - Label - ScoreTotal"));
         }
 
         [Fact]
@@ -108,6 +114,19 @@ namespace Game.Tests
             World.Click("Share_PhotoAlbum");
             World.Wait(1f);
             Assert.Single(System.IO.Directory.GetFiles(EtceteraAndroid.GalleryFolder));
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
+        public void BackWhileTheScoreCountsGoesOnAndKeepsTheWin()
+        {
+            GameWorld.Start(GameSceneId.Dance);
+            DanceToTheScoreScreen(true);
+            World.Back();
+            GameWorld.WaitUntil(() => GameWorld.Single<GameUIPopupPhotoContent>() != null);
+            World.Click("Share_Closed");
+            GameWorld.WaitForScene<GameMapSceneManager>();
+            Assert.True(GameData.SharedData.DanceResult);
             GameWorld.NoExceptions();
         }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using RenreRia.DressOrganization;
 using UnityEngine;
 using UnityPlayer;
 using Xunit;
@@ -55,6 +56,25 @@ namespace Game.Tests
             Choose("eyelash", "_eyelash_001");
             World.Wait(1f);
             Assert.NotNull(GameWorld.Find("eyelash_001"));
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
+        public void APaintingTakenOffIsNotPutBackOnTheNextVisit()
+        {
+            GameWorld.Start(GameSceneId.Makeup);
+            GameWorld.WaitForScene<GameMakeUpSceneManager>();
+            Choose("painting", "painting_001");
+            Assert.True(TallenorDressController.SharedController.StyleItemIsDressed("painting_001"));
+            World.Click("_painting_001");
+            World.Wait(1f);
+            Assert.False(TallenorDressController.SharedController.StyleItemIsDressed("painting_001"));
+
+            World.Click("Common_Map");
+            GameWorld.WaitForScene<GameMapSceneManager>();
+            World.Click("Map_Makeup");
+            GameWorld.WaitForScene<GameMakeUpSceneManager>();
+            Assert.False(TallenorDressController.SharedController.StyleItemIsDressed("painting_001"));
             GameWorld.NoExceptions();
         }
 

@@ -41,6 +41,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMapLeftAloneForThreeMinutesTimesOut()
+        {
+            OpenMap();
+            World.Wait(170f);
+            Assert.False(GameData.SharedData.IdleTimeout);
+            World.Wait(15f);
+            Assert.True(GameData.SharedData.IdleTimeout);
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
+        public void ARootSetInTheInspectorEvadesByTheOffset()
+        {
+            OpenMap();
+            Transform title = GameWorld.Find("Title").transform;
+            float x = title.position.x;
+            GameSceneContentAutoEvade evade = new GameObject("Title Evade").AddComponent<GameSceneContentAutoEvade>();
+            evade.evadedRootTrans = title;
+            evade.evadedHorizontally = true;
+            World.Wait(0.1f);
+            evade.evadedOffset = new Vector2(0.1f, 0f);
+            World.Wait(0.1f);
+
+            Assert.NotEqual(x, title.position.x);
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
         public void TheRowStepsBuildingByBuildingAndStopsAtItsEnds()
         {
             OpenMap();

@@ -18,6 +18,7 @@ namespace Game.Tests
             float[] before = Enumerable.Range(0, 18).Select(face.GetPercent).ToArray();
             World.Click("roleface");
             World.Wait(2f);
+            Assert.True(GameWorld.Component<UIScrollView>("UIPanel_RoleIcon").enabled);
             World.Click("roleface_002");
 
             Assert.NotEqual(before, Enumerable.Range(0, 18).Select(face.GetPercent).ToArray());
