@@ -70,8 +70,9 @@ public class CrossPromo : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Must find the same button as Awake so the handlers are removed from it.
-        var tButton = GetComponentInChildren<GameUISpriteIDButton>();
+        // Must find the same button as Awake so the handlers are removed from it, also while
+        // ShowButton keeps it hidden.
+        var tButton = GetComponentInChildren<GameUISpriteIDButton>(true);
         tButton.onWidgetClicked -= OnWidgetClicked;
         tButton.onWidgetPressed -= OnWidgetPressed;
 

@@ -96,10 +96,10 @@ public class GameDressColorButton : RenreRia.GlobalCommon.TallenorUISpriteButton
                 }
                 StartCoroutine(controller.ShowRewardAdsUnlockItem((bool pResult) => {
                     if (pResult) {
-                        // Only this field is cleared, so the badge still shows until something
-                        // sets isLocked again; the unlock is stored by object name so the setter
-                        // finds it later.
+                        // The field is cleared and the badges refreshed; the unlock is stored by
+                        // object name so the setter finds it later.
                         this.mIsLocked = false;
+                        this.UpdateLockFlag();
                         
                         if (isPersonOrPet) {
 							TallenorDressController.SharedController.AddRewardUnlockDressItem(transform.name);

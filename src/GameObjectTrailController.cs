@@ -40,7 +40,7 @@ public class GameObjectTrailController : MonoBehaviour
         mRecordPos = targetWeaponTrail.transform.position;
         // Step capped at 0.066 s; e.g. a 0.2 s hitch is treated as 0.066 s, which is at most 22
         // sub-steps of 0.003 s.
-        mDeltaTime = Mathf.Clamp(Time.deltaTime * Time.timeScale, 0f, 0.066f);
+        mDeltaTime = Mathf.Clamp(Time.deltaTime, 0f, 0.066f);
        
         if (mDeltaTime > 0f)
         {

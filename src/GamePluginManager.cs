@@ -113,11 +113,11 @@ public class GamePluginManager : MonoBehaviour
 
 		Debug.LogWarning("SystemInfo.operatingSystem is:"+SystemInfo.operatingSystem);
 		int androidRealeaseNum = 0;
-		// Only the first character of the version after "Android OS " is parsed, e.g. "Android OS
-		// 9 / API-28" gives 9. If parsing fails the number stays 0, and TTS and the dialog theme
-		// are skipped.
+		// The major version after "Android OS " is parsed, e.g. "Android OS 9 / API-28" gives 9
+		// and "Android OS 10 / API-29" gives 10. If parsing fails the number stays 0, and TTS and
+		// the dialog theme are skipped.
 		string androidRealeaseVersion = SystemInfo.operatingSystem.Replace ("Android OS ", string.Empty);
-		int.TryParse (androidRealeaseVersion.Substring (0, 1), out androidRealeaseNum);
+		int.TryParse (androidRealeaseVersion.Split ('.', ' ')[0], out androidRealeaseNum);
 		if(androidRealeaseNum >= 4)
 		{
 			EtceteraAndroid.initTTS();
@@ -319,7 +319,7 @@ public class GamePluginManager : MonoBehaviour
         get
         {
             // HTML link whose text is the localized app name in brackets.
-            return "<a href=\"" + mAppLinkUrl + "\">(" + Localization.Get("txt_app_display_name") + ")<a>";
+            return "<a href=\"" + mAppLinkUrl + "\">(" + Localization.Get("txt_app_display_name") + ")</a>";
         }
     }
 
@@ -483,11 +483,10 @@ public class GamePluginManager : MonoBehaviour
 
                         if (TallenorAdRewardController.SharedController.AppFlyerService != null)
                         {
-                            // Keeps the first run of digits, with an optional dot, from the
-                            // localized price, e.g. "$1.99" gives "1.99" and "12,99 €" gives "12".
-                            // The pattern needs at least two digits, so a one-digit price such as
-                            // "$5" gives an empty string.
-                            string localizedPrice = Regex.Match(r.purchasedItem.localizedPrice, "[0-9]+\\.?[0-9]+").Value;
+                            // Keeps the first number, with its decimals after a dot or a comma,
+                            // from the localized price, e.g. "$1.99" gives "1.99", "12,99 €" gives
+                            // "12.99" and "$5" gives "5".
+                            string localizedPrice = Regex.Match(r.purchasedItem.localizedPrice, "[0-9]+([.,][0-9]+)?").Value.Replace(',', '.');
                             Debug.Log("appFlyer - " + localizedPrice + " " + r.purchasedItem.currency);
                             TallenorAdRewardController.SharedController.AppFlyerService.ReportPurchase( localizedPrice, r.purchasedItem.currency);
                         }

@@ -27,10 +27,12 @@ public class GameScoreManager
 	{
 		get{
 			if (mSharedInstance == null) {
-				mSharedInstance = new GameScoreManager ();
-				// Init runs right after construction, so every caller of SharedScore sees loaded
-				// dictionaries and a set dress controller.
-				mSharedInstance.Init ();
+				GameScoreManager tInstance = new GameScoreManager ();
+				// Init runs right after construction and the instance is kept only once it
+				// succeeds, so every caller of SharedScore sees loaded dictionaries and a set dress
+				// controller.
+				tInstance.Init ();
+				mSharedInstance = tInstance;
 			}
 			return mSharedInstance;
 		}

@@ -44,8 +44,9 @@ public class GameSelectPetTextureIDButton : MonoBehaviour, IGameUIButtonIdentifi
 	
 	void OnButtonClicked (GameObject pObj, bool pIsPress)
 	{
-		if (mClickEvent != null) {
-			// The click event fires even when locked, so listeners must check IsLocked themselves.
+		if (mClickEvent != null && !pIsPress) {
+			// The click event fires once, on release, even when locked, so listeners must check
+			// IsLocked themselves.
 			mClickEvent(this);
 		}
 
@@ -58,7 +59,7 @@ public class GameSelectPetTextureIDButton : MonoBehaviour, IGameUIButtonIdentifi
 		}
 		// onPress fires on both down and up, so the button scales up while held and returns to its
 		// recorded scale on release.
-		transform.localScale = !pIsPress ? recordScale : selectedScaleRatio;
+		transform.localScale = !pIsPress ? recordScale : Vector3.Scale(recordScale, selectedScaleRatio);
 	}
 	
 	public bool IsSelect

@@ -203,7 +203,7 @@ public class GameStoreController : MonoBehaviour
             mStoreIsProcessing = true;
 
             //wait for scene popup to close
-            if (mShouldCheckScenePopup)
+            if (pCheckScenePopup)
             {
                 while (mMainController.ScreenPopupIsShowing)
                 {
@@ -275,7 +275,7 @@ public class GameStoreController : MonoBehaviour
             Destroy(storeManagerObject);
 
             //revert scene mask
-            if (mShouldCheckScenePopup)
+            if (pCheckScenePopup)
             {
                 mMainController.ShowScreenMask(false, 0.2f);
 

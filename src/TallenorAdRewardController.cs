@@ -460,6 +460,11 @@ public class TallenorAdRewardController : MonoBehaviour
         {
             _locationManager = PSDKMgr.Instance.GetLocationManagerService();
         }
+        if (_locationManager == null)
+        {
+            Debug.LogError("location manager ----- null");
+            return;
+        }
         _locationManager.ReportLocation(location);
         if (_locationManager.IsLocationReady(location))
         {
@@ -564,14 +569,14 @@ public class TallenorAdRewardController : MonoBehaviour
     /// </summary>
     private IEnumerator showSessionStartCoro(Action finishDelegate)
     {
-        // Only callers that arrive while a run is in progress add a delegate. The queue runs once,
-        // when that run finishes.
+        // Every caller's delegate is queued; one that arrives while a run is in progress waits for
+        // that run. The queue runs once, when the run finishes.
+        if (finishDelegate != null)
+        {
+            _finishDelegates.Add(finishDelegate);
+        }
         if (_showSessionStartCoroInProgress)
         {
-            if (finishDelegate != null)
-            {
-                _finishDelegates.Add(finishDelegate);
-            }
             yield break;
         }
         _showSessionStartCoroInProgress = true;

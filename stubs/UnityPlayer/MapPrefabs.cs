@@ -63,8 +63,9 @@ namespace UnityPlayer
             Sprite(promptHand, "prompt_hand");
             promptHand.SetActive(false);
             prompt.With<GameBridPrompt>(p => p.promptObject = promptHand);
-            GameObject crossPromo = Button(ui.transform, "Cross Promo", GameButtonId.None, -560, -150).gameObject;
-            Sprite(Go("Cross Promo Icon", crossPromo), "cross_promo");
+            // The promo's first child is its button, which it hides while no promo is ready.
+            GameObject crossPromo = Go("Cross Promo", ui).At(-560, -150);
+            Sprite(Go("Cross Promo Icon", Button(crossPromo.transform, "Cross Promo Button", GameButtonId.None).gameObject), "cross_promo");
             crossPromo.With<CrossPromo>();
 
             go.With<GameInvitationController>(c =>

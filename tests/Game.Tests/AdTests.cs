@@ -49,12 +49,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheMapHidesCrossPromoWithoutALocation()
+        public void ASessionPopupAskedForWhenNoneRunsReportsItsEnd()
+        {
+            GameWorld.Start();
+            GameWorld.WaitUntil(() => GameWorld.Logged("ACV - Shown ad timeout"), 40f);
+            bool finished = false;
+            TallenorAdRewardController.SharedController.showPopUp(() => finished = true);
+            GameWorld.WaitUntil(() => finished, 40f);
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
+        public void TheMapHidesCrossPromoAndLeavesWithoutALocation()
         {
             GameWorld.Start();
             GameWorld.WaitForScene<GameMapSceneManager>();
 
             Assert.False(GameWorld.Single<CrossPromo>().transform.GetChild(0).gameObject.activeSelf);
+            World.Click("Map_Role");
+            GameWorld.WaitForScene<GameRoleSceneManager>();
+            Assert.Null(GameWorld.Single<CrossPromo>());
             GameWorld.NoExceptions();
         }
     }

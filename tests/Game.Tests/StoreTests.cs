@@ -39,6 +39,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStoreQueuedWithoutTheMaskLeavesNoMaskWhenTheFirstCloses()
+        {
+            OpenNormalStore();
+            Assert.True(GameMainController.SharedController.MainScreenMask.ColliderEnabled);
+            Store.StartCoroutine(Store.UpdateProductInfosAndShowMiniStore(GameStoreProductId.Dresses, false));
+            World.Wait(0.5f);
+
+            World.Click("Store_Close");
+            GameWorld.WaitUntil(() => GameWorld.Single<GameMiniStoreManager>() != null);
+            Assert.False(GameMainController.SharedController.MainScreenMask.ColliderEnabled);
+            GameWorld.NoExceptions();
+        }
+
+        [Fact]
         public void APaidPurchaseUnlocksItsSceneAndTheMapRedrawsIt()
         {
             OpenNormalStore();
