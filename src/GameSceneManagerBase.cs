@@ -101,7 +101,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
     /// Set once a mask has been spawned, so the loop creates only one overlay per lock cycle.
     /// Cleared when the mask finishes.
     /// </summary>
-    bool mNoLock = false;
+    bool mLockMaskCreated = false;
 
     protected override void Init() {
         base.Init();
@@ -271,11 +271,11 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
                 } else {
                     sceneName = "Map";
                 }
-                Dictionary<string, string> parameters2 = new Dictionary<string, string>();
+                Dictionary<string, string> parameters = new Dictionary<string, string>();
                 {
-                    parameters2.Add("Clicks", musicAction);
+                    parameters.Add("Clicks", musicAction);
                 }
-                TallenorAdRewardController.SharedController.ActivitiesNumberCount(sceneName, parameters2);
+                TallenorAdRewardController.SharedController.ActivitiesNumberCount(sceneName, parameters);
             }
 
             // Both voice objects must exist in the loaded scene, because a failed Find here
@@ -424,8 +424,8 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
         while (mIsNeedCreatLockMask) {
             // Checks again after the wait, because the scene may have been unlocked during the
             // transition.
-            if (!GameData.SharedData.IsSceneAllowEnter(SceneId) && !mNoLock) {
-                mNoLock = true;
+            if (!GameData.SharedData.IsSceneAllowEnter(SceneId) && !mLockMaskCreated) {
+                mLockMaskCreated = true;
                 GameObject lockMaskObject = Instantiate(Resources.Load(sceneLockMaskObjectPrefabName)) as GameObject;
                 if (lockMaskObject != null) {
                     mGameSceneLockMask = lockMaskObject.GetComponent<GameSceneLockMask>();
@@ -475,7 +475,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
         }
         // Reset on every outcome, which lets the polling loop spawn another mask if the scene is
         // still locked.
-        mNoLock = false;
+        mLockMaskCreated = false;
     }
 
     /// <summary>
@@ -649,7 +649,7 @@ public abstract class GameSceneManagerBase : TallenorSceneManagerBase {
 
                 // Shifts by half the width toward the outside edge. For example, a scale of 100
                 // gives x = -50 on the left, and a scale of -100 gives x = 50 on the right.
-                float x = pScale.x/1.0f * -0.5f;
+                float x = pScale.x * -0.5f;
                 uiTexture.transform.localPosition = new Vector3(x, 0, 0);
             }
         }
