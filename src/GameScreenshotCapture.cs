@@ -74,9 +74,7 @@ public class GameScreenshotCapture : MonoBehaviour
 		byte[] bytes = screenshot.EncodeToPNG();
 
 		// The picture is written where the log line, the album save and the shares look for it.
-		string _path = mMainController.ScreenshotPath; 
-
-		System.IO.File.WriteAllBytes(_path, bytes); 
+		System.IO.File.WriteAllBytes(mMainController.ScreenshotPath, bytes);
 		Debug.Log("GameScreenshotCapture->CaptureScreenshot: save screenshot to "+mMainController.ScreenshotPath);
 
 		if (mMainController.MusicIsOn)
@@ -100,8 +98,8 @@ public class GameScreenshotCapture : MonoBehaviour
 		
 		GameObject previewPopupObj = mMainController.ScreenRootTrans.gameObject.AddChild(previewPopupObjectPrefab);
 		mPreviewPopup = previewPopupObj.GetComponent<TallenorUITransitionPlayer>();
-		mPreviewPopup.onUIAppeared += new System.Action<TallenorUITransitionPlayer>(OnPreviewPopupAppeared);
-		mPreviewPopup.onUIDisappeared += new System.Action<TallenorUITransitionPlayer>(OnPreviewPopupDisappeared);
+		mPreviewPopup.onUIAppeared += OnPreviewPopupAppeared;
+		mPreviewPopup.onUIDisappeared += OnPreviewPopupDisappeared;
 		
 		GameUIPopupPhotoContent previewPhotoContent = mPreviewPopup.GetComponentInChildren<GameUIPopupPhotoContent>();
 		previewPhotoContent.TextureContent = screenshot;
@@ -137,8 +135,8 @@ public class GameScreenshotCapture : MonoBehaviour
 			// Only buttons left visible are counted and get handlers, so the grid centres on the
 			// shown buttons only.
 			buttonCount++;
-			button.onWidgetClicked += new System.Action<TallenorUIWidget<TallenorUISpriteButtonData>>(OnPreviewPopupButtonClicked);
-			button.onWidgetPressed += new System.Action<TallenorUIWidget<TallenorUISpriteButtonData>, bool>(OnPreviewPopupButtonPressed);
+			button.onWidgetClicked += OnPreviewPopupButtonClicked;
+			button.onWidgetPressed += OnPreviewPopupButtonPressed;
 
 			UIPlaySound buttonSound = button.GetComponent<UIPlaySound>();
 			if (buttonSound != null)
@@ -152,7 +150,7 @@ public class GameScreenshotCapture : MonoBehaviour
 			Vector3 pos = grid.transform.localPosition;
 			// Centres the row on its parent; for example, 3 buttons with a cellWidth of 100 move
 			// the grid by -100.
-			pos.x = -(float)(buttonCount - 1) * grid.cellWidth / 2.0f;
+			pos.x = -(buttonCount - 1) * grid.cellWidth / 2.0f;
 			grid.transform.localPosition = pos;
 		}
 		
@@ -167,15 +165,13 @@ public class GameScreenshotCapture : MonoBehaviour
 			yield return new WaitForEndOfFrame();
 		}
 		
-		// A newly created delegate for the same method removes the earlier subscription, because
-		// delegates compare by target and method.
-		mPreviewPopup.onUIAppeared -= new System.Action<TallenorUITransitionPlayer>(OnPreviewPopupAppeared);
-		mPreviewPopup.onUIDisappeared -= new System.Action<TallenorUITransitionPlayer>(OnPreviewPopupDisappeared);
+		mPreviewPopup.onUIAppeared -= OnPreviewPopupAppeared;
+		mPreviewPopup.onUIDisappeared -= OnPreviewPopupDisappeared;
 		
 		foreach (GameUISpriteIDButton button in buttons)
 		{
-			button.onWidgetClicked -= new System.Action<TallenorUIWidget<TallenorUISpriteButtonData>>(OnPreviewPopupButtonClicked);
-			button.onWidgetPressed -= new System.Action<TallenorUIWidget<TallenorUISpriteButtonData>, bool>(OnPreviewPopupButtonPressed);
+			button.onWidgetClicked -= OnPreviewPopupButtonClicked;
+			button.onWidgetPressed -= OnPreviewPopupButtonPressed;
 		}
 		
 		Destroy(previewPopupObj);
@@ -296,7 +292,7 @@ public class GameScreenshotCapture : MonoBehaviour
 	{
 		// The album save runs on the plugin manager, because this object is destroyed soon after
 		// this flag clears.
-		if (this.IsSaveToAlbum == true) {
+		if (IsSaveToAlbum) {
 			mPluginManager.IsSavingToAlbum = true;
 			mPluginManager.StartCoroutine (mPluginManager.PhotoAlbumSaveImage ( mMainController.ScreenshotPath));
 		}
