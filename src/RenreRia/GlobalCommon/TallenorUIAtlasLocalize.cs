@@ -61,19 +61,19 @@ namespace RenreRia.GlobalCommon
 			{
 				if ( null != value )
 				{
-					UISprite	pi_SelectedOption	= GetComponent<UISprite>();
+					UISprite	sprite	= GetComponent<UISprite>();
 					
-					if ( null != pi_SelectedOption )
+					if ( null != sprite )
 					{
 						// If the load fails, the sprite keeps its old atlas and only a warning is
 						// logged.
-						UIAtlas		_InAtlas	= Resources.Load( value, typeof(UIAtlas) ) as UIAtlas;
+						UIAtlas		atlas	= Resources.Load( value, typeof(UIAtlas) ) as UIAtlas;
 						
-						if (_InAtlas != null)
+						if (atlas != null)
 						{
-							pi_SelectedOption.atlas	= _InAtlas;
+							sprite.atlas	= atlas;
 							// Resize to the sprite's size in the new atlas.
-							pi_SelectedOption.MakePixelPerfect();
+							sprite.MakePixelPerfect();
 						}
 						else
 						{
