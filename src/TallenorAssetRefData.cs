@@ -157,11 +157,10 @@ public class TallenorAssetRefData
     /// </summary>
     protected string GetResUrl(string url)
     {
-        int assetbundle_dir_path = url.IndexOf("assetbundles_android");
-        if (assetbundle_dir_path < 0) return null;
-        string final_path = url.Substring(assetbundle_dir_path);
-        string ext = Path.GetExtension(final_path);
-        string non_ext_final_path = final_path.Substring(0, final_path.Length - ext.Length);
-        return non_ext_final_path;
+        int bundleDirIndex = url.IndexOf("assetbundles_android");
+        if (bundleDirIndex < 0) return null;
+        string bundlePath = url.Substring(bundleDirIndex);
+        string ext = Path.GetExtension(bundlePath);
+        return bundlePath.Substring(0, bundlePath.Length - ext.Length);
     }
 }
