@@ -132,7 +132,7 @@ public class TallenorAssetBundleAssetRefData<T> : TallenorAssetBundleRefData whe
 		}
 		
 		mRCAssetObject.Reference();
-		return mRCAssetObject.ObjectEnerty;
+		return mRCAssetObject.ObjectEntity;
 	}
 
     public void UnuseAsset()

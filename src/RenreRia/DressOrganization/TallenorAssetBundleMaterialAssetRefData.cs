@@ -26,10 +26,10 @@ namespace RenreRia.DressOrganization
 			base.ObtainDatasFromWWW(pWWW);
 			
 			// Update shader.
-			Shader shader = Shader.Find(mRCAssetObject.ObjectEnerty.shader.name);
+			Shader shader = Shader.Find(mRCAssetObject.ObjectEntity.shader.name);
 			if (shader != null)
 			{
-				mRCAssetObject.ObjectEnerty.shader = shader;
+				mRCAssetObject.ObjectEntity.shader = shader;
 			}
 		}
 
@@ -42,10 +42,10 @@ namespace RenreRia.DressOrganization
         base.ObtainDatasFromWWW(obj);
 
         // Update shader.
-        Shader shader = Shader.Find(mRCAssetObject.ObjectEnerty.shader.name);
+        Shader shader = Shader.Find(mRCAssetObject.ObjectEntity.shader.name);
         if (shader != null)
         {
-            mRCAssetObject.ObjectEnerty.shader = shader;
+            mRCAssetObject.ObjectEntity.shader = shader;
         }
     }
 }

@@ -26,10 +26,10 @@ namespace RenreRia.DressOrganization
 			base.ObtainDatasFromWWW(pWWW);
 			
 			// Update shader.
-			Shader shader = Shader.Find(mRCAssetObject.ObjectEnerty.spriteMaterial.shader.name);
+			Shader shader = Shader.Find(mRCAssetObject.ObjectEntity.spriteMaterial.shader.name);
 			if (shader != null)
 			{
-				mRCAssetObject.ObjectEnerty.spriteMaterial.shader = shader;
+				mRCAssetObject.ObjectEntity.spriteMaterial.shader = shader;
 			}
 		}
 
@@ -42,10 +42,10 @@ namespace RenreRia.DressOrganization
         base.ObtainDatasFromWWW(obj);
 
         // Update shader.
-        Shader shader = Shader.Find(mRCAssetObject.ObjectEnerty.spriteMaterial.shader.name);
+        Shader shader = Shader.Find(mRCAssetObject.ObjectEntity.spriteMaterial.shader.name);
         if (shader != null)
         {
-            mRCAssetObject.ObjectEnerty.spriteMaterial.shader = shader;
+            mRCAssetObject.ObjectEntity.spriteMaterial.shader = shader;
         }
     }
 }

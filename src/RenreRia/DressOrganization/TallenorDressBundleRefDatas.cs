@@ -27,7 +27,7 @@ namespace RenreRia.DressOrganization
 			{
 				return null;
 			}
-			Transform tModel = mRCAssetObject.ObjectEnerty.transform.Find(pModelItem);
+			Transform tModel = mRCAssetObject.ObjectEntity.transform.Find(pModelItem);
 			return tModel != null ? tModel.gameObject : null;
 		}
 
@@ -37,7 +37,7 @@ namespace RenreRia.DressOrganization
 			{
 				return null;
 			}
-			foreach (Renderer tRenderer in mRCAssetObject.ObjectEnerty.GetComponentsInChildren<Renderer>(true))
+			foreach (Renderer tRenderer in mRCAssetObject.ObjectEntity.GetComponentsInChildren<Renderer>(true))
 			{
 				foreach (Material tMaterial in tRenderer.sharedMaterials)
 				{

@@ -14,7 +14,7 @@ namespace RenreRia.GlobalCommon
 			mReferenceCount = 0;
 		}
 
-		public T ObjectEnerty
+		public T ObjectEntity
 		{
 			get { return mObject; }
 		}

@@ -55,7 +55,7 @@ namespace RenreRia.GlobalCommon
                 return null;
 
             mRCTexture.Reference();
-            return mRCTexture.ObjectEnerty;
+            return mRCTexture.ObjectEntity;
         }
 
         public void UnuseTexture()
