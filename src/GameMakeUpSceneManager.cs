@@ -253,9 +253,6 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		}
 		
 		mPlayerDoll = GameObject.FindWithTag("Player");
-		if (mPlayerDoll != null)
-		{
-		}
 		// The tagged Player object must exist; CleanContent puts its scale back to one.
 		mPlayerDoll.transform.localScale = Vector3.one * 10f;
 	}
@@ -363,7 +360,6 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		
 		GameObject tUiPanelDressIcon = GameObject.FindWithTag("UIPanel_DressIcon");
 		mUiDressIconPanel = tUiPanelDressIcon.GetComponentInChildren<UIPanel>();
-		Vector3 tUiDressIconPanelPos = mUiDressIconPanel.transform.localPosition;
 		
 		mUiDressIconTransition = tUiPanelDressIcon.GetComponentInParent<TallenorUITransitionPlayer>();
 		mUiDressIconTransition.onUIAppeared += OnDressIconPanelAppeared;
@@ -373,8 +369,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		
 		bool tMusicIsOn = mMainController.MusicIsOn;
 		
-		GameUISpriteIDButton[] mSpriteIDButtons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-		foreach (GameUISpriteIDButton tSpriteIDButton in mSpriteIDButtons)
+		GameUISpriteIDButton[] tSpriteIDButtons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
+		foreach (GameUISpriteIDButton tSpriteIDButton in tSpriteIDButtons)
 		{
 			tSpriteIDButton.onWidgetClicked += OnSpriteButtonClicked;
 			tSpriteIDButton.onWidgetPressed += OnSpriteButtonPressed;
@@ -384,8 +380,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				tUIPlaySound.enabled = tMusicIsOn;
 			}
 		}
-		GameUISwitchSpriteIDButton[] mSwitchSpriteIDButtons = mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>();
-		foreach (GameUISwitchSpriteIDButton tSwitchSpriteIDButton in mSwitchSpriteIDButtons)
+		GameUISwitchSpriteIDButton[] tSwitchSpriteIDButtons = mUiRootTrans.GetComponentsInChildren<GameUISwitchSpriteIDButton>();
+		foreach (GameUISwitchSpriteIDButton tSwitchSpriteIDButton in tSwitchSpriteIDButtons)
 		{
 			tSwitchSpriteIDButton.onWidgetClicked += OnSwitchSpriteButtonClicked;
 			tSwitchSpriteIDButton.onWidgetPressed += OnSwitchSpriteButtonPressed;
@@ -817,7 +813,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				{
 					mData.lastMakeupPainting.Add(mData.GetCategoryName(GameDressSubCategory.painting), tItemData.StyleItemInfo.icon);
 				}
-				StartCoroutine(StopPalyOperationAnimation(mData.mCharacterFaceSee.AnimName));
+				StartCoroutine(StopPlayOperationAnimation(mData.mCharacterFaceSee.AnimName));
 			}
 			else
 			{
@@ -858,7 +854,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 	/// </summary>
 	void OnMakeupCleanerPressed(GameObject pObj, bool pIsPress)
 	{
-		if (pIsPress == false)
+		if (!pIsPress)
 		{
 			if (mMakeupModeIconItemData != null)
 			{
@@ -928,7 +924,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		var tItemData = (TallenorDressStyleCategoryItemData)tIconItem.ItemData;
 		if (mData.DressUICategoryAllowMakeup(tItemData.StyleItemInfo.category))
 		{
-			mCurMakeupModeIconItemData = tItemData.itemInfo.icon;
+			mCurMakeupModeIconName = tItemData.itemInfo.icon;
 			
 			if (mMakeupModeIconItemData != null)
 			{
@@ -938,9 +934,9 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			
 			// Assets are released only when a different icon is chosen, so picking the same item
 			// again keeps its loaded painting data.
-			bool tTestIsChange = (mLastName != tIconItem.name);
+			bool tIsChanged = (mLastName != tIconItem.name);
 			
-			if (tTestIsChange)
+			if (tIsChanged)
 			{
 				CleanUsingAssets();
 				
@@ -972,11 +968,11 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			OnDressupModeIconItemClicked(tIconItem);
 		}
 		
-		Debug.LogWarning("sss " + tItemData.itemInfo.icon + " -- " + mCurMakeupModeIconItemData);
+		Debug.LogWarning("sss " + tItemData.itemInfo.icon + " -- " + mCurMakeupModeIconName);
 		
 		// Focus Camera on Character--
-		string categroyName = mCurrUICategoryData.Categories[0];
-		TallenorDressGlobalCatetoryInfo info = mDressAssetManager.GetDressCategoryInfo(categroyName);
+		string categoryName = mCurrUICategoryData.Categories[0];
+		TallenorDressGlobalCatetoryInfo info = mDressAssetManager.GetDressCategoryInfo(categoryName);
 		StartCoroutine(FocusSceneContent (info.focusPos,
 		                               Vector3.one * info.focusScale,
 		                               info.focusAngle,
@@ -1004,7 +1000,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 					if (tItemData is TallenorDressStyleCategoryItemData)
 					{
 						var tDressItemData = (TallenorDressStyleCategoryItemData)tItemData;
-						var tItemInfo = ((TallenorDressStyleCategoryItemData)tItemData).StyleItemInfo;
+						var tItemInfo = tDressItemData.StyleItemInfo;
 						
 						tIconItem.Locked = mDressAssetManager.DressModelPackIsLocked (
 							tItemInfo.modelPack)
@@ -1278,13 +1274,13 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		// destroyed.
 		CleanUsingAssets ();
 		
-		UIGrid tUiGird = pUIPanel.GetComponentInChildren<UIGrid> ();
+		UIGrid tUiGrid = pUIPanel.GetComponentInChildren<UIGrid> ();
 		
-		GameMakeupDragButton mAnimationDragButton =
-			tUiGird.GetComponentInChildren<GameMakeupDragButton>();
-		if (mAnimationDragButton != null && mAnimationDragButton.pressedAtlas != null)
+		GameMakeupDragButton tAnimationDragButton =
+			tUiGrid.GetComponentInChildren<GameMakeupDragButton>();
+		if (tAnimationDragButton != null && tAnimationDragButton.pressedAtlas != null)
 		{
-			Resources.UnloadAsset(mAnimationDragButton.pressedAtlas.texture);
+			Resources.UnloadAsset(tAnimationDragButton.pressedAtlas.texture);
 		}
 		
 		if (pUICategoryData == null)
@@ -1316,13 +1312,13 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		List<TallenorAssetBundleRefData> tOldIconPackBundleDatas =
 			new List<TallenorAssetBundleRefData> ();
 		var tTempIconItems =
-			tUiGird.GetComponentsInChildren<GameUIDressIconSpriteButton> ();
+			tUiGrid.GetComponentsInChildren<GameUIDressIconSpriteButton> ();
 		foreach (GameUIDressIconSpriteButton tTempIconItem in tTempIconItems)
 		{
 			if (tTempIconItem.ItemData != null &&
 			    tTempIconItem.ItemData.linkedIconPackBundleData != null)
 			{
-				tOldIconPackBundleDatas.Add ((TallenorAssetBundleRefData)tTempIconItem.ItemData.linkedIconPackBundleData);
+				tOldIconPackBundleDatas.Add (tTempIconItem.ItemData.linkedIconPackBundleData);
 				// Clearing ItemData drops the button's reference to the bundle so
 				// CleanAllUnusedDatas can free it.
 				tTempIconItem.ItemData = null;
@@ -1348,19 +1344,19 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			
 			if (mData.DressUICategoryAllowCleaned(pUICategoryData.Name))
 			{
-				GameObject tItemObj0 = TallenorGlobalDefs.AddChild (tUiGird.gameObject,
+				GameObject tClearItemObj = TallenorGlobalDefs.AddChild (tUiGrid.gameObject,
 				                                                uiIconClearItemObjectPrefab);
-				tItemObj0.name = "__Clear";
-				GameUIDressIconSpriteButton tIconItem0 = 
-					tItemObj0.GetComponent<GameUIDressIconSpriteButton> ();
-				Vector3 p0 = tItemObj0.transform.position;
+				tClearItemObj.name = "__Clear";
+				GameUIDressIconSpriteButton tClearIconItem = 
+					tClearItemObj.GetComponent<GameUIDressIconSpriteButton> ();
+				Vector3 tClearItemPos = tClearItemObj.transform.position;
 				// Sets the clear button's world y directly; the later grid reposition decides its
 				// final place.
-				p0.y = 50;
-				tItemObj0.transform.position = p0;
-				tIconItem0.onWidgetClicked += OnDressIconClearItemClicked;
-				tIconItem0.onWidgetPressed += OnDressIconClearItemPressed;
-				UIPlaySound tUIPlaySound = tIconItem0.GetComponent<UIPlaySound>();
+				tClearItemPos.y = 50;
+				tClearItemObj.transform.position = tClearItemPos;
+				tClearIconItem.onWidgetClicked += OnDressIconClearItemClicked;
+				tClearIconItem.onWidgetPressed += OnDressIconClearItemPressed;
+				UIPlaySound tUIPlaySound = tClearIconItem.GetComponent<UIPlaySound>();
 				if (tUIPlaySound != null)
 				{
 					tUIPlaySound.enabled = tMusicIsOn;
@@ -1381,9 +1377,9 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 					case "cheek":
 					// MakeupLayerIdDictionary must hold every category listed above, or the lookup
 					// throws.
-					mMakeupController.SetCurrentCanvasLayerId((int)mData.MakeupLayerIdDictionary[tCategoryName]);
+					mMakeupController.SetCurrentCanvasLayerId(mData.MakeupLayerIdDictionary[tCategoryName]);
 
-					GameObject tItemCleaner = TallenorGlobalDefs.AddChild (tUiGird.gameObject, uiIconItemObjectPrefab_Cleaner);
+					GameObject tItemCleaner = TallenorGlobalDefs.AddChild (tUiGrid.gameObject, uiIconItemObjectPrefab_Cleaner);
 					tItemCleaner.name = "__" + tCategoryName + "_cleaner";
 					mCurMakeupCleanerController = tItemCleaner.GetComponent<GameMakeupCleanerController>();
 					mCurMakeupCleanerController.OnPress += OnMakeupCleanerPressed;
@@ -1398,7 +1394,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			
 			foreach (TallenorDressIconCategoryItemData tItemData in tAvailableIconItemDatas)
 			{
-				GameObject tItemObj = TallenorGlobalDefs.AddChild (tUiGird.gameObject,
+				GameObject tItemObj = TallenorGlobalDefs.AddChild (tUiGrid.gameObject,
 				                                               categoryPrefab);
 				if (tItemObj == null)
 				{
@@ -1420,7 +1416,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				if (tItemData is TallenorDressStyleCategoryItemData)
 				{
 					var tDressItemData = (TallenorDressStyleCategoryItemData)tItemData;
-					var tItemInfo = ((TallenorDressStyleCategoryItemData)tItemData).StyleItemInfo;
+					var tItemInfo = tDressItemData.StyleItemInfo;
 					
 					// A dressed item becomes the current selection again, so leaving the category
 					// releases its textures through CleanUsingAssets.
@@ -1446,17 +1442,11 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 						tItemInfo.id);
 				}
 
-				GameMakeupDragButton mDragButton = tItemObj.GetComponent<GameMakeupDragButton>();
-				if (mDragButton != null)
-				{
-				}
-
-				BoxCollider b_c =
-					((Component)tIconItem).gameObject.GetComponent<BoxCollider> ();
+				BoxCollider tCollider = tIconItem.GetComponent<BoxCollider> ();
 				
-				b_c.center = new Vector3(0f, 0f, 0f);
+				tCollider.center = new Vector3(0f, 0f, 0f);
 				// Sets a uniform hit area before the per-category resize below changes its height.
-				b_c.size = new Vector3(200f, 114f, 0f);
+				tCollider.size = new Vector3(200f, 114f, 0f);
 				UIPlaySound tUIPlaySound = tIconItem.GetComponent<UIPlaySound>();
 				if (tUIPlaySound != null)
 				{
@@ -1482,25 +1472,25 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 			// mCategoryUiGridCellHeight must hold every category reaching this point, or the
 			// lookup throws; Init fills the nine known ones.
-			tUiGird.cellHeight = mCategoryUiGridCellHeight[tCategoryName];
+			tUiGrid.cellHeight = mCategoryUiGridCellHeight[tCategoryName];
 			
-			var tUicolliders = tUiGird.GetComponentsInChildren<BoxCollider>();
+			var tUicolliders = tUiGrid.GetComponentsInChildren<BoxCollider>();
 			foreach (var tUicollider in tUicolliders)
 			{
 				UISprite tUisprite = tUicollider.gameObject.GetComponent<UISprite>();
-				Vector3 tUicenter = tUicollider.size;
-				tUicollider.size = new Vector3(tUisprite.localSize.x, mCategoryUiGridCellHeight[tCategoryName], tUicenter.z);
+				Vector3 tUiSize = tUicollider.size;
+				tUicollider.size = new Vector3(tUisprite.localSize.x, mCategoryUiGridCellHeight[tCategoryName], tUiSize.z);
 			}
 			
 			// Alphabetic sorting puts the "__" clear and cleaner buttons ahead of the item
 			// buttons.
-			tUiGird.sorting = UIGrid.Sorting.Alphabetic;
-			tUiGird.repositionNow = true;
+			tUiGrid.sorting = UIGrid.Sorting.Alphabetic;
+			tUiGrid.repositionNow = true;
 			
 			Vector3 tUiDressCategoryPanelPos;
-			tUiDressCategoryPanelPos = tUiGird.transform.localPosition;
+			tUiDressCategoryPanelPos = tUiGrid.transform.localPosition;
 			tUiDressCategoryPanelPos.x = 0f;
-			tUiGird.transform.localPosition = tUiDressCategoryPanelPos;
+			tUiGrid.transform.localPosition = tUiDressCategoryPanelPos;
 			
 			tUiDressCategoryPanelPos = pUIPanel.transform.localPosition;
 			// Each category puts the icon panel at its own x from mCategoryUiPanelSpringPosition;
@@ -1547,7 +1537,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 	/// </summary>
 	bool CreateSigns(string pCategoryName)
 	{
-		if (pCategoryName == mData.GetCategoryName(GameDressSubCategory.eyeliner) && mEyelineCourse == false)
+		if (pCategoryName == mData.GetCategoryName(GameDressSubCategory.eyeliner) && !mEyelineCourse)
 		{
 			mEyelineAni = AddDynamicChildObject<Transform>(mCharacterTrans.gameObject,
 			                                               Resources.Load("Prop/spa@yanxian") as GameObject).gameObject;
@@ -1556,12 +1546,12 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			// the same rig.
 			mCharacterAnimationPlayer.enabled = false;
 
-			mEyelineAni.gameObject.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
-			mEyelineAni.gameObject.transform.localScale = Vector3.one;
+			mEyelineAni.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
+			mEyelineAni.transform.localScale = Vector3.one;
 			
 			return true;
 		}
-		else if (pCategoryName == mData.GetCategoryName(GameDressSubCategory.eyeshadow) && mEyeshadowCourse == false)
+		else if (pCategoryName == mData.GetCategoryName(GameDressSubCategory.eyeshadow) && !mEyeshadowCourse)
 		{
 			mEyeshadowAni = AddDynamicChildObject<Transform>(mCharacterTrans.gameObject,
 			                                                 Resources.Load("Prop/spa@yanying") as GameObject).gameObject;
@@ -1569,12 +1559,12 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 			mCharacterAnimationPlayer.enabled = false;
 			
-			mEyeshadowAni.gameObject.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
-			mEyeshadowAni.gameObject.transform.localScale = Vector3.one;
+			mEyeshadowAni.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
+			mEyeshadowAni.transform.localScale = Vector3.one;
 			
 			return true;
 		}
-		else if (pCategoryName == mData.GetCategoryName(GameDressSubCategory.cheek) && mRougeCourse == false)
+		else if (pCategoryName == mData.GetCategoryName(GameDressSubCategory.cheek) && !mRougeCourse)
 		{
 			mRougeAni = AddDynamicChildObject<Transform>(mCharacterTrans.gameObject,
 			                                             Resources.Load("Prop/spa@saihong") as GameObject).gameObject;
@@ -1582,12 +1572,12 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 
 			mCharacterAnimationPlayer.enabled = false;
 
-			mRougeAni.gameObject.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
-			mRougeAni.gameObject.transform.localScale = Vector3.one;
+			mRougeAni.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
+			mRougeAni.transform.localScale = Vector3.one;
 			
 			return true;
 		}
-		else if (pCategoryName == mData.GetCategoryName(GameDressSubCategory.lipstick) && mLipStickCourse == false)
+		else if (pCategoryName == mData.GetCategoryName(GameDressSubCategory.lipstick) && !mLipStickCourse)
 		{
 			mLipStickAni = AddDynamicChildObject<Transform>(mCharacterTrans.gameObject,
 			                                                Resources.Load("Prop/spa@zuichun") as GameObject).gameObject;
@@ -1595,12 +1585,12 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			
 			mCharacterAnimationPlayer.enabled = false;
 			
-			mLipStickAni.gameObject.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
-			mLipStickAni.gameObject.transform.localScale = Vector3.one;
+			mLipStickAni.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
+			mLipStickAni.transform.localScale = Vector3.one;
 			
 			return true;
 		}
-		else if (pCategoryName == mData.GetCategoryName(GameDressSubCategory.lip_gloss) && mLipGlossCourse == false)
+		else if (pCategoryName == mData.GetCategoryName(GameDressSubCategory.lip_gloss) && !mLipGlossCourse)
 		{
 			mLipGlossAni = AddDynamicChildObject<Transform>(mCharacterTrans.gameObject,
 			                                                Resources.Load("Prop/spa@zuichun") as GameObject).gameObject;
@@ -1608,8 +1598,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			
 			mCharacterAnimationPlayer.enabled = false;
 			
-			mLipGlossAni.gameObject.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
-			mLipGlossAni.gameObject.transform.localScale = Vector3.one;
+			mLipGlossAni.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
+			mLipGlossAni.transform.localScale = Vector3.one;
 			
 			return true;
 		}
@@ -1677,7 +1667,6 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 	
 	GameObject GetCategoryIconItemPrefab(string pItemDataName)
 	{
-		GameObject tPrefab = null;
 		switch(pItemDataName)
 		{
 			case "eyebrow":
@@ -1701,7 +1690,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			default:
 					Debug.LogError("[Makeup] UI Prefab is null : " + pItemDataName); break;
 		}
-		return tPrefab;
+		return null;
 	}
 	
 	
@@ -1826,12 +1815,12 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		var tScrollView = mUiDressIconTransition.GetComponent<UIScrollView>();
 		tScrollView.enabled = false;
 		
-		UIGrid tUiGird = tScrollView.GetComponentInChildren<UIGrid> ();
+		UIGrid tUiGrid = tScrollView.GetComponentInChildren<UIGrid> ();
 		UIPanel tPanel = mUiDressIconTransition.GetComponent<UIPanel> ();
 		Vector3 tPos = tPanel.transform.localPosition;
 		// Disappear moves the panel down by the full clip height plus one cell, so every row
 		// leaves the visible area.
-		tPos.y += tPanel.clipOffset.y - tPanel.baseClipRegion.w - tUiGird.cellHeight;
+		tPos.y += tPanel.clipOffset.y - tPanel.baseClipRegion.w - tUiGrid.cellHeight;
 		SpringPanel tSpringPanel =
 			SpringPanel.Begin (mUiDressIconTransition.gameObject, tPos, 13f);
 		bool tFinished = false;
@@ -1997,13 +1986,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				msd.brushMask = Resources.Load("brush/brush") as Texture2D;
 				msd.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				msd.canvasMask = Resources.Load("Makeup/lipstick_mask") as Texture2D;
-				TallenorDressModelPackBundleRefData tModelPackBundleData = pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo tMaterialInfo = pItemData.linkedModelItemInfo.materialInfos [0];
 				// UseTexture keeps the pattern texture referenced; CleanUsingAssets calls
 				// UnuseTexture on the same first texture when the item is released.
-				Texture2D tPatternMask =
-					(Texture2D)tModelPackBundleData.UseTexture (tMaterialInfo.commonPropertyInfo.textures [0]);
-				msd.patternMask = tPatternMask;
+				msd.patternMask = (Texture2D)pItemData.linkedModelPackBundleData.UseTexture (
+					pItemData.linkedModelItemInfo.materialInfos [0].commonPropertyInfo.textures [0]);
 				
 				msd.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
@@ -2013,11 +1999,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				msd.brushMask = Resources.Load("brush/brush") as Texture2D;
 				msd.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				msd.canvasMask = Resources.Load("Makeup/cheek_mask") as Texture2D;
-				TallenorDressModelPackBundleRefData tModelPackBundleData1 = pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo tMaterialInfo1 = pItemData.linkedModelItemInfo.materialInfos [0];
-				Texture2D tPatternMask1 =
-					(Texture2D)tModelPackBundleData1.UseTexture (tMaterialInfo1.commonPropertyInfo.textures [0]);
-				msd.patternMask = tPatternMask1;
+				msd.patternMask = (Texture2D)pItemData.linkedModelPackBundleData.UseTexture (
+					pItemData.linkedModelItemInfo.materialInfos [0].commonPropertyInfo.textures [0]);
 				
 				msd.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
@@ -2027,11 +2010,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				msd.brushMask = Resources.Load("brush/brush_a10") as Texture2D;
 				msd.eraseMask = Resources.Load("brush/brush_a10") as Texture2D;
 				msd.canvasMask = Resources.Load("Makeup/eyeshadow_mask") as Texture2D;
-				TallenorDressModelPackBundleRefData tModelPackBundleData2 = pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo tMaterialInfo2 = pItemData.linkedModelItemInfo.materialInfos [0];
-				Texture2D tPatternMask2 =
-					(Texture2D)tModelPackBundleData2.UseTexture (tMaterialInfo2.commonPropertyInfo.textures [0]);
-				msd.patternMask = tPatternMask2;
+				msd.patternMask = (Texture2D)pItemData.linkedModelPackBundleData.UseTexture (
+					pItemData.linkedModelItemInfo.materialInfos [0].commonPropertyInfo.textures [0]);
 				
 				msd.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
@@ -2041,11 +2021,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				msd.brushMask = Resources.Load("brush/brush") as Texture2D;
 				msd.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				msd.canvasMask = Resources.Load("Makeup/lipstick_mask") as Texture2D;
-				TallenorDressModelPackBundleRefData tModelPackBundleData3 = pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo tMaterialInfo3 = pItemData.linkedModelItemInfo.materialInfos [0];
-				Texture2D tPatternMask3 =
-					(Texture2D)tModelPackBundleData3.UseTexture (tMaterialInfo3.commonPropertyInfo.textures [0]);
-				msd.patternMask = tPatternMask3;
+				msd.patternMask = (Texture2D)pItemData.linkedModelPackBundleData.UseTexture (
+					pItemData.linkedModelItemInfo.materialInfos [0].commonPropertyInfo.textures [0]);
 				
 				msd.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
@@ -2055,11 +2032,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 				msd.brushMask = Resources.Load("brush/brush") as Texture2D;
 				msd.eraseMask = Resources.Load("brush/brush") as Texture2D;
 				msd.canvasMask = Resources.Load("Makeup/eyeline_mask") as Texture2D;
-				TallenorDressModelPackBundleRefData tModelPackBundleData4 = pItemData.linkedModelPackBundleData;
-				TallenorDressMaterialInfo tMaterialInfo4 = pItemData.linkedModelItemInfo.materialInfos [0];
-				Texture2D tPatternMask4 =
-					(Texture2D)tModelPackBundleData4.UseTexture (tMaterialInfo4.commonPropertyInfo.textures [0]);
-				msd.patternMask = tPatternMask4;
+				msd.patternMask = (Texture2D)pItemData.linkedModelPackBundleData.UseTexture (
+					pItemData.linkedModelItemInfo.materialInfos [0].commonPropertyInfo.textures [0]);
 				
 				msd.patternFillMode = TallenorMakeupPattern.FillMode.CanvasArea;
 				break;
@@ -2069,7 +2043,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		return msd;
 	}
 	
-	IEnumerator PalyOperationAnimation(string pAnimationName)
+	IEnumerator PlayOperationAnimation(string pAnimationName)
 	{
 		mCharacterTrans.GetComponent<Animation>().Play(pAnimationName);
 		AnimationClip tAnimationClip = mCharacterTrans.GetComponent<Animation>().GetClip(pAnimationName);
@@ -2085,7 +2059,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		mCharacterTrans.GetComponent<Animation>().Play(pAnimationName);
 	}
 	
-	IEnumerator StopPalyOperationAnimation(string pAnimationName)
+	IEnumerator StopPlayOperationAnimation(string pAnimationName)
 	{
 		
 		mCharacterAnimationPlayer.StopAnimation();
@@ -2128,11 +2102,11 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			// Captures 18 face morph channel values once, on the first dress change; later calls
 			// reuse this snapshot rather than re-reading the face.
 			var faceObj = FindCurDressedStyleMeshRenderer ("face").gameObject;
-			var tMegamorph_f = faceObj.GetComponent<MegaMorph>();
+			var tFaceMegaMorph = faceObj.GetComponent<MegaMorph>();
 			mFaceMegaMorphVal = new float[18];
 			for(int i=0; i<mFaceMegaMorphVal.Length; i++)
 			{
-				mFaceMegaMorphVal[i] = tMegamorph_f.GetPercent(i);
+				mFaceMegaMorphVal[i] = tFaceMegaMorph.GetPercent(i);
 			}
 		}
 		
@@ -2205,8 +2179,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			return;
 		}
 		CleanSigns (true);
-		var tIconItem0 = tItemObj.GetComponent<GameUIDressIconSpriteButton>();
-		StartCoroutine(LoadSwitchMakeupStep(tIconItem0));
+		var tIconItem = tItemObj.GetComponent<GameUIDressIconSpriteButton>();
+		StartCoroutine(LoadSwitchMakeupStep(tIconItem));
 		
 		mCharacterAnimationPlayer.UpdateAnimationDatas (mData.CharacterSpaEyeAnimPlayerData,
 		                                                true,
@@ -2216,12 +2190,12 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 	void OnUpdateDragItem (GameMakeupToolController pGoController)
 	{
 		// Converts the tool's tip from UI space to screen coordinates for the makeup painter.
-		Vector3 pp = pGoController.TargetButtonRecord.targetWorkPos;
-		pp = pGoController.transform.TransformPoint(pp);
+		Vector3 tWorkPos = pGoController.TargetButtonRecord.targetWorkPos;
+		tWorkPos = pGoController.transform.TransformPoint(tWorkPos);
 		Camera tMainCamera = NGUITools.FindCameraForLayer (pGoController.gameObject.layer);
-		pp = tMainCamera.WorldToScreenPoint(pp);
+		tWorkPos = tMainCamera.WorldToScreenPoint(tWorkPos);
 
-		mMakeupController.ProcessMakeupUpdate(pp);
+		mMakeupController.ProcessMakeupUpdate(tWorkPos);
 	}
 
 	void OnEndDragItem (GameMakeupToolController pGoController)
@@ -2244,8 +2218,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 			                                                true);
 			if (mCurrUICategoryData != null)
 			{
-				string categroyName = mCurrUICategoryData.Categories[0];
-				TallenorDressGlobalCatetoryInfo info = mDressAssetManager.GetDressCategoryInfo(categroyName);
+				string categoryName = mCurrUICategoryData.Categories[0];
+				TallenorDressGlobalCatetoryInfo info = mDressAssetManager.GetDressCategoryInfo(categoryName);
 				StartCoroutine(FocusSceneContent (info.focusPos,
 				                                  Vector3.one * info.focusScale,
 				                                  info.focusAngle,
@@ -2274,7 +2248,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 	bool CheckItemHasRemainingCount(GameObject pGo)
 	{
 		GameUIDressIconSpriteButton iconItem = pGo.GetComponent<GameUIDressIconSpriteButton>();
-		if (iconItem.Locked == false)
+		if (!iconItem.Locked)
 			return true;
 		
 		if (iconItem.IsGetFreeShowed)
@@ -2311,10 +2285,10 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 						mDressController.AddRewardUnlockDressItem(
 							tItemData.StyleItemInfo.modelItem);
 
-						GameMakeupDragButton mIcon = iconItem.GetComponent<GameMakeupDragButton>();
-						if (mIcon != null)
+						GameMakeupDragButton tIcon = iconItem.GetComponent<GameMakeupDragButton>();
+						if (tIcon != null)
 						{
-							mIcon.AllowDrag = true;
+							tIcon.AllowDrag = true;
 						}
 					}
 				}));
@@ -2351,7 +2325,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 	
 	
 	
-	private string mCurMakeupModeIconItemData;
+	private string mCurMakeupModeIconName;
 
 	void InitCurrentToolSpriteItem(GameUIDressIconSpriteButton pItem)
 	{

@@ -464,11 +464,11 @@ public class GameRoleSceneManager : GameSceneManagerBase
                         {
                             if(mDelataMoveY >= 0f)
                             {
-                                StartCoroutine(PalyOperationAnimation(mData.mCharacterReLookUp.AnimName));
+                                StartCoroutine(PlayOperationAnimation(mData.mCharacterReLookUp.AnimName));
                             }
                             else
                             {
-                                StartCoroutine(PalyOperationAnimation(mData.mCharacterReBow.AnimName));
+                                StartCoroutine(PlayOperationAnimation(mData.mCharacterReBow.AnimName));
                             }
                         }
                     }
@@ -483,7 +483,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
     /// Plays the return clip, then gives control back to the idle animation player after the clip
     /// length.
     /// </summary>
-    IEnumerator PalyOperationAnimation(string pAnimationName)
+    IEnumerator PlayOperationAnimation(string pAnimationName)
     {
         mCharacterTrans.GetComponent<Animation>().Play(pAnimationName); 
         var clip = mCharacterTrans.GetComponent<Animation>().GetClip(pAnimationName);
