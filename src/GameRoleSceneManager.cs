@@ -46,7 +46,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
     private bool mContentFocusForceStop;
 
     private bool mIsDragRotating;//拖动做旋转
-    private float mDelataMoveY;
+    private float mDeltaMoveY;
     private bool mAniPlayed;
     
     private int mCurrRoleUICategoryStepIndex;
@@ -153,9 +153,9 @@ public class GameRoleSceneManager : GameSceneManagerBase
         
         if(mCharacterRootTrans != null)
         {
-            mCharacterRootTrans.transform.localPosition = new Vector3(0.16f, -3.25f, 0f);
-            mCharacterRootTrans.transform.localScale = new Vector3(6f, 6f, 6f);
-            mCharacterTrans.transform.localEulerAngles = Vector3.zero;
+            mCharacterRootTrans.localPosition = new Vector3(0.16f, -3.25f, 0f);
+            mCharacterRootTrans.localScale = new Vector3(6f, 6f, 6f);
+            mCharacterTrans.localEulerAngles = Vector3.zero;
         }
         
         SkinnedMeshRenderer bodyMeshRenderer = FindCurDressedStyleMeshRenderer("body"); 
@@ -197,8 +197,8 @@ public class GameRoleSceneManager : GameSceneManagerBase
         if(mCharacterRootTrans != null)
         {
             mCharacterRootTrans.gameObject.SetActive(false);
-            mCharacterRootTrans.transform.localPosition = Vector3.zero;
-            mCharacterRootTrans.transform.localScale = Vector3.one;
+            mCharacterRootTrans.localPosition = Vector3.zero;
+            mCharacterRootTrans.localScale = Vector3.one;
         }
 
         if (mBodyMaterial != null)
@@ -224,7 +224,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
     {
         base.InitUI();
         
-        (mUiRootTrans.gameObject).name = "UI Root - Role";
+        mUiRootTrans.gameObject.name = "UI Root - Role";
         
         mNeedMatchedUIAtlas = TallenorPlatformSpecialSettings.LoadResourceMatchDevice<UIAtlas>(needMatchedUIAtlasResourceName);
 
@@ -257,7 +257,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
         mUiRoleIconTransition.appearCoroutneFunc = DressIconPanelAppear;
         mUiRoleIconTransition.disappearCoroutneFunc = DressIconPanelDisappear;
 
-        bool toggleValue = mMainController.MusicIsOn;
+        bool musicIsOn = mMainController.MusicIsOn;
         GameUISpriteIDButton[] sprIdBtns = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
         foreach(var sprIdBtn in sprIdBtns)
         {
@@ -266,7 +266,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
             UIPlaySound sound = sprIdBtn.GetComponent<UIPlaySound>();
             if(sound != null)
             {
-                sound.enabled = toggleValue;
+                sound.enabled = musicIsOn;
             }
         }
         
@@ -278,7 +278,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
             UIPlaySound sound = switchSprIdBtn.GetComponent<UIPlaySound>();
             if(sound != null)
             {
-                sound.enabled = toggleValue;
+                sound.enabled = musicIsOn;
             }
         }
         
@@ -423,7 +423,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
                     // Direction is fixed once when the drag starts: mostly horizontal rotates,
                     // mostly vertical plays a look-up or bow pose.
                     mIsDragRotating = Mathf.Abs(pDragGesture.DeltaMove.x) > Mathf.Abs(pDragGesture.DeltaMove.y);
-                    mDelataMoveY = pDragGesture.DeltaMove.y;
+                    mDeltaMoveY = pDragGesture.DeltaMove.y;
                     mAniPlayed = false;
 					break;
 				}
@@ -439,7 +439,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
                         // The pose plays once per drag, not on every update.
                         if(!mAniPlayed)
                         {
-                            if(mDelataMoveY >= 0f)
+                            if(mDeltaMoveY >= 0f)
                             {
                                 StopAniPlayOperationAni(mData.mCharacterLookUp.AnimName);
                             }
@@ -462,7 +462,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
                     {
                         if(mAniPlayed)
                         {
-                            if(mDelataMoveY >= 0f)
+                            if(mDeltaMoveY >= 0f)
                             {
                                 StartCoroutine(PlayOperationAnimation(mData.mCharacterReLookUp.AnimName));
                             }
@@ -565,12 +565,12 @@ public class GameRoleSceneManager : GameSceneManagerBase
         imageUpperEdgePos = mBackgroundRootTrans.TransformPoint(imageUpperEdgePos);
         if(mMainCamera.WorldToScreenPoint(imageUpperEdgePos).y < mBackgroundUpperEdgeScreenPosY)
         {
-            Vector3 imageUpperEdgePosFitPart2 = TallenorGlobalDefs.GetWorldPos(mMainCamera, new Vector2(Screen.width / 2, mBackgroundUpperEdgeScreenPosY), imageUpperEdgePos.z) - imageUpperEdgePos;
+            Vector3 upperEdgeFitOffset = TallenorGlobalDefs.GetWorldPos(mMainCamera, new Vector2(Screen.width / 2, mBackgroundUpperEdgeScreenPosY), imageUpperEdgePos.z) - imageUpperEdgePos;
             // Only the vertical offset is applied; x and z are zeroed so the content does not
             // drift sideways or in depth.
-            imageUpperEdgePosFitPart2.x = 0f;
-            imageUpperEdgePosFitPart2.z = 0;
-            mContentRootTrans.position += imageUpperEdgePosFitPart2;
+            upperEdgeFitOffset.x = 0f;
+            upperEdgeFitOffset.z = 0;
+            mContentRootTrans.position += upperEdgeFitOffset;
             return;
         }
         
@@ -579,10 +579,10 @@ public class GameRoleSceneManager : GameSceneManagerBase
         imageLowerEdgePos = mBackgroundRootTrans.TransformPoint(imageLowerEdgePos);
         if(mMainCamera.WorldToScreenPoint(imageLowerEdgePos).y > mBackgroundLowerEdgeScreenPosY)
         {
-            Vector3 imageLowerEdgePosFitPart2 = TallenorGlobalDefs.GetWorldPos(mMainCamera, new Vector2(Screen.width / 2, mBackgroundLowerEdgeScreenPosY), imageLowerEdgePos.z) - imageLowerEdgePos;
-            imageLowerEdgePosFitPart2.x = 0f;
-            imageLowerEdgePosFitPart2.z = 0f;
-            mContentRootTrans.position += imageLowerEdgePosFitPart2;
+            Vector3 lowerEdgeFitOffset = TallenorGlobalDefs.GetWorldPos(mMainCamera, new Vector2(Screen.width / 2, mBackgroundLowerEdgeScreenPosY), imageLowerEdgePos.z) - imageLowerEdgePos;
+            lowerEdgeFitOffset.x = 0f;
+            lowerEdgeFitOffset.z = 0f;
+            mContentRootTrans.position += lowerEdgeFitOffset;
         }
     }
     
@@ -663,17 +663,17 @@ public class GameRoleSceneManager : GameSceneManagerBase
         {
             mRoleUICategoryStepDatas = new GameDressUICategoryStepData[mData.RoleCategoryStepOrders.Length];
         }
-        GameDressUICategoryStepData uiCategorySetpData = new GameDressUICategoryStepData();
+        GameDressUICategoryStepData uiCategoryStepData = new GameDressUICategoryStepData();
         
         // Step 0 has no earlier step to inherit dressed slots from.
         if(mCurrRoleUICategoryStepIndex > 0)
         {
             
-            uiCategorySetpData.AddDressedSlotInfo(mRoleUICategoryStepDatas[ mCurrRoleUICategoryStepIndex - 1].DressedSlotInfo);
+            uiCategoryStepData.AddDressedSlotInfo(mRoleUICategoryStepDatas[ mCurrRoleUICategoryStepIndex - 1].DressedSlotInfo);
         }
         
-        Dictionary<GameDressSubCategory, string> UiSubCategoryInfos = mData.DressUISubCategoryInfos(GameDressMainCategory.Role);
-        foreach(string categoryName in UiSubCategoryInfos.Values)
+        Dictionary<GameDressSubCategory, string> uiSubCategoryInfos = mData.DressUISubCategoryInfos(GameDressMainCategory.Role);
+        foreach(string categoryName in uiSubCategoryInfos.Values)
         {
             TallenorUIDressCategoryData uiCategoryData = TallenorDressAssetManager.SharedManager.DressUICategoryData(categoryName);
             if(uiCategoryData == null || !uiCategoryData.ShouldShowInPanel)
@@ -681,16 +681,16 @@ public class GameRoleSceneManager : GameSceneManagerBase
                 continue;
             }
             
-            List<TallenorDressCategoryItemPackData> cotegoryItemPackDatas = uiCategoryData.CategoryItemPackDatas;
-            if(cotegoryItemPackDatas == null || cotegoryItemPackDatas.Count < 1)
+            List<TallenorDressCategoryItemPackData> categoryItemPackDatas = uiCategoryData.CategoryItemPackDatas;
+            if(categoryItemPackDatas == null || categoryItemPackDatas.Count < 1)
             {
                 continue;
             }
 
             List<TallenorDressIconCategoryItemData> iconItems = new List<TallenorDressIconCategoryItemData>();
-            foreach(var itemPack in cotegoryItemPackDatas)
+            foreach(var itemPack in categoryItemPackDatas)
             {                                  
-                if(!uiCategorySetpData.IsCompatibleWithCategoryData(itemPack))
+                if(!uiCategoryStepData.IsCompatibleWithCategoryData(itemPack))
                 {             
                     continue;
                 }
@@ -700,7 +700,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
                 {
                     // Items without an icon or atlas icon cannot be shown, so they are left out of
                     // the panel.
-                    if(string.IsNullOrEmpty(itemData.itemInfo.icon) || string.IsNullOrEmpty(itemData.itemInfo.iconInUiAtlas) || !uiCategorySetpData.IsCompatibleWithIconItemData(itemData))
+                    if(string.IsNullOrEmpty(itemData.itemInfo.icon) || string.IsNullOrEmpty(itemData.itemInfo.iconInUiAtlas) || !uiCategoryStepData.IsCompatibleWithIconItemData(itemData))
                     {                       
                         continue;
                     }
@@ -713,15 +713,15 @@ public class GameRoleSceneManager : GameSceneManagerBase
                     iconItems.Add(itemData);
                 }
                 
-                uiCategorySetpData.AddAvailableIconItemDatas(uiCategoryData, iconItems);
+                uiCategoryStepData.AddAvailableIconItemDatas(uiCategoryData, iconItems);
             }
         }
         
-        mRoleUICategoryStepDatas[mCurrRoleUICategoryStepIndex] = uiCategorySetpData;
+        mRoleUICategoryStepDatas[mCurrRoleUICategoryStepIndex] = uiCategoryStepData;
         
         // A step with nothing to show is skipped by moving to the next index and loading again;
         // the recursion ends at the last step through the length check at the top.
-        if(!uiCategorySetpData.HasAvailableIconItemData)
+        if(!uiCategoryStepData.HasAvailableIconItemData)
         {
             mCurrRoleUICategoryStepIndex ++;
             LoadRoleData();
@@ -740,7 +740,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
         
         if(mCurrRoleUICategoryStepIndex >= 0 && mCurrRoleUICategoryStepIndex < mData.DressCategoryStepOrders.Length)
         {
-            bool toggleValue = mMainController.MusicIsOn;
+            bool musicIsOn = mMainController.MusicIsOn;
             List<TallenorUIDressCategoryData> availableUICategoryDatas = mRoleUICategoryStepDatas[mCurrRoleUICategoryStepIndex].AvailableUICategoryDatas;
             foreach(var cd in availableUICategoryDatas)
             {
@@ -760,7 +760,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
                 UIPlaySound sound = btn.GetComponent<UIPlaySound>();
                 if(sound != null)
                 {
-                    sound.enabled = toggleValue;
+                    sound.enabled = musicIsOn;
                 }
                 
                 if(mCurrUICategoryData == cd)
@@ -802,14 +802,13 @@ public class GameRoleSceneManager : GameSceneManagerBase
         // Detaching at once keeps the destroyed buttons, which are removed only at end of frame,
         // out of the grid's layout.
         grid.transform.DetachChildren();
-        int cellCount = 0;
         if(pUICategoryData != null)
         {
-            bool toggleValue = mMainController.MusicIsOn;
+            bool musicIsOn = mMainController.MusicIsOn;
             List<TallenorDressIconCategoryItemData> iconItemDatas = mRoleUICategoryStepDatas[mCurrRoleUICategoryStepIndex].GetAvailableIconItemDatas(pUICategoryData);
             for(int i = 0; i < iconItemDatas.Count; i++)
             {
-                var id = iconItemDatas[i];
+                var iconItemData = iconItemDatas[i];
                 
                 GameObject obj = null;
                 // Categories whose first name contains "dress" use the larger head prefab and a
@@ -834,10 +833,10 @@ public class GameRoleSceneManager : GameSceneManagerBase
                 btn.onWidgetClicked += OnDressIconItemClicked;
                 btn.onWidgetPressed += OnDressIconItemPressed;
                 
-                btn.ItemData = id;
+                btn.ItemData = iconItemData;
                 
                 
-                btn.name = "_" + id.itemInfo.name;
+                btn.name = "_" + iconItemData.itemInfo.name;
                 RoleItemData data = obj.AddComponent<RoleItemData>();
                 data.RoleType = GetRoleItemType(pUICategoryData.Categories[0]);
                 // Only the first six items get their own index; later items share index 0, which
@@ -846,26 +845,23 @@ public class GameRoleSceneManager : GameSceneManagerBase
                     data.index = i;
                 else
                     data.index = 0 ;
-                if(id is TallenorDressStyleCategoryItemData)
+                if(iconItemData is TallenorDressStyleCategoryItemData)
                 {
-                    TallenorDressStyleItemInfo itemInfo = ((TallenorDressStyleCategoryItemData)id).StyleItemInfo;
+                    TallenorDressStyleItemInfo itemInfo = ((TallenorDressStyleCategoryItemData)iconItemData).StyleItemInfo;
                     btn.Locked = mDressAssetManager.DressModelPackIsLocked(itemInfo.modelPack) && !mDressController.DressItemIsRewardUnlocked(itemInfo.modelItem);
                     // New-item marks are shown only on unlocked items.
-                    btn.IsNew = !btn.Locked && mDressAssetManager.DressStylePackIsItemNewUnlocked((TallenorDressStylePackInfo)((TallenorDressStyleCategoryItemData)id).linkedIconPackBundleData.IconPackInfo, itemInfo.id);
+                    btn.IsNew = !btn.Locked && mDressAssetManager.DressStylePackIsItemNewUnlocked((TallenorDressStylePackInfo)((TallenorDressStyleCategoryItemData)iconItemData).linkedIconPackBundleData.IconPackInfo, itemInfo.id);
                 }
                 
                 UIPlaySound sound = btn.GetComponent<UIPlaySound>();
                 if(sound != null)
                 {
-                    sound.enabled = toggleValue;
+                    sound.enabled = musicIsOn;
                 }
                 
                 UISprite sprite = obj.GetComponent<UISprite>();
                 sprite.autoResizeBoxCollider = true;
-                cellCount ++;
             }
-            
-            int count = grid.transform.childCount;
             
             grid.sorting = UIGrid.Sorting.None;
 
@@ -900,9 +896,9 @@ public class GameRoleSceneManager : GameSceneManagerBase
      /// <summary>
      /// Unknown category names fall back to RoleTypes.Zui.
      /// </summary>
-     RoleTypes GetRoleItemType(string mCategorieName)
+     RoleTypes GetRoleItemType(string pCategoryName)
     {
-       switch(mCategorieName)
+       switch(pCategoryName)
         {
         case "rolenose":
             return RoleTypes.BiZi;
@@ -1072,7 +1068,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
         mPlayStatus = PlayStatus.RoleIconPrepare;
         GameUIDressCategoryFrameSpriteButton btn = (GameUIDressCategoryFrameSpriteButton)pItem;
         mCurCategory = btn.ItemData.Categories[0];
-        SetRoleOritation(mCurCategory);
+        SetRoleOrientation(mCurCategory);
     }
     
     private void OnDressCategoryButtonPressed(TallenorUIWidget<TallenorUIFrameSpriteButtonData> pItem, bool pIsDown)
@@ -1178,12 +1174,12 @@ public class GameRoleSceneManager : GameSceneManagerBase
         {
             GameFaceController.SharedController.SetTypeMegaMorph(pItem.GetComponent<RoleItemData>().RoleType,pItem.gameObject.GetComponent<RoleItemData>().index);
         }
-        SetRoleOritation(mCurCategory);
+        SetRoleOrientation(mCurCategory);
     }
     private void OnDressIconItemPressed(TallenorUIWidget<TallenorUISpriteButtonData> pItem, bool pIsDown)
     {
     }
-    private void SetRoleOritation(string pCategory)
+    private void SetRoleOrientation(string pCategory)
     {
         if(string.IsNullOrEmpty(pCategory))
         {
@@ -1329,7 +1325,7 @@ public class GameRoleSceneManager : GameSceneManagerBase
                     if(iconItem is TallenorDressStyleCategoryItemData)
                     {
                         TallenorDressStyleCategoryItemData styleData = (TallenorDressStyleCategoryItemData)iconItem;
-                        TallenorDressStyleItemInfo itemInfo = ((TallenorDressStyleCategoryItemData)iconItem).StyleItemInfo;
+                        TallenorDressStyleItemInfo itemInfo = styleData.StyleItemInfo;
                         item.Locked = mDressAssetManager.DressModelPackIsLocked(itemInfo.modelPack) && !mDressController.DressItemIsRewardUnlocked(styleData.StyleItemInfo.modelItem);
                         Debug.LogWarning("XXXXXXXX " + item.Locked);
                         GameMakeupDragButton dragCom = item.GetComponent<GameMakeupDragButton>();
