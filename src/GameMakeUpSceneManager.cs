@@ -65,7 +65,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 	private float mUiDressIconPanelOriginPosX;
 	private GameObject mPlayerDoll;
 	private bool mUiDraging;
-	private float mDelataMoveY;
+	private float mDeltaMoveY;
 	private TallenorDressStyleCategoryItemData mSelectedIconItemData;
 	private GameUIDressIconSpriteButton mSelectedIconButton;
 	private bool mLastIsMakeupMode;
@@ -241,8 +241,8 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		
 		
 		// Start pose; resetCharacterPos focuses back toward it.
-		mCharacterRootTrans.transform.position = new Vector3(0.15f, -3.25f, 0f);
-		mCharacterRootTrans.transform.localScale = new Vector3(6f, 6f, 6f);
+		mCharacterRootTrans.position = new Vector3(0.15f, -3.25f, 0f);
+		mCharacterRootTrans.localScale = new Vector3(6f, 6f, 6f);
 		mCharacterTrans.localPosition = Vector3.zero;
 		mCharacterTrans.localEulerAngles = Vector3.zero;
 		
@@ -629,7 +629,7 @@ public class GameMakeUpSceneManager : GameSceneManagerBase
 		{
 			case ContinuousGesturePhase.Started:	// 开始
 				CleanSigns();
-				mDelataMoveY = pDragGesture.DeltaMove.y;
+				mDeltaMoveY = pDragGesture.DeltaMove.y;
 				break;
 			case ContinuousGesturePhase.Updated:	// 移动
 				// Horizontal drag spins the character around y at half the pointer's delta.
