@@ -44,7 +44,7 @@ class GameDressUICategoryStepData
 		}
 		// Null or empty lists are ignored, so a category key exists only when it has at least one
 		// icon item; HasAvailableIconItemData and DressedSlotInfo rely on this.
-		if (pIconItemDatas == null || (pIconItemDatas != null && pIconItemDatas.Count <= 0)) {
+		if (pIconItemDatas == null || pIconItemDatas.Count <= 0) {
 			return;
 		}
 		// Adding the same category again replaces its list instead of merging into it.
@@ -141,13 +141,13 @@ class GameDressUICategoryStepData
 			// for each category. The first collected info object becomes the accumulator, and each
 			// later one is added into it.
 			TallenorDressSlotItemInfo result = null;
-			TallenorDressController tempDressController = TallenorDressController.SharedController;
+			TallenorDressController dressController = TallenorDressController.SharedController;
 			foreach (TallenorUIDressCategoryData availableUIData in AvailableIconItemDatas.Keys) {
-				TallenorDressSlotItemInfo temp = tempDressController.CollectDressedUICategorySlotInfo (availableUIData);
+				TallenorDressSlotItemInfo categorySlotInfo = dressController.CollectDressedUICategorySlotInfo (availableUIData);
 				if (result == null) {
-					result = temp;
+					result = categorySlotInfo;
 				} else {
-					result.AddSlotItemInfo (temp);
+					result.AddSlotItemInfo (categorySlotInfo);
 				}
 			}
 			return result;

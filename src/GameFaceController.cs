@@ -134,17 +134,16 @@ public class GameFaceController : MonoBehaviour
 			faceRender = pTrans.Find ("character_face").GetComponentInChildren<SkinnedMeshRenderer> ();
 		}
 		// 自定义shader
-		Shader CUSTOM_Shader = null;
 		// Shader lookup order: Shader.Find first, then Resources, and as a last resort the body's
 		// current shader.
-		CUSTOM_Shader = Shader.Find ("CUSTOM_Surface_Rim_Wrapped_Light_Detail_Layer3");
-		if (CUSTOM_Shader != null) {
-			faceRender.material.shader = CUSTOM_Shader;
+		Shader customShader = Shader.Find ("CUSTOM_Surface_Rim_Wrapped_Light_Detail_Layer3");
+		if (customShader != null) {
+			faceRender.material.shader = customShader;
 		} else {
-			CUSTOM_Shader = Resources.Load<Shader> ("CUSTOM_Surface_Rim_Wrapped_Light_Detail_Layer3");
-			Debug.LogWarning ("Face shader is " + (CUSTOM_Shader != null));
-			if (CUSTOM_Shader != null) {
-				faceRender.material.shader = CUSTOM_Shader;
+			customShader = Resources.Load<Shader> ("CUSTOM_Surface_Rim_Wrapped_Light_Detail_Layer3");
+			Debug.LogWarning ("Face shader is " + (customShader != null));
+			if (customShader != null) {
+				faceRender.material.shader = customShader;
 				faceRender.material.SetColor ("_RimColor", new Color (0.15f, 0.08f, 0.08f));
 				Debug.LogWarning ("Shader found. Using it!");
 			} else {
@@ -246,8 +245,8 @@ public class GameFaceController : MonoBehaviour
 		MegaMorph mainMorph = faceRender.gameObject.GetComponent<MegaMorph> ();
 		SkinnedMeshRenderer eyelashRender = FindCurDressedStyleMeshRenderer ("eyelash");
 		MegaMorph eyelashRenderMorph = eyelashRender.gameObject.GetComponent<MegaMorph> ();
-		SkinnedMeshRenderer eyeReneder = FindCurDressedStyleMeshRenderer ("eyecolor");
-		MegaMorph eyeMorph = eyeReneder.gameObject.GetComponent<MegaMorph> ();
+		SkinnedMeshRenderer eyeRender = FindCurDressedStyleMeshRenderer ("eyecolor");
+		MegaMorph eyeMorph = eyeRender.gameObject.GetComponent<MegaMorph> ();
 		switch (pTypes) {
 		case RoleItemTypes.LianDaXiao:
 			// This pair is reversed: column 0 goes to channel 1 and column 1 to channel 0. For
