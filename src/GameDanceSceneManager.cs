@@ -201,7 +201,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 	public GameObject doubleClickBtn;
 	
 	private Vector3 CameraPos_Enter;
-	private Quaternion CameraAnl_Enter;
+	private Quaternion CameraRot_Enter;
 
 	private bool isFristDance = true;
 	private bool isTryAgainGame;
@@ -228,10 +228,10 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 	private int mDressupHighScore = 180;
 	public int mDanceHighScore = 460;
 	
-	#region Test Code
-	private bool mTestStart = false;
-	private float mTestTime = 0;
-	private float mSceond = 0;
+	#region Screenshot Timer
+	private bool mRecordTimerStarted = false;
+	private float mRecordTickTime = 0;
+	private float mRecordSeconds = 0;
 	#endregion
 
 	private string mDanceDataFile = "dance_normal.json";
@@ -348,22 +348,22 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 
 		// Every bridesmaid gets the same dress, because one index is drawn and copied into all
 		// slots.
-		int Index = UnityEngine.Random.Range (0, mBridemaidsdress.Length);
+		int tDressIndex = UnityEngine.Random.Range (0, mBridemaidsdress.Length);
 		for (int i = 0; i < mBridemaidsdress.Length; i++) {
-			tBridemaidsdress [i] = mBridemaidsdress [Index];
+			tBridemaidsdress [i] = mBridemaidsdress [tDressIndex];
 		}
 
 		string[] tBridemaidshair = new string[mBridemaidshair.Length];
 
 		// Hair is rotated instead, so each bridesmaid has a different one. For example, with
-		// Index2 = 1, slots 0, 1 and 2 get hair 3, 1 and 2 (temp -1 wraps to 2).
-		int Index2 = UnityEngine.Random.Range (0, mBridemaidshair.Length);
+		// tHairShift = 1, slots 0, 1 and 2 get hair 3, 1 and 2 (tHairIndex -1 wraps to 2).
+		int tHairShift = UnityEngine.Random.Range (0, mBridemaidshair.Length);
 		for (int i = 0; i < mBridemaidshair.Length; i++) {
-			int temp = i - Index2;
-			if (temp < 0) {
-				temp = temp + mBridemaidshair.Length;
+			int tHairIndex = i - tHairShift;
+			if (tHairIndex < 0) {
+				tHairIndex = tHairIndex + mBridemaidshair.Length;
 			}
-			tBridemaidshair [i] = mBridemaidshair [temp];
+			tBridemaidshair [i] = mBridemaidshair [tHairIndex];
 		}
 
 		// mBridemaidsCloth is fixed at 3 rows, so both source arrays must keep exactly three
@@ -543,17 +543,17 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		
 		mGroomTrans.localPosition = new Vector3(0f, 0f, 0f);
 		mGroomTrans.name = "groom";
-		if (mCharacterTrans.transform.Find ("doll_yinying(Clone)") != null) {
-			mCharacterTrans.transform.Find ("doll_yinying(Clone)").GetComponent<MeshRenderer> ().enabled = true;
-			mCharacterTrans.transform.Find ("doll_yinying(Clone)").GetComponent<TallenorSceneObjectShadow> ().mShadowPositionY = 0.001f;
-			mCharacterTrans.transform.Find ("doll_yinying(Clone)").localPosition = new Vector3 (mCharacterTrans.transform.Find ("doll_yinying(Clone)").localPosition.x,
+		if (mCharacterTrans.Find ("doll_yinying(Clone)") != null) {
+			mCharacterTrans.Find ("doll_yinying(Clone)").GetComponent<MeshRenderer> ().enabled = true;
+			mCharacterTrans.Find ("doll_yinying(Clone)").GetComponent<TallenorSceneObjectShadow> ().mShadowPositionY = 0.001f;
+			mCharacterTrans.Find ("doll_yinying(Clone)").localPosition = new Vector3 (mCharacterTrans.Find ("doll_yinying(Clone)").localPosition.x,
 			                                                                                   0.001f,
-			                                                                                   mCharacterTrans.transform.Find ("doll_yinying(Clone)").localPosition.z);
+			                                                                                   mCharacterTrans.Find ("doll_yinying(Clone)").localPosition.z);
 		}
 
 
-		if (mGroomTrans.transform.Find ("doll_yinying(Clone)") != null) {
-			mGroomTrans.transform.Find ("doll_yinying(Clone)").GetComponent<MeshRenderer> ().enabled = true;
+		if (mGroomTrans.Find ("doll_yinying(Clone)") != null) {
+			mGroomTrans.Find ("doll_yinying(Clone)").GetComponent<MeshRenderer> ().enabled = true;
 		}
 		mLHand = GameObject.Find ("doll L Finger4");
 		mRHand = GameObject.Find ("doll R Finger4");
@@ -610,8 +610,8 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		// trigger the mid-dance capture. Duplicates in the table only weight the pick.
 		mRecordTime = mRandomTimeGroup[UnityEngine.Random.Range (0, mRandomTimeGroup.Length)];
 		Debug.LogWarning ("xxxx " + mRecordTime);
-		mTestStart = true;
-		mTestTime = Time.time + 1.0f;
+		mRecordTimerStarted = true;
+		mRecordTickTime = Time.time + 1.0f;
 
 		GameMainController.SharedController.PlayBgMusic(GameData.SharedData.BgMusicResourceName(GameBgMusicType.Dance_Entrance), true);
 		float tAnimClipLength = 0;
@@ -629,11 +629,11 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 				GamePetController.ShareController.CurPetTrans.localPosition = Vector3.zero;
 				StartCoroutine (PlayDanceEffectForPrincess ());
 			}
-			Vector3 pPos = GamePetController.ShareController.CurPetTrans.localPosition;
+			Vector3 tPetPos = GamePetController.ShareController.CurPetTrans.localPosition;
 			// The pet is held slightly below ground every step, and ResumeShadows puts its y back
 			// to 0 on exit.
-			pPos.y = -0.0011f;
-			GamePetController.ShareController.CurPetTrans.localPosition = pPos;
+			tPetPos.y = -0.0011f;
+			GamePetController.ShareController.CurPetTrans.localPosition = tPetPos;
 
 			tAnimClipLength = StartDesignAnim (i.ToString());
 			string name = "entrance_0" + i.ToString ();
@@ -689,8 +689,8 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		// The camera follows the animated rig only while the status stays ShowStart. This ends
 		// once the status changes.
 		while (mPlayStatus == PlayStatus.ShowStart) {
-				mMainCamera.transform.position = mCameraDancePosTrans.transform.position;
-				mMainCamera.transform.LookAt (mCameraDanceFocusTrans.transform.position);
+				mMainCamera.transform.position = mCameraDancePosTrans.position;
+				mMainCamera.transform.LookAt (mCameraDanceFocusTrans.position);
 				yield return  new WaitForEndOfFrame ();
 			}
 		}
@@ -748,7 +748,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 	/// </summary>
 	private IEnumerator ShowAward() {//获取各种奖
 		CalculateBrideScore ();
-		mAnimFlowRoles[0].RoleAnimation.GetComponent<Animation>().Play("dance_xiemu");
+		mAnimFlowRoles[0].RoleAnimation.Play("dance_xiemu");
 		mGroomTrans.GetComponent<Animation>().Play("dance_xiemu");
 		if (GamePetController.ShareController.CurPetTrans.GetComponent<Animation> ().GetClip ("dance_xiemu") != null) {
 			GamePetController.ShareController.CurPetTrans.GetComponent<Animation> ().Play ("dance_xiemu");
@@ -891,7 +891,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		UILabel tSpa = tContentsObj.transform.Find ("UI - Label - ScoreSpa").GetComponent<UILabel> ();
 		UILabel tTotal = tContentsObj.transform.Find ("UI - Label - ScoreTotal").GetComponent<UILabel> ();
 		GameObject tPeopleTalk = GameObject.Find ("Texture - Talk - BG");
-		if ((int)GameData.SharedData.CurrentGroomDress == 0) {
+		if (GameData.SharedData.CurrentGroomDress == GroomDreesType.Default) {
 			GameObject.Find ("people").GetComponent<UITexture> ().mainTexture=Resources.Load ("ice_prince01",typeof(Texture)) as Texture;
 		} else if (GameData.SharedData.CurrentGroomDress == GroomDreesType.Groom1) {
 			GameObject.Find ("people").GetComponent<UITexture> ().mainTexture=Resources.Load ("ice_prince02",typeof(Texture)) as Texture;
@@ -922,8 +922,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		yield return new WaitForSeconds (0.3f);
 		tSpa.enabled = true;
 		tTotal.enabled = true;
-		int tBrideScoreInt = mBrideTotalScore;
-		float tBrideScore = tBrideScoreInt;
+		float tBrideScore = mBrideTotalScore;
 		float tCountScore = 0;
 		AudioSource tAudioSource = tTotal.transform.GetComponentInChildren<AudioSource> ();
 		if (TallenorGlobalDefs.Settings_MusicIsOn) {
@@ -942,39 +941,39 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		}
 		tAudioSource.Stop ();
 		yield return new WaitForSeconds (0.3f);
-		Animation tFristStarAni = tContentsObj.transform.Find ("UI - Obj - Stars").GetComponent<Animation> ();
+		Animation tStarAni = tContentsObj.transform.Find ("UI - Obj - Stars").GetComponent<Animation> ();
 		DanceShowPopelTalk tDanceShowPopelTalk=tContentsObj.GetComponentInChildren<DanceShowPopelTalk>();
 		// Star tiers use strict greater-than: 5001 and up gives 5 stars, 4001 gives 4, 2001 gives
 		// 3, 1001 gives 2, and anything else gives 1. Exactly 5000 gets 4 stars.
 		if (mBrideTotalScore > 5000) {
-			tFristStarAni.Play ("Dance_UI_Star5");
+			tStarAni.Play ("Dance_UI_Star5");
 			if(UnityEngine.Random.Range(0,2)==0){
 				tDanceShowPopelTalk.setTalkActive(tDanceShowPopelTalk.mPerfectTalk);
 			}else{
 			tDanceShowPopelTalk.setTalkActive(tDanceShowPopelTalk.mAwesomeTalk);
 			}
 		} else if (mBrideTotalScore > 4000) {
-			tFristStarAni.Play ("Dance_UI_Star4");
+			tStarAni.Play ("Dance_UI_Star4");
 			if(UnityEngine.Random.Range(0,2)==0){
 				tDanceShowPopelTalk.setTalkActive(tDanceShowPopelTalk.mPerfectTalk);
 			}else{
 				tDanceShowPopelTalk.setTalkActive(tDanceShowPopelTalk.mAwesomeTalk);
 			}
 		} else if (mBrideTotalScore > 2000) {
-			tFristStarAni.Play ("Dance_UI_Star3");
+			tStarAni.Play ("Dance_UI_Star3");
 			tDanceShowPopelTalk.setTalkActive(tDanceShowPopelTalk.mGoodTalk);
 		} else if (mBrideTotalScore > 1000) {
-			tFristStarAni.Play ("Dance_UI_Star2");
+			tStarAni.Play ("Dance_UI_Star2");
 			tDanceShowPopelTalk.setTalkActive(tDanceShowPopelTalk.mGoodTalk);
 		} else {
-			tFristStarAni.Play ("Dance_UI_Star1");
+			tStarAni.Play ("Dance_UI_Star1");
 			tDanceShowPopelTalk.setTalkActive(tDanceShowPopelTalk.mGoodTalk);
 		}
 		yield return new WaitForSeconds (1.0f);
 		// GetInt returns 0 when no high score is stored, so the first positive total always counts
 		// as new. An equal score does not.
-		int tHighScoreN = PlayerPrefs.GetInt ("HighScore");
-		if (mBrideTotalScore > tHighScoreN) {
+		int tHighScore = PlayerPrefs.GetInt ("HighScore");
+		if (mBrideTotalScore > tHighScore) {
 			tHighScoreObj.SetActive (true);
 			if (TallenorGlobalDefs.Settings_MusicIsOn) {
 				tHighScoreObj.GetComponent<AudioSource> ().Play ();
@@ -1031,16 +1030,14 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		mCharacterTrans.GetComponent<Animation>().Play("photo_003");
 	}
 	
-	private Vector3 MainCameraWordPosToUiCameraWordPos(Transform pDancerTrans) {
-		Vector3 v1 = pDancerTrans.position;
-
-		Vector3 tPos1 = mMainCamera.WorldToScreenPoint(pDancerTrans.position);
-		tPos1.y = 0;
-		tPos1.z = 0;
+	private Vector3 MainCameraWorldPosToUiCameraWorldPos(Transform pDancerTrans) {
+		Vector3 tScreenPos = mMainCamera.WorldToScreenPoint(pDancerTrans.position);
+		tScreenPos.y = 0;
+		tScreenPos.z = 0;
 
 
 		Camera tCamera = this.mMainController.SceneUIRootTrans.GetComponent<Camera>();
-		Vector3 tPos = tCamera.ScreenToWorldPoint(tPos1);
+		Vector3 tPos = tCamera.ScreenToWorldPoint(tScreenPos);
 		tPos.y = 0f;
 		
 		// Role indices 1 and 2 only exist when mDancerNumber is above 2. With one dancer, this
@@ -1108,7 +1105,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 
 		iTween.MoveTo (mPauseDance.gameObject, iTween.Hash ("position", new Vector3 (67, mPauseDance.transform.localPosition.y, mPauseDance.transform.localPosition.z), "islocal", true, "time", 0.2f, "easetype", iTween.EaseType.easeInOutElastic));
 		int[] tCurDanceOrderNumber = new int[2]{0,0};
-		if (mIsDancing == false) {
+		if (!mIsDancing) {
 			mCurDanceOrder=mDanceOrder1;
 			GameMainController.SharedController.PlayBgMusic(GameData.SharedData.BgMusicResourceName(GameBgMusicType.Dance_Music), false);
 			for (int i = 0; i < mDancerNumber; i++) {
@@ -1189,7 +1186,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 							}
 					if (mDanceIndexData.AppDatas [mCurDanceBtnIndex].twoButtonClickDatas != null)
 							foreach (TallenorDanceTwoButtonClickData tTwoButtonClickData in mDanceIndexData.AppDatas [mCurDanceBtnIndex].twoButtonClickDatas) {
-								GameObject tTwoButtonObj = TallenorGlobalDefs.AddChild (mDancePositionObj.gameObject, doubleClickBtn);
+								GameObject tTwoButtonObj = TallenorGlobalDefs.AddChild (mDancePositionObj, doubleClickBtn);
 								DanceSceneButtonDoubleClick tTwoButton = tTwoButtonObj.GetComponent<DanceSceneButtonDoubleClick> ();
 								tTwoButton.init ();
 								tTwoButton.setButtonPosition (tTwoButtonClickData, !isAngery);
@@ -1400,8 +1397,8 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 
 	//特殊处理没有音效的动画
 	private IEnumerator PlayDanceEffectForPrincess(){
-		Vector3 pPos = EffectFloor.transform.localPosition;
-		bool pIsActive=EffectFloor.activeSelf;
+		Vector3 tFloorPos = EffectFloor.transform.localPosition;
+		bool tFloorWasActive=EffectFloor.activeSelf;
 		// The floor effect is moved for the entrance and then put back with its previous active
 		// state after 3.5 s, so later dance uses see their own settings.
 		EffectFloor.transform.localPosition = new Vector3 (0.055f, 0.05f, -0.62f);
@@ -1416,8 +1413,8 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		if (EffectFloor.GetComponentInChildren<Animation> () != null) {
 			EffectFloor.GetComponentInChildren<Animation> ().Rewind ();
 		}
-		EffectFloor.transform.localPosition = pPos;
-		EffectFloor.SetActive (pIsActive);
+		EffectFloor.transform.localPosition = tFloorPos;
+		EffectFloor.SetActive (tFloorWasActive);
 	}
 
 
@@ -1448,7 +1445,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 				EffectScene.GetComponent<AudioSource> ().Play ();
 			}
 			// Scene lights animate the Animation components under EffectIce, and case 3 of
-			// StopDanceEfeect stops those same ones.
+			// StopDanceEffect stops those same ones.
 			foreach (Animation a in EffectIce.GetComponentsInChildren<Animation>()) {
 				a.Play();
 			}
@@ -1458,13 +1455,13 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 				break;
 		}
 		
-		// Index 1 (ice) is never stopped by StopDanceEfeect, so the ice stays active once shown.
-		StartCoroutine(StopDanceEfeect(time,index));
+		// Index 1 (ice) is never stopped by StopDanceEffect, so the ice stays active once shown.
+		StartCoroutine(StopDanceEffect(time,index));
 
     }
 
 	//index：1，冰山 2，地板 3，灯光
-    private IEnumerator StopDanceEfeect(float time, int index){
+    private IEnumerator StopDanceEffect(float time, int index){
 
 
 		switch (index) {
@@ -1756,12 +1753,11 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 	
 	private void StopAnimFlowAudio() {
 		
-		Transform tCharacterTrans = mCharacterTrans;
-		if (tCharacterTrans == null) {
+		if (mCharacterTrans == null) {
 			return;
 		}
 		
-		AudioSource tAudioSource = tCharacterTrans.GetComponent<AudioSource>();
+		AudioSource tAudioSource = mCharacterTrans.GetComponent<AudioSource>();
 		if (tAudioSource == null) {
 			return;
 		}
@@ -1831,8 +1827,8 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 				item.onWidgetPressed -= OnSpriteButtonPressed;
 				
 			}
-			UITexture[] ut1 = mDancePauseObj.GetComponentsInChildren<UITexture>();
-			foreach (UITexture item in ut1) {
+			UITexture[] tTextures = mDancePauseObj.GetComponentsInChildren<UITexture>();
+			foreach (UITexture item in tTextures) {
 				item.mainTexture=null;
 				
 			}
@@ -1934,7 +1930,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		// This gives the fraction of the maximum possible. With the defaults, 180 × 3 plus a dance
 		// maximum of 450 makes 990, so a total of 446 gives about 0.45, the award threshold used
 		// in ShowAward and ShowDressScore.
-		mBrideScoreLevel = (float)mBrideTotalScore / (float)tAllScore;
+		mBrideScoreLevel = (float)mBrideTotalScore / tAllScore;
 	}
 
 	/// <summary>
@@ -1964,8 +1960,8 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 			mCombo ++;
 			// The combo badge is shown from the second hit in a row, but not during show time.
 			// Once shown, only a miss hides it again.
-			if(mCombo>1 && !mComboObj.gameObject.activeSelf && !mIsShowTimed){
-				mComboObj.gameObject.SetActive(true);
+			if(mCombo>1 && !mComboObj.activeSelf && !mIsShowTimed){
+				mComboObj.SetActive(true);
 			}
 			ComboLabel.text = mCombo.ToString ();
 		}
@@ -1979,7 +1975,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		// The camera pose is saved here and restored in CleanUI, because the dance moves the main
 		// camera every frame.
 		CameraPos_Enter = mMainCamera.transform.position;
-		CameraAnl_Enter = mMainCamera.transform.localRotation;
+		CameraRot_Enter = mMainCamera.transform.localRotation;
 		mFinalScoreMenuObj = GameObject.Find("UI Panel - Popup DanceContinue");
 		mDanceRanking = GameObject.Find("UI - Texture - Score BG");
 
@@ -2022,7 +2018,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		// 2.
 		mReadGoObj.SetActive(false);
 		mRead321Obj.SetActive(false);
-		mComboObj.gameObject.SetActive(false);
+		mComboObj.SetActive(false);
 		
 		mStoreController.onStoreEvent += OnStoreProcessEvent;
 		
@@ -2031,7 +2027,7 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 	
 	protected override void CleanUI() {
 		mMainCamera.transform.position = CameraPos_Enter;
-		mMainCamera.transform.localRotation = CameraAnl_Enter;
+		mMainCamera.transform.localRotation = CameraRot_Enter;
 		for (int i = 0; i < mDancerScores.Length; i++) {
 			
 			mDancerScores[i] = 0;
@@ -2076,16 +2072,16 @@ public class GameDanceSceneManager : GameSceneManagerBase {
 		}
 
 
-		if (!mTestStart)
+		if (!mRecordTimerStarted)
 						return;
 				// This one-second tick counts whole seconds from one second after the entrance
 				// starts. When the count equals mRecordTime, a screenshot capture is created once.
 				// The exact float compare works because both values hold whole numbers.
-				if (mRecordTime != -1 && mTestTime < Time.time) {
-						mTestTime = Time.time + 1.0f;
-						mSceond++;
+				if (mRecordTime != -1 && mRecordTickTime < Time.time) {
+						mRecordTickTime = Time.time + 1.0f;
+						mRecordSeconds++;
 
-						if (mRecordTime == mSceond) {
+						if (mRecordTime == mRecordSeconds) {
 								Debug.LogWarning ("ssss ScreenShot");
 								// A capture that is already running, including one created in
 								// ShowAward, is never replaced.
