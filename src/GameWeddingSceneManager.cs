@@ -36,7 +36,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
     private Transform mGroomTrans;
     private Animation mGroomAnim;
 
-    private Animation miceAnim;
+    private Animation mIceAnim;
     private TweenPosition[] mTweenPositions;
 
     public GameObject BrideRingPerfeb;
@@ -98,9 +98,9 @@ public class GameWeddingSceneManager : GameSceneManagerBase
     private UIPanel mRingUIPanel;
 
     private Vector3 CameraPos_Enter;
-    private Quaternion CameraAnl_Enter;
+    private Quaternion CameraRot_Enter;
 
-    private GameObject mWedding3DSeceneRoot;
+    private GameObject mWedding3DSceneRoot;
 
     private Animation mCameraAnim;
     private GameObject mCameraPosObj;
@@ -166,18 +166,18 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         // The camera pose is saved in world space and restored in CleanUI, while the scene pose is
         // set in local space.
         CameraPos_Enter = this.mMainCamera.transform.position;
-        CameraAnl_Enter = this.mMainCamera.transform.localRotation;
+        CameraRot_Enter = this.mMainCamera.transform.localRotation;
 
         mMainCamera.transform.localPosition = new Vector3(-0.5527187f, -0.05010024f, 4.124373f);
         mMainCamera.transform.localEulerAngles = new Vector3(-4.34198f, -99.01151f, 0);
 
         // 点击事件
-        var mButtons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
-        for(int i = 0; i<mButtons.Length;i++)
+        var buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
+        for(int i = 0; i<buttons.Length;i++)
         {
-            mButtons[i].onWidgetClicked += OnSpriteButtonClicked;
-            mButtons[i].onWidgetPressed += OnSpriteButtonPressed;
-            UIPlaySound uiPlaySound = mButtons[i].GetComponent<UIPlaySound>();
+            buttons[i].onWidgetClicked += OnSpriteButtonClicked;
+            buttons[i].onWidgetPressed += OnSpriteButtonPressed;
+            UIPlaySound uiPlaySound = buttons[i].GetComponent<UIPlaySound>();
             if (uiPlaySound != null)
             {
                 uiPlaySound.enabled = TallenorGlobalDefs.Settings_MusicIsOn;
@@ -205,7 +205,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
     protected override void CleanUI()
     {
         mMainCamera.transform.position = CameraPos_Enter;
-        mMainCamera.transform.localRotation = CameraAnl_Enter;
+        mMainCamera.transform.localRotation = CameraRot_Enter;
         // The effect camera depth is reset to a fixed 0, not to the value it had before this
         // scene.
         GameObject.Find ("DressEffect Camera").GetComponent<Camera> ().depth = 0;
@@ -229,7 +229,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         mCharacterRootTrans.gameObject.SetActive(true);
         mCharacterTrans.gameObject.SetActive(true);
 
-        mWedding3DSeceneRoot = GameObject.Find("WeddingSceneRoot");
+        mWedding3DSceneRoot = GameObject.Find("WeddingSceneRoot");
         mCameraAnim = GameObject.FindWithTag("weddingCameraAnim").GetComponentInChildren<Animation>();
 
         mCameraPosObj = GameObject.FindWithTag("weddingCamera");
@@ -245,49 +245,47 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         mTallenorRoleIdleAnimationPlayer.enabled = false;
         
         List<Transform> added = new List<Transform>();
-        SkinnedMeshRenderer temp = new SkinnedMeshRenderer(); ;
-        SkinnedMeshRenderer temp_ = new SkinnedMeshRenderer(); ;
-        temp = AddDynamicChildObject<SkinnedMeshRenderer>(
+        SkinnedMeshRenderer ponyHair = AddDynamicChildObject<SkinnedMeshRenderer>(
             GameObject.Find("pony_skin").GetComponent<Animation>().gameObject, ponyHairMesh);
-        temp_ = AddDynamicChildObject<SkinnedMeshRenderer>(
+        SkinnedMeshRenderer secondPonyHair = AddDynamicChildObject<SkinnedMeshRenderer>(
             GameObject.Find("pony_skin_1").GetComponent<Animation>().gameObject, ponyHairMesh);
 
-        temp.material = ponyMaterial;
-        temp_.material = ponyMaterial;
+        ponyHair.material = ponyMaterial;
+        secondPonyHair.material = ponyMaterial;
 
-        foreach (Transform thisBone in temp.bones)
+        foreach (Transform thisBone in ponyHair.bones)
         {
             // The hair mesh is instantiated with bones from its prefab. Each bone is rebound by
             // name to the first transform of the same name under the pony's animated hierarchy, so
             // the hair follows the pony's clips. A bone with no match is left out, which makes the
             // array shorter than the mesh's bone list.
-            foreach (Transform transform in GameObject.Find("pony_skin").GetComponent<Animation>().transform.GetComponentsInChildren<Transform>())
+            foreach (Transform boneTrans in GameObject.Find("pony_skin").GetComponent<Animation>().transform.GetComponentsInChildren<Transform>())
             {
-                if (transform.name == thisBone.name)
+                if (boneTrans.name == thisBone.name)
                 {
-                    added.Add(transform);
+                    added.Add(boneTrans);
                     break;
                 }
             }
         }
-        temp.bones = added.ToArray();
+        ponyHair.bones = added.ToArray();
         // This keeps the rebound mesh skinning even when its bounds are judged off screen.
-        temp.updateWhenOffscreen = true;
+        ponyHair.updateWhenOffscreen = true;
 
         added.Clear ();
-        foreach (Transform thisBone in temp_.bones)
+        foreach (Transform thisBone in secondPonyHair.bones)
         {
-            foreach (Transform transform in GameObject.Find("pony_skin_1").GetComponent<Animation>().transform.GetComponentsInChildren<Transform>())
+            foreach (Transform boneTrans in GameObject.Find("pony_skin_1").GetComponent<Animation>().transform.GetComponentsInChildren<Transform>())
             {
-                if (transform.name == thisBone.name)
+                if (boneTrans.name == thisBone.name)
                 {
-                    added.Add(transform);
+                    added.Add(boneTrans);
                     break;
                 }
             }
         }
-        temp_.bones = added.ToArray();
-        temp_.updateWhenOffscreen = true;
+        secondPonyHair.bones = added.ToArray();
+        secondPonyHair.updateWhenOffscreen = true;
 
         StartCoroutine(CreateGroom());
     }
@@ -482,7 +480,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
 
         Animation cabAni = GameObject.Find("Dumache").GetComponent<Animation>();
         Animation ponyAni = GameObject.Find("pony_skin").GetComponent<Animation>();
-        Animation ponyAni_ = GameObject.Find("pony_skin_1").GetComponent<Animation>();
+        Animation secondPonyAni = GameObject.Find("pony_skin_1").GetComponent<Animation>();
         Animation bishopAni = GameObject.Find("bishop").GetComponent<Animation>();
 
         // The character stays hidden through the carriage steps and reappears at step 04.
@@ -492,19 +490,19 @@ public class GameWeddingSceneManager : GameSceneManagerBase
 
         float tAnimClipLength = StartDesignAnim(AnimClipName[1]);
         ponyAni.Play("run");
-        ponyAni_.Play("run");
+        secondPonyAni.Play("run");
         ponyAni["run"].speed = 2f;
-        ponyAni_["run"].speed = 2f;
+        secondPonyAni["run"].speed = 2f;
         cabAni.clip = cabAni.GetClip("crown_sc02");
         cabAni.Play();
         if (mGameMainController.MusicIsOn)
             cabAni.GetComponent<AudioSource>().Play();
         yield return new WaitForSeconds(tAnimClipLength);
 
-        GameFireWorkRandomTool[] pFireWorkTools = FindObjectsOfType<GameFireWorkRandomTool>();
-        for(int i = 0; i<pFireWorkTools.Length;i++)
+        GameFireWorkRandomTool[] fireWorkTools = FindObjectsOfType<GameFireWorkRandomTool>();
+        for(int i = 0; i<fireWorkTools.Length;i++)
         {
-            pFireWorkTools[i].TurnOffAudio();
+            fireWorkTools[i].TurnOffAudio();
         }
         tAnimClipLength = StartDesignAnim(AnimClipName[2]);
         cabAni.clip = cabAni.GetClip("crown_sc03");
@@ -513,7 +511,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         mGroomAnim.clip = groomClip;
         mGroomAnim.Play();
         ponyAni.Play("crown_sc03");
-        ponyAni_.Play("crown_sc03");
+        secondPonyAni.Play("crown_sc03");
         yield return new WaitForSeconds(tAnimClipLength);
         cabAni.GetComponent<AudioSource>().Stop();
 
@@ -529,16 +527,16 @@ public class GameWeddingSceneManager : GameSceneManagerBase
             mCharacterRootTrans.GetComponent<WindowAutoYaw>().enabled = false;
         }
 
-        this.miceAnim = mCharacterTrans.GetComponent<Animation>();
+        mIceAnim = mCharacterTrans.GetComponent<Animation>();
         // An existing AudioSource is reused, otherwise one is added. CleanContent destroys this
         // component either way.
-        mIceAudioSource = this.miceAnim.gameObject.GetComponent<AudioSource>();
+        mIceAudioSource = mIceAnim.gameObject.GetComponent<AudioSource>();
         if (mIceAudioSource == null)
         {
-            mIceAudioSource = this.miceAnim.gameObject.AddComponent<AudioSource>();
+            mIceAudioSource = mIceAnim.gameObject.AddComponent<AudioSource>();
         }
-        this.miceAnim.clip = this.miceAnim.GetClip("crown_sc04");
-        this.miceAnim.Play();
+        mIceAnim.clip = mIceAnim.GetClip("crown_sc04");
+        mIceAnim.Play();
 
         if (TallenorGlobalDefs.Settings_MusicIsOn)
         {
@@ -600,8 +598,8 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         groomClip = mGroomAnim.GetClip("crown_sc05");
         mGroomAnim.clip = groomClip;
         mGroomAnim.Play();
-        miceAnim.clip = miceAnim.GetClip("crown_sc05");
-        miceAnim.Play();
+        mIceAnim.clip = mIceAnim.GetClip("crown_sc05");
+        mIceAnim.Play();
 
         if (TallenorGlobalDefs.Settings_MusicIsOn)
         {
@@ -621,7 +619,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
 
         GameObject.Find("title_bg").GetComponent<UITexture>().mainTexture = Resources.Load("Title", typeof(Texture)) as Texture;
 
-        mRingUIPanel = mRingUIPanel = GameObject.FindWithTag("UIPanel_DressIcon").GetComponentInChildren<UIPanel>();
+        mRingUIPanel = GameObject.FindWithTag("UIPanel_DressIcon").GetComponentInChildren<UIPanel>();
         StartCoroutine(LoadBrideRing(mRingUIPanel));
 
         GameUISpriteIDButton[] buttons = mUiRootTrans.GetComponentsInChildren<GameUISpriteIDButton>();
@@ -662,8 +660,8 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         BrideRingAnim.Play("crown06");
         wandAnim.Play ("wand06");
 
-        miceAnim.clip = miceAnim.GetClip("crown_sc06");
-        miceAnim.Play();
+        mIceAnim.clip = mIceAnim.GetClip("crown_sc06");
+        mIceAnim.Play();
 
         yield return new WaitForSeconds(tAnimClipLength);
         mIceAudioSource.Stop();
@@ -680,8 +678,8 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         groomClip = mGroomAnim.GetClip("crown_sc07");
         mGroomAnim.clip = groomClip;
         mGroomAnim.Play();
-        miceAnim.clip = miceAnim.GetClip("crown_sc07");
-        miceAnim.Play();
+        mIceAnim.clip = mIceAnim.GetClip("crown_sc07");
+        mIceAnim.Play();
 
         yield return new WaitForSeconds(0.1f);
         ShowRingPanel(true);
@@ -711,8 +709,8 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         groomClip = mGroomAnim.GetClip("crown_sc08");
         mGroomAnim.clip = groomClip;
         mGroomAnim.Play();
-        miceAnim.clip = miceAnim.GetClip("crown_sc08");
-        miceAnim.Play();
+        mIceAnim.clip = mIceAnim.GetClip("crown_sc08");
+        mIceAnim.Play();
 
         yield return new WaitForSeconds(tAnimClipLength);
         tAnimClipLength = StartDesignAnim(AnimClipName[8]);
@@ -726,8 +724,8 @@ public class GameWeddingSceneManager : GameSceneManagerBase
 
 
         bishopAni.Play("crown_sc09");
-        miceAnim.clip = miceAnim.GetClip("crown_sc09");
-        miceAnim.Play();
+        mIceAnim.clip = mIceAnim.GetClip("crown_sc09");
+        mIceAnim.Play();
 
         yield return new WaitForSeconds(1.933f);
 
@@ -741,8 +739,8 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         yield return new WaitForSeconds (tAnimClipLength - 1.933f);
 
         tAnimClipLength = StartDesignAnim(AnimClipName[9]);
-        miceAnim.clip = miceAnim.GetClip("crown_sc10");
-        miceAnim.Play();
+        mIceAnim.clip = mIceAnim.GetClip("crown_sc10");
+        mIceAnim.Play();
 
         groomClip = mGroomAnim.GetClip("crown_sc10");
         mGroomAnim.clip = groomClip;
@@ -759,8 +757,8 @@ public class GameWeddingSceneManager : GameSceneManagerBase
             petAni.clip = petAni.GetClip("crown_sc11");
             petAni.Play();
         }
-        miceAnim.clip = miceAnim.GetClip("crown_sc11");
-        miceAnim.Play();
+        mIceAnim.clip = mIceAnim.GetClip("crown_sc11");
+        mIceAnim.Play();
 
         groomClip = mGroomAnim.GetClip("crown_sc11");
         mGroomAnim.clip = groomClip;
@@ -816,20 +814,20 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         return mCameraAnim[tAnimName].clip.length;
     }
 
-    public  void TurnOffAudio(AudioSource temp)
+    public  void TurnOffAudio(AudioSource pAudioSource)
     {
-        iTween.AudioTo(temp.gameObject, iTween.Hash("volume", 0, "time", 5f));
+        iTween.AudioTo(pAudioSource.gameObject, iTween.Hash("volume", 0, "time", 5f));
     }
 
-    private  IEnumerator TurnOnAudio(AudioSource temp)
+    private  IEnumerator TurnOnAudio(AudioSource pAudioSource)
     {
         
-        iTween.AudioTo(temp.gameObject, iTween.Hash("volume", 1, "time", 2f));
+        iTween.AudioTo(pAudioSource.gameObject, iTween.Hash("volume", 1, "time", 2f));
         yield return new WaitForSeconds(2);
-        TurnOffAudio(temp);
+        TurnOffAudio(pAudioSource);
     }
 
-    private IEnumerator playBarkAudio(AudioSource temp)
+    private IEnumerator playBarkAudio(AudioSource pAudioSource)
     {
         while (true)
         {
@@ -837,7 +835,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
             // seconds.
             int time = Random.Range(1, 4);
             yield return new WaitForSeconds(time);
-            temp.Play();
+            pAudioSource.Play();
         }
     }
 
@@ -861,7 +859,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
         // The dictionary indexer throws if the current groom dress has no entry.
         GroomData tCurrentGroomData = tCurrGroomDatas[tCurrentGroomDreesType];
 
-        this.mGroomTrans = AddDynamicChildObject<Transform>(this.mWedding3DSeceneRoot, Resources.Load(tCurrentGroomData.groomPerfab) as GameObject);
+        this.mGroomTrans = AddDynamicChildObject<Transform>(this.mWedding3DSceneRoot, Resources.Load(tCurrentGroomData.groomPerfab) as GameObject);
         SetSkinnedMeshRendererMainTextureColor(mGroomTrans, "head", tCurrentGroomData.groomSkinColor);
         SetSkinnedMeshRendererMainTextureColor(mGroomTrans, "body", tCurrentGroomData.groomSkinColor);
         this.mGroomAnim = mGroomTrans.GetComponentInChildren<Animation>();
@@ -899,101 +897,101 @@ public class GameWeddingSceneManager : GameSceneManagerBase
 
     private void SetShadows()
     {
-        TallenorSceneObjectShadow mGroomShadow = this.mGroomAnim.GetComponentInChildren<TallenorSceneObjectShadow>();
-        if (mGroomShadow != null)
+        TallenorSceneObjectShadow shadow = this.mGroomAnim.GetComponentInChildren<TallenorSceneObjectShadow>();
+        if (shadow != null)
         {
-            mGroomShadow.enabled = false;
-            mGroomShadow.GetComponent<MeshRenderer>().enabled = true;
-            GameShadowTool mGroomShadowTool = mGroomShadow.GetComponent<GameShadowTool>();
-            if (mGroomShadowTool == null)
+            shadow.enabled = false;
+            shadow.GetComponent<MeshRenderer>().enabled = true;
+            GameShadowTool groomShadowTool = shadow.GetComponent<GameShadowTool>();
+            if (groomShadowTool == null)
             {
-                mGroomShadowTool = mGroomShadow.gameObject.AddComponent<GameShadowTool>();
+                groomShadowTool = shadow.gameObject.AddComponent<GameShadowTool>();
             }
-            mGroomShadowTool.targetTrans = mGroomShadow.followingRootTrans;
+            groomShadowTool.targetTrans = shadow.followingRootTrans;
             // The shadow tool pins the shadow just above the ground, at y 0.0005, following the
             // shadow's root. ResumeShadows removes the tool and re-enables the regular shadow
             // component.
-            mGroomShadowTool.targetPosY = 0.0005f;
+            groomShadowTool.targetPosY = 0.0005f;
         }
-        mGroomShadow = this.mCharacterTrans.GetComponentInChildren<TallenorSceneObjectShadow>();
-        if (mGroomShadow != null)
+        shadow = this.mCharacterTrans.GetComponentInChildren<TallenorSceneObjectShadow>();
+        if (shadow != null)
         {
-            mGroomShadow.enabled = false;
-            mGroomShadow.GetComponent<MeshRenderer>().enabled = true;
-            GameShadowTool mCharacterShadowTool = mGroomShadow.GetComponent<GameShadowTool>();
-            if (mCharacterShadowTool == null)
+            shadow.enabled = false;
+            shadow.GetComponent<MeshRenderer>().enabled = true;
+            GameShadowTool characterShadowTool = shadow.GetComponent<GameShadowTool>();
+            if (characterShadowTool == null)
             {
-                mCharacterShadowTool = mGroomShadow.gameObject.AddComponent<GameShadowTool>();
+                characterShadowTool = shadow.gameObject.AddComponent<GameShadowTool>();
             }
-            mCharacterShadowTool.targetTrans = mGroomShadow.followingRootTrans;
-            mCharacterShadowTool.targetPosY = 0.0005f;
+            characterShadowTool.targetTrans = shadow.followingRootTrans;
+            characterShadowTool.targetPosY = 0.0005f;
         }
 
-        mGroomShadow = GamePetController.ShareController.CurPetTrans.GetComponentInChildren<TallenorSceneObjectShadow>();
-        if (mGroomShadow != null)
+        shadow = GamePetController.ShareController.CurPetTrans.GetComponentInChildren<TallenorSceneObjectShadow>();
+        if (shadow != null)
         {
-            mGroomShadow.enabled = false;
-            mGroomShadow.GetComponent<MeshRenderer>().enabled = true;
-            GameShadowTool mPetShadowTool = mGroomShadow.GetComponent<GameShadowTool>();
-            if (mPetShadowTool == null)
+            shadow.enabled = false;
+            shadow.GetComponent<MeshRenderer>().enabled = true;
+            GameShadowTool petShadowTool = shadow.GetComponent<GameShadowTool>();
+            if (petShadowTool == null)
             {
-                mPetShadowTool = mGroomShadow.gameObject.AddComponent<GameShadowTool>();
+                petShadowTool = shadow.gameObject.AddComponent<GameShadowTool>();
             }
-            mPetShadowTool.targetTrans = mGroomShadow.followingRootTrans;
-            mPetShadowTool.targetPosY = 0.0005f;
+            petShadowTool.targetTrans = shadow.followingRootTrans;
+            petShadowTool.targetPosY = 0.0005f;
         }
     }
 
     private void ResumeShadows()
     {
-        TallenorSceneObjectShadow mGroomShadow = this.mGroomAnim.GetComponentInChildren<TallenorSceneObjectShadow>();
-        if (mGroomShadow != null)
+        TallenorSceneObjectShadow shadow = this.mGroomAnim.GetComponentInChildren<TallenorSceneObjectShadow>();
+        if (shadow != null)
         {
-            mGroomShadow.enabled = true;
+            shadow.enabled = true;
 
-            GameShadowTool mGroomShadowTool = mGroomShadow.GetComponent<GameShadowTool>();
-            if (mGroomShadowTool != null)
+            GameShadowTool groomShadowTool = shadow.GetComponent<GameShadowTool>();
+            if (groomShadowTool != null)
             {
-                GameObject.Destroy(mGroomShadowTool);
+                GameObject.Destroy(groomShadowTool);
             }
         }
 
         // The character and the pet are briefly activated for the same reason: inactive children
         // are not found. Their earlier active state is restored afterwards.
-        bool mCharActiveSelf = mCharacterTrans.gameObject.activeSelf;
+        bool charActiveSelf = mCharacterTrans.gameObject.activeSelf;
         mCharacterTrans.gameObject.SetActive(true);
-        mGroomShadow = this.mCharacterTrans.GetComponentInChildren<TallenorSceneObjectShadow>();
-        if (mGroomShadow != null)
+        shadow = this.mCharacterTrans.GetComponentInChildren<TallenorSceneObjectShadow>();
+        if (shadow != null)
         {
-            mGroomShadow.enabled = true;
-            GameShadowTool mCharacterShadowTool = mGroomShadow.GetComponent<GameShadowTool>();
-            if (mCharacterShadowTool != null)
+            shadow.enabled = true;
+            GameShadowTool characterShadowTool = shadow.GetComponent<GameShadowTool>();
+            if (characterShadowTool != null)
             {
-                GameObject.Destroy(mCharacterShadowTool);
+                GameObject.Destroy(characterShadowTool);
             }
         }
-        mCharacterTrans.gameObject.SetActive(mCharActiveSelf);
+        mCharacterTrans.gameObject.SetActive(charActiveSelf);
 
-        bool mPetActiveSelf = GamePetController.ShareController.CurPetRootTrans.gameObject.activeSelf;
+        bool petActiveSelf = GamePetController.ShareController.CurPetRootTrans.gameObject.activeSelf;
         GamePetController.ShareController.SetPetActive(true);
-        mGroomShadow = GamePetController.ShareController.CurPetTrans.GetComponentInChildren<TallenorSceneObjectShadow>();
-        if (mGroomShadow != null)
+        shadow = GamePetController.ShareController.CurPetTrans.GetComponentInChildren<TallenorSceneObjectShadow>();
+        if (shadow != null)
         {
-            mGroomShadow.enabled = true;
-            GameShadowTool mPetShadowTool = mGroomShadow.GetComponent<GameShadowTool>();
-            if (mPetShadowTool != null)
+            shadow.enabled = true;
+            GameShadowTool petShadowTool = shadow.GetComponent<GameShadowTool>();
+            if (petShadowTool != null)
             {
-                GameObject.Destroy(mPetShadowTool);
+                GameObject.Destroy(petShadowTool);
             }
         }
-        GamePetController.ShareController.SetPetActive(mPetActiveSelf);
+        GamePetController.ShareController.SetPetActive(petActiveSelf);
     }
 
-    void ShowRingPanel(bool Show)
+    void ShowRingPanel(bool pShow)
     {
         for (int i = 0; i < mTweenPositions.Length; i++)
         {
-            if (Show)
+            if (pShow)
             {
                 mTweenPositions[i].PlayForward();
             }
@@ -1107,7 +1105,7 @@ public class GameWeddingSceneManager : GameSceneManagerBase
 
     private void OnDressIconItemClicked(TallenorUIWidget<TallenorUISpriteButtonData> pItem)
     {
-        GameUIDressIconSpriteButton[] mDressIconSpriteButtons = mRingUIPanel.GetComponentsInChildren<GameUIDressIconSpriteButton>();
+        GameUIDressIconSpriteButton[] dressIconSpriteButtons = mRingUIPanel.GetComponentsInChildren<GameUIDressIconSpriteButton>();
         GameUIDressIconSpriteButton iconItem = (GameUIDressIconSpriteButton)pItem;
         if (iconItem.Locked)
         {
@@ -1123,10 +1121,10 @@ public class GameWeddingSceneManager : GameSceneManagerBase
                 {
                     // Lock flags on every sibling are refreshed whatever the ad result is; only a
                     // successful result writes true into CrownLockData for this icon.
-                    UIGrid p_uiGrid = iconItem.GetComponentInParent<UIGrid>();
-                    if (p_uiGrid != null)
+                    UIGrid uiGrid = iconItem.GetComponentInParent<UIGrid>();
+                    if (uiGrid != null)
                     {
-                        GameUIDressIconSpriteButton[] btns = p_uiGrid.GetComponentsInChildren<GameUIDressIconSpriteButton>();
+                        GameUIDressIconSpriteButton[] btns = uiGrid.GetComponentsInChildren<GameUIDressIconSpriteButton>();
                         foreach (GameUIDressIconSpriteButton btn in btns)
                         {
                             btn.UpdateLockFlag();
@@ -1153,15 +1151,15 @@ public class GameWeddingSceneManager : GameSceneManagerBase
             return;
         }
 
-        for (int i = 0; i < mDressIconSpriteButtons.Length; i++)
+        for (int i = 0; i < dressIconSpriteButtons.Length; i++)
         {
-            if (mDressIconSpriteButtons[i] == iconItem)
+            if (dressIconSpriteButtons[i] == iconItem)
             {
-                mDressIconSpriteButtons[i].Selected = true;
+                dressIconSpriteButtons[i].Selected = true;
             }
             else
             {
-                mDressIconSpriteButtons[i].Selected = false;
+                dressIconSpriteButtons[i].Selected = false;
             }
         }
 
@@ -1189,17 +1187,17 @@ public class GameWeddingSceneManager : GameSceneManagerBase
                         GameUIDressIconSpriteButton[] btns = grid.GetComponentsInChildren<GameUIDressIconSpriteButton>();
                         foreach (GameUIDressIconSpriteButton btn in btns)
                         {
-                            TallenorDressIconCategoryItemData TallenorDressIconCategoryItemData = btn.ItemData;
-                            if (TallenorDressIconCategoryItemData is TallenorDressStyleCategoryItemData)
+                            TallenorDressIconCategoryItemData iconItemData = btn.ItemData;
+                            if (iconItemData is TallenorDressStyleCategoryItemData)
                             {
-                                TallenorDressStyleCategoryItemData itemdata_Temp = (TallenorDressStyleCategoryItemData)TallenorDressIconCategoryItemData;
+                                TallenorDressStyleCategoryItemData styleItemData = (TallenorDressStyleCategoryItemData)iconItemData;
 
-                                TallenorDressStyleItemInfo styleInfo = ((TallenorDressStyleCategoryItemData)TallenorDressIconCategoryItemData).StyleItemInfo;
+                                TallenorDressStyleItemInfo styleInfo = styleItemData.StyleItemInfo;
                                 // A button stays locked only while its model pack is locked and
                                 // its model item has no reward unlock. Items that are not style
                                 // items keep their lock state.
                                 btn.Locked = TallenorDressAssetManager.SharedManager.DressModelPackIsLocked(styleInfo.modelPack) &&
-                                             this.mDressController.DressItemIsRewardUnlocked(itemdata_Temp.StyleItemInfo.modelItem) == false;
+                                             !this.mDressController.DressItemIsRewardUnlocked(styleItemData.StyleItemInfo.modelItem);
 
                             }
                         }
@@ -1279,8 +1277,8 @@ public class GameWeddingSceneManager : GameSceneManagerBase
 
             if (iter != null)
             {
-                TallenorDressStyleCategoryItemData p_iter = mDressController.GetDressStyleCategoryItemData(iter.gameObject);
-                if (p_iter != null && p_iter.StyleItemInfo.category.Equals(categoryName, System.StringComparison.OrdinalIgnoreCase))
+                TallenorDressStyleCategoryItemData styleData = mDressController.GetDressStyleCategoryItemData(iter.gameObject);
+                if (styleData != null && styleData.StyleItemInfo.category.Equals(categoryName, System.StringComparison.OrdinalIgnoreCase))
                 {
                     return iter;
                 }
