@@ -12,7 +12,7 @@ public class GameMapSceneManager : GameSceneManagerBase {
 
 	GameObject grid;
 	#region Member Variables
-	private enum PlayStatus : int {
+	private enum PlayStatus {
 		None = 0 ,
 		Play ,
 		Animationing ,
@@ -204,13 +204,13 @@ public class GameMapSceneManager : GameSceneManagerBase {
 		StopCoroutine("ShowBird");
 		mIsShowingBird = false;
 		// Hides the bird prompt so it does not stay on screen after the map is left.
-		GameObject birdPrompObj = GameObject.FindWithTag("BridPrompt");
-		if(birdPrompObj != null)
+		GameObject birdPromptObj = GameObject.FindWithTag("BridPrompt");
+		if(birdPromptObj != null)
 		{
-			GameBridPrompt birdPromp = birdPrompObj.GetComponent<GameBridPrompt>();
-			if(birdPromp != null)
+			GameBridPrompt birdPrompt = birdPromptObj.GetComponent<GameBridPrompt>();
+			if(birdPrompt != null)
 			{
-				birdPromp.setPrompt(false);
+				birdPrompt.setPrompt(false);
 			}
 		}
 
@@ -364,10 +364,10 @@ public class GameMapSceneManager : GameSceneManagerBase {
 				if (first == null) {
 					first = GameObject.Find("UI - Sprite Button (Dressup)");
 				}
-				Vector3 far = first.transform.position;
+				Vector3 firstPos = first.transform.position;
 				// Main_Left scrolls the grid 330 units toward the first building. Once the first
 				// building is near its left bound, it snaps the grid to a fixed world x instead.
-				if (far.x + 0.8593f <= 99.11198f)
+				if (firstPos.x + 0.8593f <= 99.11198f)
 				{
 					grid.transform.localPosition = new Vector3(grid.transform.localPosition.x + 330, -22, 0);
 				}
@@ -386,10 +386,10 @@ public class GameMapSceneManager : GameSceneManagerBase {
 				if (last == null) {
 					last = GameObject.Find("UI - Sprite Button (Photo)");
 				}
-				Vector3 club = last.transform.position;
+				Vector3 lastPos = last.transform.position;
 				// Mirror of Main_Left: scroll toward the last building, and snap the grid to a
 				// fixed x once the last building nears its bound.
-				if (club.x - 0.8594f >= 100.7005f)
+				if (lastPos.x - 0.8594f >= 100.7005f)
 				{
 					grid.transform.localPosition = new Vector3(grid.transform.localPosition.x - 330, -22, 0);
 				}
@@ -622,8 +622,8 @@ public class GameMapSceneManager : GameSceneManagerBase {
 					{
 						mData.isFristTouchBrid = false;
 						PlayerPrefs.SetInt("isFristTouchBrid",0);
-						GameBridPrompt birdPromp = GameObject.FindWithTag("BridPrompt").GetComponent<GameBridPrompt>();
-						birdPromp.setPrompt(false);
+						GameBridPrompt birdPrompt = GameObject.FindWithTag("BridPrompt").GetComponent<GameBridPrompt>();
+						birdPrompt.setPrompt(false);
 					}
 					StartCoroutine(HideBird());
 				}
@@ -727,10 +727,10 @@ public class GameMapSceneManager : GameSceneManagerBase {
 	/// <summary>
 	/// Time is paused while the app has no focus and runs again when focus comes back.
 	/// </summary>
-	private void OnApplicationFocus(bool paused)
+	private void OnApplicationFocus(bool hasFocus)
 	{
-		Debug.Log ("OnApplicationFocus " + paused);
-		if (paused) {
+		Debug.Log ("OnApplicationFocus " + hasFocus);
+		if (hasFocus) {
 			Time.timeScale = 1;
 		} else {
 			Time.timeScale = 0;
@@ -895,9 +895,9 @@ public class GameMapSceneManager : GameSceneManagerBase {
 	{
 		mData.ClearRateusLimitData();
 		
-		GameObject rateusPrefab = Object.Instantiate(Resources.Load("common_retaus")) as GameObject;
-		if (rateusPrefab != null) {
-			mGameRetaus = rateusPrefab.GetComponent<GameRetaus>();
+		GameObject rateusObj = Object.Instantiate(Resources.Load("common_retaus")) as GameObject;
+		if (rateusObj != null) {
+			mGameRetaus = rateusObj.GetComponent<GameRetaus>();
 			mGameRetaus.onRetausProcessFinished += OnRetausProcessFinished;
 			mRetausIsProcessing = true;
 		}
@@ -917,9 +917,9 @@ public class GameMapSceneManager : GameSceneManagerBase {
 		}
 		// The value is read before HasNewMessage so a change made by that call can be detected.
 		// The lock overlays are refreshed only when invitations just became finished.
-		bool isFishInvitedFinished = mData.FinishedInviation;
+		bool invitationWasFinished = mData.FinishedInviation;
 		if (mData.HasNewMessage ()) {
-			if(!isFishInvitedFinished && mData.FinishedInviation) {
+			if(!invitationWasFinished && mData.FinishedInviation) {
 			UpdateMapBuildingLockStatus();
 			}
 			// Started by name so PlayEnd can stop it with StopCoroutine("ShowBird").
@@ -966,8 +966,8 @@ public class GameMapSceneManager : GameSceneManagerBase {
 		}else{
 			if(mData.isFristTouchBrid)
 			{
-				GameBridPrompt birdPromp = GameObject.FindWithTag("BridPrompt").GetComponent<GameBridPrompt>();
-				birdPromp.setPrompt(true);
+				GameBridPrompt birdPrompt = GameObject.FindWithTag("BridPrompt").GetComponent<GameBridPrompt>();
+				birdPrompt.setPrompt(true);
 			}
 		}
 		mIsShowingBird = false;
