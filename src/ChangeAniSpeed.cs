@@ -10,7 +10,7 @@ public class ChangeAniSpeed : MonoBehaviour
     private void Start()
     {
         // Only the default clip's speed is set, and only once.
-        GetComponent<Animation>()[base.gameObject.GetComponent<Animation>().clip.name].speed = mSpeed;
+        GetComponent<Animation>()[GetComponent<Animation>().clip.name].speed = mSpeed;
     }
 
     private void Update()

@@ -34,7 +34,7 @@ public class DanceSceneButtonClick : DanceSceneButton
         transform.localPosition = tVec3;
 
         mIsCanClick = canClick;
-        if( mIsCanClick == false )
+        if( !mIsCanClick )
         {
             // A button that cannot be tapped gets a zero-size collider and the miss sprite.
             gameObject.GetComponent<BoxCollider>().size = new Vector3(0f, 0f, 0f);
@@ -46,7 +46,7 @@ public class DanceSceneButtonClick : DanceSceneButton
     private void onButtonShowEnd()
     {
         // A button that cannot be tapped reports 0 and is removed at once, with no effect.
-        if( mIsCanClick == false )
+        if( !mIsCanClick )
         {
             mOnceScore = 0;
             sendOnceScore(mOnceScore);
@@ -55,7 +55,7 @@ public class DanceSceneButtonClick : DanceSceneButton
         else
         {
             // Only a button never pressed counts as a miss. A pressed one has already scored.
-            if (isClicked == false)
+            if (!isClicked)
             {
                 isClicked = true;               
                 mOnceScore = 0;
@@ -83,7 +83,7 @@ public class DanceSceneButtonClick : DanceSceneButton
         // Let the effect play one second before the button is removed.
         yield return new WaitForSeconds(1f);
 
-        Destroy(transform.gameObject);
+        Destroy(gameObject);
     }
 
     /// <summary>
@@ -93,7 +93,7 @@ public class DanceSceneButtonClick : DanceSceneButton
     /// <param name="pPressed">按下或者鼠标离开的bool</param>
     private void OnButtonPress(GameObject pObj, bool pPressed)
     {
-        if (mIsCanClick == false)
+        if (!mIsCanClick)
         {
             return;
         }
@@ -103,7 +103,7 @@ public class DanceSceneButtonClick : DanceSceneButton
             return;
         }
 
-        if (isClicked == true)
+        if (isClicked)
         {
             return;
         }
@@ -189,6 +189,6 @@ public class DanceSceneButtonClick : DanceSceneButton
         yield return new WaitForSeconds(1f);
 
         isClicked = false;
-        Destroy(transform.gameObject);
+        Destroy(gameObject);
     }
 }
