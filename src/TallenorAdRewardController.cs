@@ -68,16 +68,16 @@ public class TallenorAdRewardController : MonoBehaviour
         // calling this is destroyed.
         if (SharedController != null && SharedController != this)
         {
-            UnityEngine.Object.Destroy(this);
+            Destroy(this);
             return;
         }
-        UnityEngine.Object.DontDestroyOnLoad(this);
+        DontDestroyOnLoad(this);
         ResetAdsStatus();
         mGameMainController = GameMainController.SharedController;
         _as = GetComponent<AudioSource>();
         if (_as == null)
         {
-            _as = base.gameObject.AddComponent<AudioSource>();
+            _as = gameObject.AddComponent<AudioSource>();
         }
         // Subscriptions come before Setup so events raised during setup are not missed.
         PsdkSingleton<PsdkEventSystem>.Instance.onRewardedAdWillShowEvent += adWillShow;
@@ -327,7 +327,7 @@ public class TallenorAdRewardController : MonoBehaviour
         // PlayVideo would erase a callback that fires during the call.
         ResetAdsStatus();
         PsdkSingleton<PsdkEventSystem>.Instance.onRewardedAdDidClosedWithResultEvent += OnRewardedVideoClosedWithResult;
-        CytarenSdk.PlayVideo((Action)WatchVideoSuccess);
+        CytarenSdk.PlayVideo(WatchVideoSuccess);
         mGameMainController.MusicIsOn = false;
     }
 
@@ -415,7 +415,7 @@ public class TallenorAdRewardController : MonoBehaviour
         if (_locationManager.IsLocationReady("moreApps"))
         {
             Debug.LogWarning("show app shelf !!!");
-            long num = _locationManager.Show("moreApps");
+            _locationManager.Show("moreApps");
         }
         else
         {
@@ -541,11 +541,11 @@ public class TallenorAdRewardController : MonoBehaviour
         // session-start ad showed.
         if (location == "sessionStart")
         {
-            UICamera[] array = UnityEngine.Object.FindObjectsOfType<UICamera>();
-            foreach (UICamera uICamera in array)
+            UICamera[] uiCameras = FindObjectsOfType<UICamera>();
+            foreach (UICamera uiCamera in uiCameras)
             {
-                uICamera.useTouch = true;
-                uICamera.useMouse = true;
+                uiCamera.useTouch = true;
+                uiCamera.useMouse = true;
             }
         }
     }
@@ -582,19 +582,19 @@ public class TallenorAdRewardController : MonoBehaviour
         _showSessionStartCoroInProgress = true;
         // Waits one frame before talking to the location manager.
         yield return new WaitForEndOfFrame();
-        IPsdkLocationManagerService _locationMgrService = PSDKMgr.Instance.GetLocationManagerService();
+        IPsdkLocationManagerService locationMgrService = PSDKMgr.Instance.GetLocationManagerService();
         float timeout = 35f;
-        long sh_status = 0L;
+        long showStatus = 0L;
         while (timeout > 0f)
         {
             Debug.Log("ACV - Reporting Location");
-            _locationMgrService.ReportLocation("sessionStart");
-            if (_locationMgrService.IsLocationReady("sessionStart"))
+            locationMgrService.ReportLocation("sessionStart");
+            if (locationMgrService.IsLocationReady("sessionStart"))
             {
-                sh_status = _locationMgrService.Show("sessionStart");
+                showStatus = locationMgrService.Show("sessionStart");
                 break;
             }
-            Debug.Log("sessionStart location not ready " + sh_status);
+            Debug.Log("sessionStart location not ready " + showStatus);
             if (GamePluginManager.ShareManager.IsInternetON())
             {
                 yield return new WaitForSeconds(0.5f);
@@ -607,22 +607,22 @@ public class TallenorAdRewardController : MonoBehaviour
             }
             timeout -= 0.5f;
         }
-        Debug.Log("ACV - Shown ad timeout = " + timeout + " status = " + sh_status);
+        Debug.Log("ACV - Shown ad timeout = " + timeout + " status = " + showStatus);
         // A positive timeout here means Show was called. Input stays off until OnClosed handles
         // sessionStart.
         if (timeout > 0f)
         {
             IsSessionStartLocationSucceed = false;
-            UICamera[] array = UnityEngine.Object.FindObjectsOfType<UICamera>();
-            foreach (UICamera uICamera in array)
+            UICamera[] uiCameras = FindObjectsOfType<UICamera>();
+            foreach (UICamera uiCamera in uiCameras)
             {
-                uICamera.useTouch = false;
-                uICamera.useMouse = false;
+                uiCamera.useTouch = false;
+                uiCamera.useMouse = false;
             }
         }
-        foreach (Action finishDelegate2 in _finishDelegates)
+        foreach (Action queuedDelegate in _finishDelegates)
         {
-            finishDelegate2();
+            queuedDelegate();
         }
         _finishDelegates.Clear();
         // Cleared last, so delegates queued during the run are included before another run can
