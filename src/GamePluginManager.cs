@@ -95,7 +95,7 @@ public class GamePluginManager : MonoBehaviour
     void Start()
     {
 
-        indicatorMaskTexture = Resources.Load(RenreRia.GlobalCommon.TallenorGlobalDefs.ResourceName_TextureWhite, typeof(Texture2D)) as Texture2D;
+        indicatorMaskTexture = Resources.Load(TallenorGlobalDefs.ResourceName_TextureWhite, typeof(Texture2D)) as Texture2D;
 
 		mIndicatorMaskArea.Set(0, 0, Screen.width, Screen.height);
 
@@ -112,13 +112,13 @@ public class GamePluginManager : MonoBehaviour
 		mIndicatorTextArea.Set(0,(Screen.height)/2+mIndicatorTextSize,Screen.width,mIndicatorTextSize*2);
 
 		Debug.LogWarning("SystemInfo.operatingSystem is:"+SystemInfo.operatingSystem);
-		int androidRealeaseNum = 0;
+		int androidReleaseNum = 0;
 		// The major version after "Android OS " is parsed, e.g. "Android OS 9 / API-28" gives 9
 		// and "Android OS 10 / API-29" gives 10. If parsing fails the number stays 0, and TTS and
 		// the dialog theme are skipped.
-		string androidRealeaseVersion = SystemInfo.operatingSystem.Replace ("Android OS ", string.Empty);
-		int.TryParse (androidRealeaseVersion.Split ('.', ' ')[0], out androidRealeaseNum);
-		if(androidRealeaseNum >= 4)
+		string androidReleaseVersion = SystemInfo.operatingSystem.Replace ("Android OS ", string.Empty);
+		int.TryParse (androidReleaseVersion.Split ('.', ' ')[0], out androidReleaseNum);
+		if(androidReleaseNum >= 4)
 		{
 			EtceteraAndroid.initTTS();
 			EtceteraAndroid.setAlertDialogTheme(2);
@@ -282,11 +282,11 @@ public class GamePluginManager : MonoBehaviour
         {
             // High-resolution devices and low-end devices without a low-resolution screen take
             // screenshots at half scale; all others take full size.
-            if (RenreRia.GlobalCommon.TallenorPlatformSpecialSettings.IsHighResolutionDevice)
+            if (TallenorPlatformSpecialSettings.IsHighResolutionDevice)
             {
                 return 0.5f;
             }
-            if (RenreRia.GlobalCommon.TallenorPlatformSpecialSettings.IsLowEndDevice && (!RenreRia.GlobalCommon.TallenorPlatformSpecialSettings.IsLowResolutionDevice))
+            if (TallenorPlatformSpecialSettings.IsLowEndDevice && (!TallenorPlatformSpecialSettings.IsLowResolutionDevice))
             {
                 return 0.5f;
             }
@@ -586,17 +586,17 @@ public class GamePluginManager : MonoBehaviour
         mAppLikeFacebookWebUrl = RenreRia.GlobalCommon.TallenorGlobalDefs.Game_FACEBOOK_PAGE_URL;
 
         //
-        foreach (WebCamDevice tempWebCamDevice in WebCamTexture.devices)
+        foreach (WebCamDevice webCamDevice in WebCamTexture.devices)
         {
             // Keeps the first front-facing and the first back-facing camera; any later ones are
             // ignored.
-            if ((mForeWebCamDeviceName == null) && (tempWebCamDevice.isFrontFacing))
+            if ((mForeWebCamDeviceName == null) && (webCamDevice.isFrontFacing))
             {
-                mForeWebCamDeviceName = tempWebCamDevice.name;
+                mForeWebCamDeviceName = webCamDevice.name;
             }
-            else if ((mBackWebCamDeviceName == null) && (!(tempWebCamDevice.isFrontFacing)))
+            else if ((mBackWebCamDeviceName == null) && (!(webCamDevice.isFrontFacing)))
             {
-                mBackWebCamDeviceName = tempWebCamDevice.name;
+                mBackWebCamDeviceName = webCamDevice.name;
             }
         }
     }
@@ -612,26 +612,26 @@ public class GamePluginManager : MonoBehaviour
 
         if (Application.platform == RuntimePlatform.Android)
         {
-            string tempLang = RenreRiaAndroid.GetCurrentLanguage();
+            string systemLang = RenreRiaAndroid.GetCurrentLanguage();
             // The prefixes are checked in this order, so "zh_CN" maps to Simplified and "zh_TW" or
             // "zh_HK" to Traditional. Any other value, including other "zh" tags, stays English.
-            if (tempLang.StartsWith("zh_CN"))	//Chinese(Simplified)
+            if (systemLang.StartsWith("zh_CN"))	//Chinese(Simplified)
             {
                 mLanguage = GameLanguage.ChineseSimplified;
             }
-            else if (tempLang.StartsWith("ja"))	//Japanese
+            else if (systemLang.StartsWith("ja"))	//Japanese
             {
                 mLanguage = GameLanguage.Japanese;
             }
-            else if (tempLang.StartsWith("ko"))	//Korean
+            else if (systemLang.StartsWith("ko"))	//Korean
             {
                 mLanguage = GameLanguage.Korean;
             }
-			else if(tempLang.StartsWith("zh_TW") || tempLang.StartsWith("zh_HK"))
+			else if(systemLang.StartsWith("zh_TW") || systemLang.StartsWith("zh_HK"))
 			{
 				mLanguage = GameLanguage.ChineseTraditional;
 			}
-            else if (tempLang.StartsWith("ru"))	//Russian
+            else if (systemLang.StartsWith("ru"))	//Russian
             {
                 mLanguage = GameLanguage.Russia;
             }
@@ -888,12 +888,12 @@ public class GamePluginManager : MonoBehaviour
 
     public void ShowForParents()
     {
-        RenreRia.GlobalCommon.TallenorPlatformSpecialSettings.OpenUrl(RenreRia.GlobalCommon.TallenorGlobalDefs.Game_ForParentsURL, false);
+        TallenorPlatformSpecialSettings.OpenUrl(TallenorGlobalDefs.Game_ForParentsURL, false);
     }
 
     public void ShowTermsOfUse()
     {
-        RenreRia.GlobalCommon.TallenorPlatformSpecialSettings.OpenUrl(RenreRia.GlobalCommon.TallenorGlobalDefs.Game_TermsOfUseURL, false);
+        TallenorPlatformSpecialSettings.OpenUrl(TallenorGlobalDefs.Game_TermsOfUseURL, false);
     }
     public void ShowMoreApps(bool pShow)
     {
@@ -938,11 +938,11 @@ public class GamePluginManager : MonoBehaviour
         string strMessage = string.Empty;
         if (mProcessResult == ProcessResult.ProcessSucceed)
         {
-            strMessage=(Localization.Get("txt_prompt_info_share_photo_album_succeed"));
+            strMessage = Localization.Get("txt_prompt_info_share_photo_album_succeed");
         }
         else
         {
-            strMessage =( Localization.Get("txt_prompt_info_share_photo_album_failed") + "\n" + mProcessResultInfo);
+            strMessage = Localization.Get("txt_prompt_info_share_photo_album_failed") + "\n" + mProcessResultInfo;
         }
         ShowPromptMessage(strMessage, 1.5f);
 
@@ -1007,7 +1007,7 @@ public class GamePluginManager : MonoBehaviour
         if (mProcessResult == ProcessResult.ProcessSucceed)
         {
             // Built only on success; the callback gets null on cancel or failure.
-            textureData=new TallenorTextureRefData(RenreRia.GlobalCommon.TallenorPlatformSpecialSettings.LocalPathProtocalHeader + mPickedImagePath, -1);
+            textureData=new TallenorTextureRefData(TallenorPlatformSpecialSettings.LocalPathProtocalHeader + mPickedImagePath, -1);
         }
         if (pPhotoAlbumImagePicked != null)
         {
@@ -1447,7 +1447,7 @@ public class GamePluginManager : MonoBehaviour
     public void WebViewShowContest()
     {
         // Opens the contest page inside the app, since the second argument is false.
-        RenreRia.GlobalCommon.TallenorPlatformSpecialSettings.OpenUrl(mAppContestLinkUrl, false);
+        TallenorPlatformSpecialSettings.OpenUrl(mAppContestLinkUrl, false);
     }
 
     public void WebViewShowFacebook()
@@ -1457,7 +1457,7 @@ public class GamePluginManager : MonoBehaviour
     public void WebViewShowMoreGames()
     {
         // Opens outside the app only on the Amazon store.
-        RenreRia.GlobalCommon.TallenorPlatformSpecialSettings.OpenUrl(mAppMoreGamesLinkUrl, IsAppStoreUrlLinkForceOutSide);
+        TallenorPlatformSpecialSettings.OpenUrl(mAppMoreGamesLinkUrl, IsAppStoreUrlLinkForceOutSide);
     }
 
     //
