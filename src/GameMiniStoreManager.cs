@@ -17,8 +17,8 @@ public class GameMiniStoreManager : GameStoreManagerBase
         // The base call must run first, because the code below reads mStoreObject's child buttons.
         base.InitStoreProductItems();
 
-        var fullButton = (GameUIStoreProductSpriteButton)null;
-        var talorButton = (GameUIStoreProductSpriteButton)null;
+        GameUIStoreProductSpriteButton fullButton = null;
+        GameUIStoreProductSpriteButton singleButton = null;
 
         // Matching is on lowercased button names, so each product button's name must contain its
         // keyword ("full", "dresses", "dance", "spa", "photo", "boutique", "pet").
@@ -27,21 +27,21 @@ public class GameMiniStoreManager : GameStoreManagerBase
         {
             // Keywords are checked in order and the first match wins, so a name holding two
             // keywords is handled by the earlier check only.
-            string _buttonName = button.name.ToLower();
+            string buttonName = button.name.ToLower();
 
             //显示全部
-            if (_buttonName.Contains("full"))
+            if (buttonName.Contains("full"))
             {
                 fullButton = button;
                 continue;
             }
 
             //显示衣服
-            if (_buttonName.Contains("dresses"))
+            if (buttonName.Contains("dresses"))
             {
                 if (SingleStoreProductId == GameStoreProductId.Dresses)
                 {
-                    talorButton = button;
+                    singleButton = button;
                     continue;
                 }
                 // Product buttons that do not match SingleStoreProductId are hidden, so at most
@@ -51,11 +51,11 @@ public class GameMiniStoreManager : GameStoreManagerBase
             }
 
             //显示Dance
-            if (_buttonName.Contains("dance"))
+            if (buttonName.Contains("dance"))
             {
                 if (SingleStoreProductId == GameStoreProductId.SceneLimitation_Dance)
                 {
-                    talorButton = button;
+                    singleButton = button;
                     continue;
                 }
                 button.gameObject.SetActive(false);
@@ -63,11 +63,11 @@ public class GameMiniStoreManager : GameStoreManagerBase
             }
 
             //显示Spa
-            if (_buttonName.Contains("spa"))
+            if (buttonName.Contains("spa"))
             {
                 if (SingleStoreProductId == GameStoreProductId.SceneLimitation_Spa)
                 {
-                    talorButton = button;
+                    singleButton = button;
                     continue;
                 }
                 button.gameObject.SetActive(false);
@@ -75,11 +75,11 @@ public class GameMiniStoreManager : GameStoreManagerBase
             }
 
             //显示Photo
-            if (_buttonName.Contains("photo"))
+            if (buttonName.Contains("photo"))
             {
                 if (SingleStoreProductId == GameStoreProductId.SceneLimitation_Photo)
                 {
-                    talorButton = button;
+                    singleButton = button;
                     continue;
                 }
                 button.gameObject.SetActive(false);
@@ -87,11 +87,11 @@ public class GameMiniStoreManager : GameStoreManagerBase
             }
 
             //显示Boutique
-            if (_buttonName.Contains("boutique"))
+            if (buttonName.Contains("boutique"))
             {
                 if (SingleStoreProductId == GameStoreProductId.SceneLimitation_Boutique)
                 {
-                    talorButton = button;
+                    singleButton = button;
                     continue;
                 }
                 button.gameObject.SetActive(false);
@@ -99,11 +99,11 @@ public class GameMiniStoreManager : GameStoreManagerBase
             }
 
             //显示Pet
-            if (_buttonName.Contains("pet"))
+            if (buttonName.Contains("pet"))
             {
                 if (SingleStoreProductId == GameStoreProductId.Pets)
                 {
-                    talorButton = button;
+                    singleButton = button;
                     continue;
                 }
                 button.gameObject.SetActive(false);
@@ -118,7 +118,7 @@ public class GameMiniStoreManager : GameStoreManagerBase
 
         // No matching single-product button: the full pack is moved to a centred layout and the
         // full-pack scene objects are shown instead.
-        if (talorButton == null)
+        if (singleButton == null)
         {
             fullButton.transform.localPosition = new Vector3(-20, -75.5f, 0);
             // These scene objects are looked up by exact name with GameObject.Find, which only
@@ -141,7 +141,7 @@ public class GameMiniStoreManager : GameStoreManagerBase
         }
         else
         {
-            UpdateProductButtonData(talorButton);
+            UpdateProductButtonData(singleButton);
         }
    
     }
@@ -152,7 +152,7 @@ public class GameMiniStoreManager : GameStoreManagerBase
     /// <param name="pButton"></param> 
     protected override bool ProcessButtonClick(IGameUIButtonIdentifier pButton)
     {
-        bool _result = true;
+        bool result = true;
         switch (pButton.ButtonId)
         {
             // Leaves this mini store and asks the controller to open the main store once the
@@ -166,16 +166,16 @@ public class GameMiniStoreManager : GameStoreManagerBase
                 break;
 
             default:
-                _result = false;
+                result = false;
                 break;
         }
 
         // Buttons not handled here fall through to the base store handling.
-        if (!_result)
+        if (!result)
         {
-            _result = base.ProcessButtonClick(pButton);
+            result = base.ProcessButtonClick(pButton);
         }
-        return _result;
+        return result;
     }
 
     /// <summary>

@@ -69,7 +69,7 @@ public class GameNormalStoreManager : GameStoreManagerBase
     /// <param name="pButton"></param>
     protected override bool ProcessButtonClick(IGameUIButtonIdentifier pButton)
     {
-        bool _result = true;
+        bool result = true;
         switch (pButton.ButtonId)
         {
             case GameButtonId.Store_Restore: //识别恢复按钮
@@ -123,16 +123,16 @@ public class GameNormalStoreManager : GameStoreManagerBase
                 mGodDebugLabel.text = GameData.SharedData.isGodOpen ? "Reset" : "GOD";		
                 break;
             default:
-                _result = false;
+                result = false;
                 break;
         }
 
 
-        if (!_result)
+        if (!result)
         {
-            _result = base.ProcessButtonClick(pButton);
+            result = base.ProcessButtonClick(pButton);
         }
-        return _result;
+        return result;
     }
 
     /// <summary>

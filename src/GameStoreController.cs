@@ -196,7 +196,7 @@ public class GameStoreController : MonoBehaviour
         {
             // A second request that passed the limit check while another store already claimed the
             // flag is dropped here.
-            if (mStoreIsProcessing == true)
+            if (mStoreIsProcessing)
             {
                 yield break;
             }
@@ -253,7 +253,7 @@ public class GameStoreController : MonoBehaviour
             }
 
             //PSDK event < Store_duration_unlocked >
-            string tStorePopupEventName = GetStorePopupEveneName();
+            string tStorePopupEventName = GetStorePopupEventName();
             // The event name depends on mStoreManager being set, so it must be read after the
             // manager is assigned.
             PSDKStorePopupDurationTime(tStorePopupEventName, true);
@@ -347,20 +347,20 @@ public class GameStoreController : MonoBehaviour
         }
     }
 
-    private void PSDKStorePopupDurationTime(string pEvnetName, bool isTimeStart)
+    private void PSDKStorePopupDurationTime(string pEventName, bool isTimeStart)
     {
-        if (string.IsNullOrEmpty(pEvnetName))
+        if (string.IsNullOrEmpty(pEventName))
         {
             return;
         }
 
         if (isTimeStart)
         {
-            TallenorAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(pEvnetName);
+            TallenorAdRewardController.SharedController.ActivitiesTimeCountNotWithPara(pEventName);
         }
         else
         {
-            TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(pEvnetName);
+            TallenorAdRewardController.SharedController.EndActivitiesTimeCountNotWithPara(pEventName);
         }
     }
 
@@ -370,15 +370,15 @@ public class GameStoreController : MonoBehaviour
     /// Returns an empty name when no manager exists, which makes the duration tracking skip. The
     /// mini name includes the scene, for example "Park" gives "Park_MiniStore_duration_unlocked".
     /// </summary>
-    private string GetStorePopupEveneName()
+    private string GetStorePopupEventName()
     {
         string tEventName = "_duration_unlocked";
-        string mCurSceneName = GameMainController.SharedController.CurSceneName;
+        string tCurSceneName = GameMainController.SharedController.CurSceneName;
         if (mStoreManager != null)
         {
             if (mStoreManager is GameMiniStoreManager)
             {
-                tEventName = mCurSceneName + "_MiniStore" + tEventName;
+                tEventName = tCurSceneName + "_MiniStore" + tEventName;
             }
             else
             {

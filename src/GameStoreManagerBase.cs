@@ -134,10 +134,10 @@ public abstract class GameStoreManagerBase : MonoBehaviour
             button.onWidgetClicked += OnPreviewPopupButtonClicked;
             button.onWidgetPressed += OnPreviewPopupButtonPressed;
 
-            UIPlaySound playCompont = button.GetComponent<UIPlaySound>();
-            if (playCompont != null)
+            UIPlaySound buttonSound = button.GetComponent<UIPlaySound>();
+            if (buttonSound != null)
             {
-                playCompont.enabled = mMainController.MusicIsOn;
+                buttonSound.enabled = mMainController.MusicIsOn;
             }
 
         }
@@ -410,10 +410,10 @@ public abstract class GameStoreManagerBase : MonoBehaviour
         button.onWidgetClicked += OnStoreProductButtonClicked;
         button.onWidgetPressed += OnStoreProductButtonPressed;
 
-        UIPlaySound playCompont = button.GetComponent<UIPlaySound>();
-        if (playCompont != null)
+        UIPlaySound buttonSound = button.GetComponent<UIPlaySound>();
+        if (buttonSound != null)
         {
-            playCompont.enabled = mMainController.MusicIsOn;
+            buttonSound.enabled = mMainController.MusicIsOn;
         }
 
         mProductButtons.Add(button);
@@ -424,8 +424,8 @@ public abstract class GameStoreManagerBase : MonoBehaviour
         string tSceneName = GameMainController.SharedController.CurSceneName;
         string tPopupEventName = "MainStore";
 
-        GameStoreManagerBase storeManger = GameStoreController.SharedController.StoreManager;
-        if (storeManger is GameMiniStoreManager)
+        GameStoreManagerBase storeManager = GameStoreController.SharedController.StoreManager;
+        if (storeManager is GameMiniStoreManager)
         {
             tPopupEventName = tSceneName + "_MiniStore";
         }
