@@ -246,7 +246,7 @@ public class GameDressColorButton : RenreRia.GlobalCommon.TallenorUISpriteButton
         if (getfreeSprite != null) {
             getfreeSprite.spriteName = "getfree_gp";
             getfreeSprite.MakePixelPerfect();
-            getfreeSprite.gameObject.transform.localScale = new Vector3(0.83f, 0.83f);
+            getfreeSprite.transform.localScale = new Vector3(0.83f, 0.83f);
         }
 		if (this.mIsLocked) {
             //show lockSprite or getfreeSprite
@@ -289,11 +289,11 @@ public class GameDressColorButton : RenreRia.GlobalCommon.TallenorUISpriteButton
         //Parameter : Video_Available_Impression : Record_Color
         //Record_Color like this: Scenename_Spritename
         
-        string SceneName = string.Empty;
+        string sceneName = string.Empty;
         GameSceneId curSceneId = GameMainController.SharedController.CurSceneId;
         
         if (GameData.SharedData.mSceneName.ContainsKey(curSceneId)) {
-            SceneName = GameData.SharedData.mSceneName [curSceneId];
+            sceneName = GameData.SharedData.mSceneName [curSceneId];
         }
         
         string spriteName = string.Empty;
@@ -302,8 +302,8 @@ public class GameDressColorButton : RenreRia.GlobalCommon.TallenorUISpriteButton
         }
 
         // No event is sent when the scene has no mapped name or the button has no normal sprite.
-        if (!string.IsNullOrEmpty(SceneName) && !string.IsNullOrEmpty(spriteName)) {
-            string eventName = SceneName + "_" + spriteName;
+        if (!string.IsNullOrEmpty(sceneName) && !string.IsNullOrEmpty(spriteName)) {
+            string eventName = sceneName + "_" + spriteName;
             
             Dictionary<string, string> PSDK = new Dictionary<string, string>();
             PSDK.Add("Video_Available_Impression", eventName);
@@ -321,11 +321,11 @@ public class GameDressColorButton : RenreRia.GlobalCommon.TallenorUISpriteButton
         //Record_Color like this: Scenename_Spritename
         //------------------------------
         
-        string SceneName = string.Empty;
+        string sceneName = string.Empty;
         GameSceneId curSceneId = GameMainController.SharedController.CurSceneId;
         
         if (GameData.SharedData.mSceneName.ContainsKey(curSceneId)) {
-            SceneName = GameData.SharedData.mSceneName [curSceneId];
+            sceneName = GameData.SharedData.mSceneName [curSceneId];
         }
         
         string spriteName = string.Empty;
@@ -333,8 +333,8 @@ public class GameDressColorButton : RenreRia.GlobalCommon.TallenorUISpriteButton
             spriteName = this.contentData.normalSprite;
         }
         
-        if (!string.IsNullOrEmpty(SceneName) && !string.IsNullOrEmpty(spriteName)) {
-            string eventName = SceneName + "_" + spriteName;
+        if (!string.IsNullOrEmpty(sceneName) && !string.IsNullOrEmpty(spriteName)) {
+            string eventName = sceneName + "_" + spriteName;
             
             Dictionary<string, string> PSDK = new Dictionary<string, string>();
             PSDK.Add("Video_Clicked", eventName);

@@ -140,15 +140,15 @@ public class GameMailController : MonoBehaviour
 		
 		birdAnim.GetComponentInChildren<CapsuleCollider>().enabled = false;
 		
-		Vector3 tMailParentOrignPos = mailParent.transform.position;
-		Vector3 tMailOrignPos = mailAnim.gameObject.transform.position;
+		Vector3 tMailParentOriginPos = mailParent.transform.position;
+		Vector3 tMailOriginPos = mailAnim.transform.position;
 		
 		Vector3 tMailEndPos = mailCamera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 0));
-		tMailEndPos.z = mailAnim.gameObject.transform.position.z;
+		tMailEndPos.z = mailAnim.transform.position.z;
 		
 		// The parent's offset from the letter is scaled by 10 to match the tenfold ScaleTo, so the
 		// letter ends at the viewport centre.
-		Vector3 tMailParentEndPos = (tMailParentOrignPos - tMailOrignPos) * 10 + tMailEndPos;
+		Vector3 tMailParentEndPos = (tMailParentOriginPos - tMailOriginPos) * 10 + tMailEndPos;
 		
 		float tMailOpenTime = birdAnim["map_out"].length;
 		

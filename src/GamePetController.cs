@@ -84,9 +84,9 @@ public class GamePetController : MonoBehaviour
             // Re-fetched on every set because the pet instance, and with it its AudioSource,
             // changes when the pet type changes.
             mCurAudioSource = CurPetRootTrans.GetComponentInChildren<AudioSource>();
-            float tempV = Mathf.Clamp(value, 0f, 1f);
+            float volume = Mathf.Clamp(value, 0f, 1f);
             if (mCurAudioSource != null)
-                mCurAudioSource.volume = tempV;
+                mCurAudioSource.volume = volume;
         }
     }
 
@@ -123,32 +123,32 @@ public class GamePetController : MonoBehaviour
 
         dicPetBasicDress = new Dictionary<PetType, Dictionary<string, string>>();
 
-        var tempDic = new Dictionary<string, string>();
-        tempDic.Add("pony_body", "basic_pony_body");
-        tempDic.Add("pony_horn", "basic_pony_horn");
-        tempDic.Add("pony_eyecolor", "basic_pony_eyecolor");
-        tempDic.Add("pony_eyelash", "basic_pony_eyelash");
-        tempDic.Add("pony_tail", "basic_pony_tail");
-        tempDic.Add("pony_basichair", "basic_pony_hair");
-        dicPetBasicDress.Add(PetType.Pony, tempDic);
+        var basicDress = new Dictionary<string, string>();
+        basicDress.Add("pony_body", "basic_pony_body");
+        basicDress.Add("pony_horn", "basic_pony_horn");
+        basicDress.Add("pony_eyecolor", "basic_pony_eyecolor");
+        basicDress.Add("pony_eyelash", "basic_pony_eyelash");
+        basicDress.Add("pony_tail", "basic_pony_tail");
+        basicDress.Add("pony_basichair", "basic_pony_hair");
+        dicPetBasicDress.Add(PetType.Pony, basicDress);
 
-        tempDic = new Dictionary<string, string>();
-        tempDic.Add("bunny_body", "basic_bunny_body");
-        tempDic.Add("bunny_ear", "basic_bunny_ear");
-        tempDic.Add("bunny_tail", "basic_bunny_tail");
-        dicPetBasicDress.Add(PetType.Bunny, tempDic);
+        basicDress = new Dictionary<string, string>();
+        basicDress.Add("bunny_body", "basic_bunny_body");
+        basicDress.Add("bunny_ear", "basic_bunny_ear");
+        basicDress.Add("bunny_tail", "basic_bunny_tail");
+        dicPetBasicDress.Add(PetType.Bunny, basicDress);
 
-        tempDic = new Dictionary<string, string>();
-        tempDic.Add("puppy_body", "basic_puppy_body");
-        tempDic.Add("puppy_ear", "basic_puppy_ear");
-        tempDic.Add("puppy_tail", "basic_puppy_tail");
-        dicPetBasicDress.Add(PetType.Puppy, tempDic);
+        basicDress = new Dictionary<string, string>();
+        basicDress.Add("puppy_body", "basic_puppy_body");
+        basicDress.Add("puppy_ear", "basic_puppy_ear");
+        basicDress.Add("puppy_tail", "basic_puppy_tail");
+        dicPetBasicDress.Add(PetType.Puppy, basicDress);
 
-        tempDic = new Dictionary<string, string>();
-        tempDic.Add("kitty_body", "basic_kitty_body");
-        tempDic.Add("kitty_ear", "basic_kitty_ear");
-        tempDic.Add("kitty_tail", "basic_kitty_tail");
-        dicPetBasicDress.Add(PetType.Kitty, tempDic);
+        basicDress = new Dictionary<string, string>();
+        basicDress.Add("kitty_body", "basic_kitty_body");
+        basicDress.Add("kitty_ear", "basic_kitty_ear");
+        basicDress.Add("kitty_tail", "basic_kitty_tail");
+        dicPetBasicDress.Add(PetType.Kitty, basicDress);
 
         //宠物购买 识别数组
         dicPetPromoOffName = new Dictionary<PetType, string>();
@@ -252,7 +252,7 @@ public class GamePetController : MonoBehaviour
         if (petShadow != null)
         {
             Debug.LogWarning(mCurPetType);
-            petShadow.gameObject.transform.localPosition = Vector3.zero;
+            petShadow.transform.localPosition = Vector3.zero;
             // Shadows default to half scale; Pony uses 0.8, and Bunny keeps the default with no
             // following bone.
             petShadow.transform.localScale = Vector3.one * 0.5f;
@@ -373,7 +373,7 @@ public class GamePetController : MonoBehaviour
         switch (mCurPetType)
         {
             case PetType.Pony:
-                int pNum = 0;
+                int hairItemCount = 0;
                 if (pIsHide)
                 {
                     // Counts the replacement hair items with this name; the first is taken as the
@@ -382,15 +382,15 @@ public class GamePetController : MonoBehaviour
                     for (int i = 0; i < trans.Length; i++)
                     {                     
                         if (trans[i].name.Contains("asset_pony_hair_001_item"))
-                            pNum++;
+                            hairItemCount++;
                     }
                 }
-                Debug.LogWarning("pNum " + pNum);
+                Debug.LogWarning("pNum " + hairItemCount);
                 // Only Pony does anything; other pet types are ignored.
-                if (pNum < 1)//如果有替换马尾，则隐藏basicHair
+                if (hairItemCount < 1)//如果有替换马尾，则隐藏basicHair
                 {
-                    Transform mTargetPresent = mCurPetTrans.Find("asset_pony_hair_001_item_009");
-                    mTargetPresent.gameObject.SetActive(pIsHide);
+                    Transform basicHair = mCurPetTrans.Find("asset_pony_hair_001_item_009");
+                    basicHair.gameObject.SetActive(pIsHide);
                 }
                 break;
         }
