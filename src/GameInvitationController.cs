@@ -158,10 +158,10 @@ public class GameInvitationController : MonoBehaviour
         Transform[] tTransArray = InvitationParentObject.GetComponentsInChildren<Transform> ();
         // The first child, the parent itself included, whose name contains "cardposition" in any
         // case is used; a later match is ignored.
-        foreach (Transform tTans in tTransArray) {
-            string jTransName = tTans.name.ToLower ();
-            if (jTransName.Contains ("cardposition")) {
-                mCardPositionTrans = tTans;
+        foreach (Transform tTrans in tTransArray) {
+            string tTransName = tTrans.name.ToLower ();
+            if (tTransName.Contains ("cardposition")) {
+                mCardPositionTrans = tTrans;
                 break;
             }
         }

@@ -87,10 +87,10 @@ public class GameInvitationPresent : MonoBehaviour
         mData = GameData.SharedData;
 
         // Calculate tip Position.
-        Transform tScreenRootTtrans = mMainController.ScreenRootTrans;        
+        Transform tScreenRootTrans = mMainController.ScreenRootTrans;        
         // Converts the tip point from root-relative world space into the screen root's local space
         // so the closing animation can move toward it.
-        mTipPos = tScreenRootTtrans.InverseTransformPoint (pTipPos + tScreenRootTtrans.root.position);
+        mTipPos = tScreenRootTrans.InverseTransformPoint (pTipPos + tScreenRootTrans.root.position);
 
         // Close Controller.
         mPopupPanel = null;
@@ -109,7 +109,7 @@ public class GameInvitationPresent : MonoBehaviour
             mMainController.ScreenPopupIsShowing = true;
         
             // Add background panel to root tree.
-            GameObject tPopupObj = TallenorGlobalDefs.AddChild (tScreenRootTtrans.gameObject, popupObjectPrefab);
+            GameObject tPopupObj = TallenorGlobalDefs.AddChild (tScreenRootTrans.gameObject, popupObjectPrefab);
             mPopupPanel = tPopupObj.GetComponent<TallenorUITransitionPlayer> ();
 
 
