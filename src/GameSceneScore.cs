@@ -51,7 +51,7 @@ public class GameSceneScore {
     /// Recomputes the score from the categories, reading textures on the current character's
     /// skinned meshes.
     /// </summary>
-    public int GetSceneScore(Dictionary<string, GameCategoryModel> mCategorys) {
+    public int GetSceneScore(Dictionary<string, GameCategoryModel> pCategorys) {
 
         if (mSceneCategory.Count == 0 && mSceneItem.Count == 0) {
             return mSceneScore;
@@ -60,10 +60,10 @@ public class GameSceneScore {
         mSceneScore = 0;
         // Earrings, necklace and gloves together add at most one category score.
         bool earringOrNecklaceScoreAdded = false;
-        SkinnedMeshRenderer[] skinMeshRenderes = GameMainController.SharedController.SceneCharacterTrans.GetComponentsInChildren<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer[] skinMeshRenderers = GameMainController.SharedController.SceneCharacterTrans.GetComponentsInChildren<SkinnedMeshRenderer>();
 
         foreach (string categoryId in mSceneCategory) {
-            if (mCategorys.ContainsKey(categoryId)) {
+            if (pCategorys.ContainsKey(categoryId)) {
                 // Dress, hair and shoes are scored from the first renderer whose name contains the
                 // category. The named textures give a fixed bonus, and anything else uses the
                 // category score.
@@ -71,24 +71,24 @@ public class GameSceneScore {
                     if (categoryId.Contains("earrings") || categoryId.Contains("necklace") || categoryId.Contains("gloves")) {
                         if (!earringOrNecklaceScoreAdded) {
                             earringOrNecklaceScoreAdded = true;
-                            mSceneScore += mCategorys[categoryId].Score;
+                            mSceneScore += pCategorys[categoryId].Score;
                         }
                         continue;
                     }
-                    mSceneScore += mCategorys[categoryId].Score;
+                    mSceneScore += pCategorys[categoryId].Score;
                 } else {
-                    foreach (SkinnedMeshRenderer skm in skinMeshRenderes) {
+                    foreach (SkinnedMeshRenderer skm in skinMeshRenderers) {
                         if (skm.name.Contains(categoryId)) {
-                            int addtionalCategoryScore = 0;
+                            int additionalCategoryScore = 0;
                             if (skm.sharedMaterial.mainTexture.name.Contains("dress_004")) {
-                                addtionalCategoryScore = 10;
+                                additionalCategoryScore = 10;
                             } else if (skm.sharedMaterial.mainTexture.name.Contains("hair_005")) {
-                                addtionalCategoryScore = 5;
+                                additionalCategoryScore = 5;
                             } else if (skm.sharedMaterial.mainTexture.name.Contains("shoes_003")) {
-                                addtionalCategoryScore = 5;
+                                additionalCategoryScore = 5;
                             }
-                            addtionalCategoryScore = (addtionalCategoryScore == 0) ? mCategorys[categoryId].Score : addtionalCategoryScore;
-                            mSceneScore += addtionalCategoryScore;
+                            additionalCategoryScore = (additionalCategoryScore == 0) ? pCategorys[categoryId].Score : additionalCategoryScore;
+                            mSceneScore += additionalCategoryScore;
                             break;
                         }
                     }

@@ -68,8 +68,7 @@ public class GameScoreManager
 		tXmlDoc.XmlResolver = null;
 		tXmlDoc.LoadXml(lConfigStr);
 		
-		XmlElement tRoot = null;
-		tRoot = tXmlDoc.DocumentElement;			
+		XmlElement tRoot = tXmlDoc.DocumentElement;			
 		//load categorys
 		
 		XmlNodeList tCategorysNodeList = tRoot.SelectNodes("/score_config/categorys/category");
@@ -121,7 +120,7 @@ public class GameScoreManager
 	/// Rebuilds the item-based scene scores from what is worn now, then returns the score for the
 	/// given scene, or 0 if none.
 	/// </summary>
-	public int SceneScore(GameSceneNames pGameScemeName)
+	public int SceneScore(GameSceneNames pGameSceneName)
 	{
 		List<GameSceneNames> removeScores = new List<GameSceneNames>();
 		foreach(KeyValuePair<GameSceneNames,GameSceneScore> tData in mSceneScores)
@@ -151,9 +150,9 @@ public class GameScoreManager
 			}
 		}
 
-		if(mSceneScores.ContainsKey(pGameScemeName))
+		if(mSceneScores.ContainsKey(pGameSceneName))
 		{
-			return mSceneScores[pGameScemeName].GetSceneScore(mCategorys);
+			return mSceneScores[pGameSceneName].GetSceneScore(mCategorys);
 		}
 
 		return 0;
@@ -163,17 +162,17 @@ public class GameScoreManager
 	/// <returns><c>true</c>, if model item was setted up, <c>false</c> otherwise.</returns>
 	private bool setModelItem(TallenorDressStyleCategoryItemData pStyleCategoryItemData)
 	{
-		string pCategory = pStyleCategoryItemData.StyleItemInfo.category;
-		string pModelItem = pStyleCategoryItemData.linkedModelItemInfo.name;
+		string category = pStyleCategoryItemData.StyleItemInfo.category;
+		string modelItem = pStyleCategoryItemData.linkedModelItemInfo.name;
 
 		//select item model
 		GameSceneNames cSceneName = GameSceneNames.None;
 
 		// A category not in the config, or whose scene_name is neither "dressup" nor "makeup",
 		// leaves the scene at None and the item is skipped.
-		if(mCategorys.ContainsKey(pCategory))
+		if(mCategorys.ContainsKey(category))
 		{
-			cSceneName = this.StringToGameSceneNames(mCategorys[pCategory].SceneName);
+			cSceneName = this.StringToGameSceneNames(mCategorys[category].SceneName);
 		}
 
 		if(cSceneName == GameSceneNames.None)
@@ -184,14 +183,14 @@ public class GameScoreManager
 		if(mSceneScores.ContainsKey(cSceneName))
 		{
 			// These setters add to the scene's category and item sets; they do not replace them.
-			mSceneScores[cSceneName].AddSceneCategary = pCategory;
-			mSceneScores[cSceneName].AddSceneItem = pModelItem;
+			mSceneScores[cSceneName].AddSceneCategary = category;
+			mSceneScores[cSceneName].AddSceneItem = modelItem;
 		}
 		else
 		{
 			GameSceneScore sceneScore = new GameSceneScore(cSceneName,0);
-			sceneScore.AddSceneCategary = pCategory;
-			sceneScore.AddSceneItem = pModelItem;
+			sceneScore.AddSceneCategary = category;
+			sceneScore.AddSceneItem = modelItem;
 			mSceneScores.Add(cSceneName,sceneScore);
 		}
 
