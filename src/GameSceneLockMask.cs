@@ -38,7 +38,7 @@ public class GameSceneLockMask : MonoBehaviour {
 	/// <summary>
 	/// The lock mask objt.
 	/// </summary>
-	private GameObject mLockMasktObj;
+	private GameObject mLockMaskObj;
 	/// <summary>
 	/// The self lock mask type.
 	/// </summary>
@@ -83,20 +83,20 @@ public class GameSceneLockMask : MonoBehaviour {
 		mSceneLockMaskIsProcessing = true;
 
 		// Destroy the objects if exists.
-		if(mLockMasktObj != null) {
+		if(mLockMaskObj != null) {
 			// Removes a panel left from an earlier show so that only one lock panel exists under
 			// the screen root.
-			Destroy(mLockMasktObj);
+			Destroy(mLockMaskObj);
 		}
 
 		// Adds the objects with the Screen Lock Mask.
-		mLockMasktObj = TallenorGlobalDefs.AddChild(mMainController.ScreenRootTrans.gameObject, lockMaskObjectPrefab);
-		GameUISpriteIDButton[] buttons = mLockMasktObj.GetComponentsInChildren<GameUISpriteIDButton>();
-		GameUISpriteIDButton reaminingTimeIDButton = null;	// Display remaining time when unlock end.
+		mLockMaskObj = TallenorGlobalDefs.AddChild(mMainController.ScreenRootTrans.gameObject, lockMaskObjectPrefab);
+		GameUISpriteIDButton[] buttons = mLockMaskObj.GetComponentsInChildren<GameUISpriteIDButton>();
+		GameUISpriteIDButton remainingTimeIDButton = null;	// Display remaining time when unlock end.
 		foreach (GameUISpriteIDButton button in buttons) {
 			// Display remaining time when unlock end.
 			if (button.buttonId == GameButtonId.SceneLock_LeftTime) {
-				reaminingTimeIDButton = button;
+				remainingTimeIDButton = button;
 			}
 
 			// These handlers are removed before the panel is destroyed, in the same loop order.
@@ -110,15 +110,15 @@ public class GameSceneLockMask : MonoBehaviour {
 		}
 
 		// Display remaining time when unlock end.
-		if (reaminingTimeIDButton != null) {
+		if (remainingTimeIDButton != null) {
 			// The countdown appears only for GroomDress; for any other scene the time button is
 			// hidden.
 			if (OwenerSceneId == GameSceneId.GroomDress) {
-				reaminingTimeIDButton.gameObject.SetActive(true);
-				UILabel remainingTimeLabel = reaminingTimeIDButton.GetComponentInChildren<UILabel>();
+				remainingTimeIDButton.gameObject.SetActive(true);
+				UILabel remainingTimeLabel = remainingTimeIDButton.GetComponentInChildren<UILabel>();
 				StartCoroutine(UpdateRemainingTimeLabel(remainingTimeLabel));
 			} else {
-				reaminingTimeIDButton.gameObject.SetActive(false);
+				remainingTimeIDButton.gameObject.SetActive(false);
 			}
 		}
 
@@ -164,7 +164,7 @@ public class GameSceneLockMask : MonoBehaviour {
 		mMainController.MainScreenMask.ColliderEnabled = false;
 		mMainController.MainScreenMask.transform.localPosition = savedScreenMaskPos;
 
-		Destroy(mLockMasktObj);
+		Destroy(mLockMaskObj);
 		if (onSceneLockMaskProcessFinished != null) {
 			// The listener gets the button that ended the flow, such as Common_Map or
 			// Store_Mini_BuySucceed.
@@ -280,7 +280,7 @@ public class GameSceneLockMask : MonoBehaviour {
 
 		// The panel is hidden while the store is on screen and shown again once the store stops
 		// processing.
-		mLockMasktObj.SetActive(false);
+		mLockMaskObj.SetActive(false);
 		mStoreController.onStoreEvent += OnStoreProcessFinished;
 		StartCoroutine(mStoreController.UpdateProductInfosAndShowMiniStore(productId, false));
 		while(mStoreController.StoreIsProcessing) {
@@ -288,7 +288,7 @@ public class GameSceneLockMask : MonoBehaviour {
 		}
 		mIsProcessingStore = false;
 		mStoreController.onStoreEvent -= OnStoreProcessFinished;
-		mLockMasktObj.SetActive(true);
+		mLockMaskObj.SetActive(true);
 	}
 
     /// <summary>
@@ -296,7 +296,7 @@ public class GameSceneLockMask : MonoBehaviour {
     /// </summary>
     /// <returns>The mini store.</returns>
     protected IEnumerator ShowMiniStore() {
-		mLockMasktObj.SetActive(false);
+		mLockMaskObj.SetActive(false);
 		// The store limit check runs first, and its result is not used.
 		yield return StartCoroutine(GameGlobalDefs.CheckStoreLimit(delegate(bool pResult) {
 		}));
@@ -337,7 +337,7 @@ public class GameSceneLockMask : MonoBehaviour {
             OnStoreProcessFinished(GameStoreController.EventState.BuySuccessful);
         }
 
-		mLockMasktObj.SetActive(true);
+		mLockMaskObj.SetActive(true);
         mIsProcessingStore = false;
     }
 
